@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Removes the object as soon as it loads.
+/// </summary>
+public class DestroyOnAwake : MonoBehaviour {
+    void Awake() {
+        Destroy(gameObject);
+    }
+}

@@ -1,0 +1,46 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The level exit: in the hub it returns to the main menu; otherwise it goes back to the hub, or
+/// when GotoNext is set it loads the next build scene.
+/// </summary>
+public class Exit : GameActor
+{
+    public static Exit Instance = null;
+    public static bool GotoNext;
+    public GameProgression outProgression = GameProgression.Water;
+
+    public override void ResetActor()
+    {
+    }
+
+    protected override void Start()
+    {
+        base.Start();
+        Instance = this;
+    }
+
+    void OnTriggerEnter(Collider col)
+    {
+        if (Hub.IsLoaded)
+            MainMenu.Load();
+        else if (!GotoNext)
+            Hub.Load();
+        else
+        {
+            int buildActive = SceneManager.GetActiveScene().buildIndex;
+            Debug.Log(buildActive + "  " + SceneManager.sceneCountInBuildSettings);
+            // Build indices wrap, so leaving the last scene in the build loads scene 0.
+            SceneManager.LoadScene(buildActive < SceneManager.sceneCountInBuildSettings - 1
+                                       ? buildActive + 1
+                                       : 0);
+        }
+            
+    }
+
+    public override void OnGenericTriggerEnter()
+    {
+        OnTriggerEnter(null);
+    }
+}
