@@ -273,7 +273,7 @@ public class AudioManager : MonoBehaviour, CheckpointListener {
 		SaveLayers(false);
 	}
 	
-	public void SaveLayers (bool soft) {
+	public void SaveLayers (bool soft = false) {
 		if (!_audioObject) return;
 
 		// Skips the arena layer, so checkpoints never record arena music state.

@@ -1,14 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-public enum Enemy
-{
-	Fly,
-	Goombase,
-	Shooter,
-    FlyShooter
-}
-
 /// <summary>
 /// One spawn step: which enemy, how long to wait, and an optional wait for this spawner's enemies
 /// or another spawner's progress.

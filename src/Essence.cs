@@ -208,7 +208,7 @@ public class Essence : GameActor
         }
     }
 
-    public static ParticleSystem AddExplosion(int count, Vector3 pos, int angle)
+    public static ParticleSystem AddExplosion(int count, Vector3 pos, int angle = 360)
     {
         AddExplosionNoFX(count, pos, angle);
 

@@ -31,7 +31,7 @@ public class Feedback : ScriptableObject
     /// <summary>
     /// Play the feedback.
     /// </summary>
-    public ParticleSystem Play(Vector3 position, Transform parent, bool autoDestroy = true)
+    public ParticleSystem Play(Vector3 position, Transform parent = null, bool autoDestroy = true)
     {
         GameObject obj = null;
 

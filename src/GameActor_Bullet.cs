@@ -327,7 +327,7 @@ public class PaintBullet : GameActor
 	void Update()
 	{
 		// If out of level bounds or player is locked, kill bullet
-		if (!GM.Collider.bounds.Intersects(colliderComponent.bounds) || (GameManager.LockControl != LockType.None && senderIsPlayer))
+		if (!GM.Collider.bounds.Intersects(colliderComponent.bounds) || (GameManager.LockControl != LockControlType.None && senderIsPlayer))
 		{
 			colliderComponent.enabled = false;
 			Destroy(gameObject);

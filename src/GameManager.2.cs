@@ -197,7 +197,7 @@ public class GameManager : MonoBehaviour, CheckpointListener {
 		Feedback.ClearInstantiatedFeedbacks();
 
 		AudioManager.Reset();
-		AudioManager.MusicPitchFadeIn();
+		AudioManager.MusicPitchFadeIn(FadeInDuration);
 
 		Sentinel.AlertedEnemyCount = 0;
 		EnemySpawner.AlertedSpawnerCount = 0;
@@ -480,7 +480,7 @@ public class GameManager : MonoBehaviour, CheckpointListener {
 		Debug.Log(spotsToPaint.Count);
 	}
 
-	public void PaintSpot(Vector3 contactPos, PaintType paintType, bool forceInstant) {
+	public void PaintSpot(Vector3 contactPos, PaintType paintType, bool forceInstant = false) {
 		if(paintType != PaintType.Goldink && paintType != PaintType.BloodPlayer) {
 			Collider[] obstructions = Physics.OverlapSphere(contactPos, 0.25f, LM_AIMASSIST);
 			foreach (Collider colli in obstructions) {
@@ -490,7 +490,7 @@ public class GameManager : MonoBehaviour, CheckpointListener {
 			}
 		}
 
-		Texture2D paintTexture = (paintType == PaintType.Paint || paintType == PaintType.BouncyPaint) ? gameData.GetPaintTexture() : gameData.GetPaintTextureSmall();
+		Texture2D paintTexture = (paintType == PaintType.StickyPaint || paintType == PaintType.BouncyPaint) ? gameData.GetPaintTexture() : gameData.GetPaintTextureSmall();
 		float pxToUnit = paintTexture.width / GameManager.PIXEL_TO_UNIT;
 		Texture2D maskTexture = gameData.GetPaintMaskTexture(paintType);
 
@@ -783,7 +783,7 @@ public class GameManager : MonoBehaviour, CheckpointListener {
 							pixelCount[(int)PaintType.BouncyPaint] += expectedPixelsCount;
 						}
 						else if(col.tag == TAG_STICKY) {
-							pixelCount[(int)PaintType.Paint] += expectedPixelsCount;
+							pixelCount[(int)PaintType.StickyPaint] += expectedPixelsCount;
 						}
 						else {
 							pixelCount[(int)PaintType.SpeedyPaint] += expectedPixelsCount;
@@ -803,8 +803,8 @@ public class GameManager : MonoBehaviour, CheckpointListener {
 		}
 		
 		return (pixelCount[3] > gameData.DetectionMinPxelCount ? PaintType.Blood : // ::BG_TYPE::
-				pixelCount[4] > gameData.DetectionMinPxelCount ? PaintType.Goo :
-				pixelCount[5] > gameData.DetectionMinPxelCount ? PaintType.Goldink : PaintType.NoPaint);
+				pixelCount[4] > gameData.DetectionMinPxelCount ? PaintType.BloodPlayer :
+				pixelCount[5] > gameData.DetectionMinPxelCount ? PaintType.Goldink : PaintType.None);
 	}
 
 	public static bool IsSticky(PaintType paintType) {
@@ -815,7 +815,7 @@ public class GameManager : MonoBehaviour, CheckpointListener {
 		return col.tag == TAG_STICKY || col.tag == TAG_SPEEDY;
 	}
 
-	public void CreatePaintExplosion(int dropCount, float minSpeed, float maxSpeed, PaintType paintType, GameObject source, Vector3 position, bool randomDirection, bool useGravity, float angleOffset) {
+	public void CreatePaintExplosion(int dropCount, float minSpeed, float maxSpeed, PaintType paintType, GameObject source, Vector3 position, bool randomDirection = true, bool useGravity = true, float angleOffset = 0) {
 		Vector3 direction;
 		float angleInterval = 360f / (float)dropCount;
 		for(int i = 0; i < dropCount; ++i)

@@ -87,11 +87,11 @@ public class HubScreen : GameActor {
 
 			// Medals are cumulative: a Silver result fills bronze and silver and leaves gold as a
 			// green silhouette.
-			medals [0].sprite = GD.GetLevelMedal (sceneName) >= MedalType.Bronze ? GD.HubData.BronzeMedal_Sprite : GD.HubData.MedalSilhouette_Sprite;
+			medals [0].sprite = GD.GetLevelMedal (sceneName) >= Medal.Bronze ? GD.HubData.BronzeMedal_Sprite : GD.HubData.MedalSilhouette_Sprite;
 			medals [0].color = medals [0].sprite == GD.HubData.MedalSilhouette_Sprite ? Color.green : Color.white;
-			medals [1].sprite = GD.GetLevelMedal (sceneName) >= MedalType.Silver ? GD.HubData.SilverMedal_Sprite : GD.HubData.MedalSilhouette_Sprite;
+			medals [1].sprite = GD.GetLevelMedal (sceneName) >= Medal.Silver ? GD.HubData.SilverMedal_Sprite : GD.HubData.MedalSilhouette_Sprite;
 			medals [1].color = medals [1].sprite == GD.HubData.MedalSilhouette_Sprite ? Color.green : Color.white;
-			medals [2].sprite = GD.GetLevelMedal (sceneName) >= MedalType.Gold ? GD.HubData.GoldMedal_Sprite : GD.HubData.MedalSilhouette_Sprite;
+			medals [2].sprite = GD.GetLevelMedal (sceneName) >= Medal.Gold ? GD.HubData.GoldMedal_Sprite : GD.HubData.MedalSilhouette_Sprite;
 			medals [2].color = medals [2].sprite == GD.HubData.MedalSilhouette_Sprite ? Color.green : Color.white;
 		} else {
 			basics.transform.localPosition = Vector3.down * 3;

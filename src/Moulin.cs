@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Holoville.HOTween;
 using System.Collections.Generic;
-using Junk;
 
 public class Moulin : Trigger
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Junk;
 
 public class Mucus : GameActor {
 

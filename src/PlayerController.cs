@@ -2,58 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 
-#region Enums DataType
-public enum PaintType
-{
-    StickyPaint,
-    BouncyPaint,
-    BloodEnemy1,
-    BloodEnemy2,
-    BloodEnemy3,
-    BloodEnemy4,
-    Water,
-    BloodPlayer,
-    None
-}
-public enum PlayerState
-{
-    Grounded,
-    Jumping,
-    Falling,
-    StuckToWall,
-    StuckToCeiling,
-    OnGeyser,
-    WallBouncing,
-    GroundBouncing,
-    Swimming,
-    Dead,
-    Frozen
-}
-public enum PositionFreezeType
-{
-	Manual,
-	Auto,//Moulins for player ONLY
-	None
-}
-public enum LockControlType
-{
-    None,
-    NoInputs,
-    NoInputsNoCamOffset,
-    FreezeAll,
-    FreezeAllAndHide
-}
-public enum CheatMode
-{
-    None,
-    FlyModeOnly,
-    Full,
-    PromoPressMsg
-}
-#endregion
-
-
-
 public class PlayerController : GameActor, CheckpointListener
 {
     private enum TrailAnchor

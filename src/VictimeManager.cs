@@ -7,7 +7,7 @@ public class VictimeManager : GameActor {
 	public override void ResetActor () {
 		for (int i = 0; i < splashers.Count; i++) {
 			// HUD state priority is Killed, then Rescued, then AlreadySaved, then NotSaved.
-			HUD.Instance.SetSplasherState (i, splashers [i].Dead ? SplasherState.Killed : splashers [i].Rescued ? SplasherState.Rescued : splashers[i].AlreadySaved ? SplasherState.AlreadySaved : SplasherState.NotSaved, false);
+			HUD.Instance.SetSplasherState (i, splashers [i].Dead ? SplasherState.Dead : splashers [i].Rescued ? SplasherState.Saved : splashers[i].AlreadySaved ? SplasherState.AlreadySaved : SplasherState.NotSaved, false);
 		}
 	}
 
@@ -34,7 +34,7 @@ public class VictimeManager : GameActor {
 	}
 
 	private void OnSplasherRescued (Splasher v) {
-		HUD.Instance.SetSplasherState (splashers.IndexOf(v), v.Dead ? SplasherState.Killed : SplasherState.Rescued, true);
+		HUD.Instance.SetSplasherState (splashers.IndexOf(v), v.Dead ? SplasherState.Dead : SplasherState.Saved, true);
 	}
 
 	public void SaveScore () {
