@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): Animator, AnimationClip, AnimationEvent, AnimatorStateInfo and their
 // enums. The controller asset is not modelled: a state is a name, parameters are a name -> value table, nothing is
-// blended or posed. How the host attaches clips and events: add AnimationClips (name, length, wrapMode, AddEvent) to
-// an Animator's `clips` list (a plain stand-in for runtimeAnimatorController.animationClips); the clip named like a
+// blended or posed. How the host attaches clips and events: Engine.Animate(animator, defaultState, clips) sets the
+// Animator's clips (a plain stand-in for runtimeAnimatorController.animationClips); the clip named like a
 // state is that state's motion, timing it (a state without a clip lasts 1 s) and carrying its AnimationEvents.
 // `defaultState` (the controller's default state) is entered when the Animator first runs and again each time it is
 // re-enabled or its object re-activated, unless Play was called meanwhile. Entering a state: Play/CrossFade(name)
@@ -81,9 +81,9 @@ namespace UnityEngine
 		static readonly List<Animator> all = new List<Animator>();
 
 		/// <summary>The clips of this Animator's controller: a clip named like a state is that state's motion.</summary>
-		public List<AnimationClip> clips = new List<AnimationClip>();
+		internal List<AnimationClip> clips = new List<AnimationClip>();
 		/// <summary>The state entered when the Animator starts running (and when re-enabled); empty for none.</summary>
-		public string defaultState = "";
+		internal string defaultState = "";
 		public float speed = 1f;
 		public AnimatorCullingMode cullingMode = AnimatorCullingMode.AlwaysAnimate;
 		public AnimatorUpdateMode updateMode = AnimatorUpdateMode.Normal;
@@ -119,6 +119,8 @@ namespace UnityEngine
 
 		public void SetLayerWeight(int layerIndex, float weight) { weights[layerIndex] = weight; }
 		public float GetLayerWeight(int layerIndex) { return weights.TryGetValue(layerIndex, out float w) ? w : layerIndex == 0 ? 1f : 0f; }
+
+		internal string StateName { get { return layers.TryGetValue(0, out State s) ? s.name : ""; } }
 
 		AnimationClip Clip(string name) { return clips.FirstOrDefault(c => c && c.name == name); }
 

@@ -42,7 +42,16 @@ namespace UnityEngine
 		public static void AddScene(string name, Action build) { buildList.Add(new KeyValuePair<string, Action>(name, build)); }
 		public static int SceneCount { get { return buildList.Count; } }
 		internal static string SceneName(int index) { return index >= 0 && index < buildList.Count ? buildList[index].Key : ""; }
-		internal static int SceneIndex(string name) { return buildList.FindIndex(s => s.Key == name); }
+		public static int SceneIndex(string name) { return buildList.FindIndex(s => s.Key == name); }
+
+		/// <summary>Gives an Animator its controller: the state it starts in and the clips (with events) of its states.</summary>
+		public static void Animate(Animator animator, string defaultState, params AnimationClip[] clips)
+		{
+			animator.defaultState = defaultState;
+			animator.clips.AddRange(clips);
+		}
+		/// <summary>The state an Animator's base layer is in (the one last played or entered).</summary>
+		public static string StateOf(Animator animator) { return animator.StateName; }
 
 		public static void BuildAssets(Action build)
 		{
@@ -338,6 +347,7 @@ namespace UnityEngine
 				Object so = (Object)Activator.CreateInstance(original.GetType(), true);
 				map[original] = so;
 				CopyFields(original, so, map);
+				InitSerialized(so);
 				so.name = original.name + "(Clone)";
 				Send(so, "Awake", null, false);
 				Send(so, "OnEnable", null, false);
@@ -348,7 +358,7 @@ namespace UnityEngine
 			BuildingAssets = false;
 			GameObject copy;
 			try { copy = CloneTree(source, map); } finally { BuildingAssets = wasBuilding; }
-			foreach (KeyValuePair<Object, Object> pair in map.ToList()) if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map);
+			foreach (KeyValuePair<Object, Object> pair in map.ToList()) if (pair.Key is Component) { CopyFields(pair.Key, pair.Value, map); InitSerialized(pair.Value); }
 			copy.name = source.name + "(Clone)";
 			if (parent != null) copy.transform.SetParent(parent, position.HasValue);
 			if (position.HasValue) copy.transform.position = position.Value;
@@ -396,6 +406,33 @@ namespace UnityEngine
 			}
 		}
 
+		// As Unity's serializer does for a new script or asset: serialized strings, arrays, lists and
+		// [Serializable] classes are never null.
+		internal static void InitSerialized(object obj, int depth = 0)
+		{
+			for (Type t = obj.GetType(); t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsNotSerialized || f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(obj) != null) continue;
+					Type ft = f.FieldType;
+					if (ft == typeof(string)) f.SetValue(obj, "");
+					else if (ft.IsArray) f.SetValue(obj, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(obj, Activator.CreateInstance(ft));
+					else if (depth < 7 && SerializableClass(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+					{
+						object value = Activator.CreateInstance(ft);
+						InitSerialized(value, depth + 1);
+						f.SetValue(obj, value);
+					}
+				}
+		}
+
+		static bool SerializableClass(Type t)
+		{
+			return t.IsClass && !t.IsAbstract && t.IsSerializable && !typeof(Object).IsAssignableFrom(t)
+				&& !typeof(Delegate).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly;
+		}
+
 		static object CopyValue(object value, Dictionary<Object, Object> map)
 		{
 			if (value == null) return null;
@@ -415,7 +452,7 @@ namespace UnityEngine
 				foreach (object item in (IList)value) { object v = CopyValue(item, map); copy.Add(v == Unserialized ? null : v); }
 				return copy;
 			}
-			if (!type.IsSerializable || type.Namespace == "System.Collections.Generic") return Unserialized;
+			if (!SerializableClass(type)) return Unserialized;
 			object obj = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
 			CopyFields(value, obj, map);
 			return obj;

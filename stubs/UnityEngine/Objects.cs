@@ -101,6 +101,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);
+			Engine.InitSerialized(c);
 			Attach(c);
 			if (c is MonoBehaviour mb && !IsAsset) Engine.Awaken(mb);
 			return c;
@@ -248,6 +249,7 @@ namespace UnityEngine
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+			Engine.InitSerialized(so);
 			Engine.Send(so, "Awake", null, false);
 			Engine.Send(so, "OnEnable", null, false);
 			return so;

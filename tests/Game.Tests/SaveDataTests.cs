@@ -43,3 +43,34 @@ public class SaveDataTests
 		Assert.Equal(HubDoorState.Locked, data.GetLevelState("Level1"));
 	}
 }
+
+public class SaveAcrossRunsTests
+{
+	static string RunHost(string prefs, string scene, string input)
+	{
+		string inputFile = System.IO.Path.GetTempFileName();
+		System.IO.File.WriteAllText(inputFile, input);
+		var start = new System.Diagnostics.ProcessStartInfo("dotnet", "Host.dll " + scene + " " + inputFile) { RedirectStandardOutput = true, WorkingDirectory = System.AppContext.BaseDirectory };
+		start.Environment["GAME_PREFS"] = prefs;
+		using (var process = System.Diagnostics.Process.Start(start))
+		{
+			string output = process.StandardOutput.ReadToEnd();
+			process.WaitForExit();
+			return output;
+		}
+	}
+
+	[Fact]
+	public void ASaveWrittenInOneRunIsReadByTheNext()
+	{
+		string prefs = System.IO.Path.GetTempFileName();
+		System.IO.File.WriteAllText(prefs, "Progression\t4\n");
+		RunHost(prefs, "Festival", "5\n2 LeftControl Delete\n5\n");
+		Assert.Contains("Progression\t1", System.IO.File.ReadAllText(prefs));
+
+		string output = RunHost(prefs, "Title", "150\n2 Start\n5\n");
+		Assert.Contains("title anim AfterStart", output);
+		Assert.DoesNotContain("AfterStart_Hub", output);
+		Assert.Contains("0 exceptions", output);
+	}
+}

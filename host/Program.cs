@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The start: boots scene 0 as the engine's player does, then (a launch option) the scene given, feeds the input
+/// file's lines and prints a status line every simulated second and whenever more than numbers change in it, and
+/// the engine's log lines.
+/// Input file lines: FRAMES [Button ...] [Axis=value ...] [Key ...] (a KeyCode name is a key, any other word a button).
+/// </summary>
+static class Program
+{
+	static int Main(string[] args)
+	{
+		Engine.Reset();
+		PlayerPrefs.FilePath = Environment.GetEnvironmentVariable("GAME_PREFS") ?? Path.GetFullPath("player.prefs");
+		Engine.LogOutput = line => Console.WriteLine("    log: " + line);
+		Scenes.Register();
+
+		List<string> lines = args.Length > 1 ? File.ReadAllLines(args[1]).ToList() : new List<string> { "600" };
+		Engine.LoadScene(0);
+		Report("loaded");
+		Engine.Step();
+		if (args.Length > 0)
+		{
+			int scene = int.TryParse(args[0], out int index) ? index : Engine.SceneIndex(args[0]);
+			if (scene < 0 || scene >= Engine.SceneCount) { Console.WriteLine("no scene " + args[0]); return 1; }
+			Engine.LoadScene(scene);
+			Report("loaded");
+		}
+
+		foreach (string line in lines.Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
+		{
+			string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+			Input.Clear();
+			foreach (string word in words.Skip(1))
+			{
+				if (word.Contains('='))
+					Input.SetAxis(word.Split('=')[0], float.Parse(word.Split('=')[1], CultureInfo.InvariantCulture));
+				else if (Enum.TryParse(word, out KeyCode key)) Input.SetKey(key, true);
+				else Input.Press(word);
+			}
+			Console.WriteLine("input: " + line);
+			for (int i = int.Parse(words[0]); i > 0 && !Engine.HasQuit; i--)
+			{
+				int scene = SceneManager.GetActiveScene().buildIndex;
+				Engine.Step();
+				if (SceneManager.GetActiveScene().buildIndex != scene) Report("loaded");
+				else if (Time.frameCount % 60 == 0 || Shape(Scenes.Status()) != shown) Report("");
+			}
+		}
+		Engine.Quit();
+		Console.WriteLine("end: " + Engine.Errors.Count + " exceptions logged");
+		return 0;
+	}
+
+	static string shown;
+
+	// A status with its numbers left out: a line is printed when this changes, not each time something moves.
+	static string Shape(string status) { return new string(status.Where(c => !char.IsDigit(c) && c != '-' && c != '.').ToArray()); }
+
+	static void Report(string what)
+	{
+		Scene scene = SceneManager.GetActiveScene();
+		shown = Shape(Scenes.Status());
+		Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "[{0,5:0.00}s frame {1}] {2}{3}: {4}",
+			Time.unscaledTime, Time.frameCount, scene.name, what == "" ? "" : " " + what, Scenes.Status()));
+	}
+}

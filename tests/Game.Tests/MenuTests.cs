@@ -1,0 +1,82 @@
+using UnityEngine;
+using Xunit;
+
+public class MenuTests
+{
+	static GameObject Content { get { return GameObject.Find("Title").transform.Find("Content").gameObject; } }
+
+	[Fact]
+	public void TitleStartAfterTheIntroPlaysAfterStartWhoseEventLoadsTheFirstScene()
+	{
+		Boot.Scene("Title");
+		Engine.Step(60);
+		Assert.False(Content.activeSelf);
+		Engine.Step(70);
+		Assert.True(Content.activeSelf);
+
+		Boot.Hold("Start", 5);
+		Animator anim = GameObject.Find("Title").GetComponent<Animator>();
+		Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("AfterStart"));
+		Assert.Equal("Title", Boot.Active);
+		Engine.Step(100);
+		Assert.Equal("Hub", Boot.Active);
+	}
+
+	[Fact]
+	public void TitleStartBeforeTheIntroContentLoadsTheFirstSceneAtOnce()
+	{
+		Boot.Scene("Title");
+		Engine.Step(10);
+		Boot.Hold("Start", 1);
+		Assert.Equal("Hub", Boot.Active);
+	}
+
+	[Fact]
+	public void TitlePlaysTheHubVariantFromWaterProgressionOn()
+	{
+		Boot.Scene("Title");
+		Engine.Step(1);
+		Assets.GameData.SetGameProgression(GameProgression.Water);
+		Engine.Step(130);
+		Boot.Hold("Start", 1);
+		Assert.True(GameObject.Find("Title").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("AfterStart_Hub"));
+	}
+
+	[Fact]
+	public void FestivalDownMovesTheSelectionAndStartLoadsItsLevel()
+	{
+		Boot.Scene("Festival");
+		TitleStunfest2015 menu = Object.FindObjectOfType<TitleStunfest2015>();
+		Engine.Step(2);
+		int selected = System.Array.FindIndex(menu.menuItems, i => i.GetComponent<TextMesh>().color == Color.yellow);
+
+		Input.SetAxis("Joypad_Analog_Vertical", -1);
+		Engine.Step(3);
+		Input.SetAxis("Joypad_Analog_Vertical", 0);
+		Engine.Step(1);
+		int next = (selected + 1) % menu.menuItems.Length;
+		Assert.Equal(Color.yellow, menu.menuItems[next].GetComponent<TextMesh>().color);
+		Assert.Equal(menu.txtInitColor, menu.menuItems[selected].GetComponent<TextMesh>().color);
+		Assert.Same(menu.screenshots[next], menu.screen.sprite);
+
+		Boot.Hold("A_and_Jump", 2);
+		Assert.True(menu.camAnimator.GetCurrentAnimatorStateInfo(0).IsName("Validation"));
+		Engine.Step(60);
+		Assert.Equal(next + 1, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+	}
+
+	[Fact]
+	public void FestivalCtrlDeleteWipesTheSave()
+	{
+		Boot.Scene("Festival");
+		Engine.Step(1);
+		Assets.GameData.SetGameProgression(GameProgression.Bouncink);
+		Assets.GameData.SavePlayerData();
+		Input.SetKey(KeyCode.LeftControl, true);
+		Input.SetKey(KeyCode.Delete, true);
+		Engine.Step(1);
+		Assert.Equal(GameProgression.Initialized, Assets.GameData.GetGameProgression());
+		Assert.Equal(1, PlayerPrefs.GetInt("Progression"));
+		Assert.Equal("Festival", Boot.Active);
+	}
+}
