@@ -31,7 +31,13 @@ public static partial class Assets
 		gd.WaterMask = Disc(64, Color.black, Color.white);
 		gd.digitSprites = Enumerable.Range(0, 10).Select(i => Blank).ToArray();
 		GameData = gd;
+		Engine.BuildAssets(() => { HudPrefab(gd); PlayerPrefabs(gd); LevelPrefabs(gd); });
 	}
+
+	// The prefabs, one part each (HudPrefab.cs, PlayerPrefab.cs, LevelPrefabs.cs).
+	static partial void HudPrefab(GameData gd);
+	static partial void PlayerPrefabs(GameData gd);
+	static partial void LevelPrefabs(GameData gd);
 
 	static LevelMetaData Level(string scene, string name)
 	{

@@ -36,14 +36,9 @@ static class Program
 		foreach (string line in lines.Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
 		{
 			string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-			Input.Clear();
-			foreach (string word in words.Skip(1))
-			{
-				if (word.Contains('='))
-					Input.SetAxis(word.Split('=')[0], float.Parse(word.Split('=')[1], CultureInfo.InvariantCulture));
-				else if (Enum.TryParse(word, out KeyCode key)) Input.SetKey(key, true);
-				else Input.Press(word);
-			}
+			Hold(held, false);
+			held = words.Skip(1).ToArray();
+			Hold(held, true);
 			Console.WriteLine("input: " + line);
 			for (int i = int.Parse(words[0]); i > 0 && !Engine.HasQuit; i--)
 			{
@@ -59,6 +54,20 @@ static class Program
 	}
 
 	static string shown;
+	static string[] held = new string[0];
+
+	// Holds (or lets go of) a line's buttons, axes and keys; letting go leaves the Up of the next frame.
+	static void Hold(string[] words, bool down)
+	{
+		foreach (string word in words)
+		{
+			if (word.Contains('='))
+				Input.SetAxis(word.Split('=')[0], down ? float.Parse(word.Split('=')[1], CultureInfo.InvariantCulture) : 0);
+			else if (Enum.TryParse(word, out KeyCode key)) Input.SetKey(key, down);
+			else if (down) Input.Press(word);
+			else Input.Release(word);
+		}
+	}
 
 	// A status with its numbers left out: a line is printed when this changes, not each time something moves.
 	static string Shape(string status) { return new string(status.Where(c => !char.IsDigit(c) && c != '-' && c != '.').ToArray()); }

@@ -23,10 +23,6 @@ public static partial class Scenes
 		Engine.AddScene("Festival", Festival);
 	}
 
-	static void MainMenu() { status = () => ""; }
-	static void Hub() { status = () => ""; }
-	static void Level1() { status = () => ""; }
-
 	static void Title()
 	{
 		Camera();

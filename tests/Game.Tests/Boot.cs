@@ -7,6 +7,7 @@ static class Boot
 	public static void Scene(string name)
 	{
 		Engine.Reset();
+		MainMenu.Initialized = TitleStunfest2015.Initialized = false;
 		Scenes.Register();
 		Engine.LoadScene(0);
 		Engine.Step();
