@@ -13,13 +13,18 @@ public static partial class Assets
 	public static GameData GameData;
 	public static Sprite Blank;
 	public static AudioClip Silence;
+	/// <summary>The particle system that every feedback plays.</summary>
+	public static GameObject Particles;
 	static readonly Color Clear = new Color(1, 1, 1, 0);
 
 	public static void Build()
 	{
+		// The project's physics setting: the player's jump and fall rules are tuned to it.
+		Physics.gravity = new Vector3(0, -60, 0);
 		Blank = Sprite.Create(Disc(64, Color.white, Color.white), new Rect(0, 0, 64, 64), Vector2.one * 0.5f, GameManager.PIXEL_TO_UNIT);
 		Blank.name = "blank";
 		Silence = AudioClip.Create("silence", 44100, 1, 44100, false);
+		Engine.BuildAssets(() => Particles = Particle("Particles"));
 		GameData gd = Data<GameData>();
 		gd.LevelsData = new[] { Level("Level1", "First steps") };
 		int paintTypes = Enum.GetValues(typeof(PaintType)).Length;
@@ -45,6 +50,18 @@ public static partial class Assets
 		level.SceneName = scene;
 		level.LevelName = name;
 		return level;
+	}
+
+	/// <summary>A prefab object holding a particle system that plays once.</summary>
+	public static GameObject Particle(string name)
+	{
+		GameObject go = new GameObject(name);
+		ParticleSystem ps = go.AddComponent<ParticleSystem>();
+		ps.loop = false;
+		ps.duration = 1;
+		ps.startLifetime = 0.5f;
+		go.AddComponent<ParticleSystemRenderer>();
+		return go;
 	}
 
 	/// <summary>A square texture holding a disc of one colour on another.</summary>
@@ -73,6 +90,7 @@ public static partial class Assets
 			if (f.FieldType == typeof(Sprite)) f.SetValue(asset, Blank);
 			else if (f.FieldType == typeof(AudioClip)) f.SetValue(asset, Silence);
 			else if (f.FieldType == typeof(Texture2D)) f.SetValue(asset, Blank.texture);
+			else if (f.FieldType == typeof(Feedback)) { Feedback fb = Data<Feedback>(); fb.particles = Particles; fb.name = f.Name; f.SetValue(asset, fb); }
 			else if (f.FieldType == typeof(SoundEffect)) { SoundEffect s = Data<SoundEffect>(); s.clips = new[] { Silence }; s.name = f.Name; f.SetValue(asset, s); }
 			else if (typeof(ScriptableObject).IsAssignableFrom(f.FieldType) && f.FieldType != typeof(LevelMetaData)) f.SetValue(asset, Data(f.FieldType));
 		}

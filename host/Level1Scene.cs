@@ -1,4 +1,104 @@
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+
 public static partial class Scenes
 {
-	static void Level1() { status = () => ""; }
+	/// <summary>Width and height of Level1: the camera's default constraints run from 0 to the level bounds' size.</summary>
+	public const float LevelWidth = 140, LevelHeight = 48;
+
+	/// <summary>
+	/// Build index 2. The player walks in from the left (a wall at x 0-2) to checkpoint 0; the ground (top at y 10)
+	/// runs under a one-way platform (top at y 13.75) and a ceiling (y 22-24) to a low wall (x 34-36, top at y 12);
+	/// past it, checkpoint 1; then a pit with a deadly floor (top at y 2), more ground, a gap that falls out of the
+	/// level, and the exit.
+	/// </summary>
+	static void Level1()
+	{
+		GameObject managers = Make("GameManager", null, new Vector3(LevelWidth / 2, LevelHeight / 2, 0));
+		GameManager gm = managers.AddComponent<GameManager>();
+		gm.gameData = Assets.GameData;
+		managers.AddComponent<GameGUI>();
+		AudioManager audio = managers.AddComponent<AudioManager>();
+		audio.levelMusic = Assets.Data<MusicSet>();
+		audio.levelMusic.normal = new[] { new AudioLayer { clip = Assets.Silence }, new AudioLayer { clip = Assets.Silence }, new AudioLayer { clip = Assets.Silence } };
+		audio.autoMusicStart = true;
+		managers.AddComponent<VictimeManager>();
+		BoxCollider bounds = managers.AddComponent<BoxCollider>();
+		bounds.isTrigger = true;
+		bounds.size = new Vector3(LevelWidth, LevelHeight, 20);
+
+		GameObject cam = Camera();
+		cam.transform.position = new Vector3(20, 12, -30);
+		Animated(cam, "None", Clip("None", 1), Clip("Death", 1), Clip("Pause", 1));
+		cam.AddComponent<PlayerCamera>();
+
+		Tiles(0, 34, 6, GameManager.TAG_BASIC, "Collision", 2);
+		Tiles(34, 36, 10, GameManager.TAG_BASIC, "Collision", 1);
+		Tiles(0, 2, 8, GameManager.TAG_BASIC, "Collision", 14);
+		Tiles(22, 36, 22, GameManager.TAG_BASIC, "Collision", 1);
+		Tiles(36, 70, 6, GameManager.TAG_BASIC, "Collision", 2);
+		Tiles(70, 82, 0, GameManager.TAG_DEADLY, "Collision", 1);
+		Tiles(82, 110, 6, GameManager.TAG_BASIC, "Collision", 2);
+		Tiles(118, 140, 6, GameManager.TAG_BASIC, "Collision", 2);
+		GameObject platform = Tile("OneWayPlatform", new Vector3(25, 13.5f, 0), GameManager.TAG_GRID, "CrossableCols");
+		platform.transform.localScale = new Vector3(3, 0.5f, 1);
+
+		gm.checkPoints = new List<Checkpoint> { Checkpoint("Checkpoint0", 12), Checkpoint("Checkpoint1", 42) };
+
+		PlayerController player = ((GameObject)Object.Instantiate(Assets.Player, new Vector3(4, 10, 0), Quaternion.identity)).GetComponent<PlayerController>();
+
+		GameObject ritual = Make("LevelStartRitual", null, new Vector3(4, 10, 0));
+		ritual.AddComponent<LevelStartRitual>();
+		Make("Trigger", ritual).AddComponent<Trigger>();
+
+		GameObject exit = Make("Exit", null, new Vector3(132, 11, 0));
+		BoxCollider exitZone = exit.AddComponent<BoxCollider>();
+		exitZone.isTrigger = true;
+		exitZone.size = new Vector3(2, 6, 4);
+		exit.AddComponent<Exit>();
+
+		status = () => LevelStatus(player);
+	}
+
+	/// <summary>A row of 2x2 tiles from x0 to x1 whose lowest row is centred at y, rows high.</summary>
+	static void Tiles(float x0, float x1, float y, string tag, string layer, int rows)
+	{
+		for (int row = 0; row < rows; row++)
+			for (float x = x0 + 1; x < x1; x += 2)
+				Tile("Tile", new Vector3(x, y + 2 * row + 1, 0), tag, layer);
+	}
+
+	static GameObject Tile(string name, Vector3 position, string tag, string layer)
+	{
+		GameObject tile = Make(name, null, position);
+		tile.tag = tag;
+		tile.layer = LayerMask.NameToLayer(layer);
+		tile.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
+		tile.AddComponent<SpriteRenderer>().sprite = Assets.Blank;
+		return tile;
+	}
+
+	/// <summary>A checkpoint zone standing on the ground at x (its spawn point is found by a ray down).</summary>
+	static Checkpoint Checkpoint(string name, float x)
+	{
+		GameObject zone = Make(name, null, new Vector3(x, 12, 0));
+		zone.layer = LayerMask.NameToLayer("PlayerZone");
+		BoxCollider box = zone.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(4, 10, 4);
+		return zone.AddComponent<Checkpoint>();
+	}
+
+	static string LevelStatus(PlayerController player)
+	{
+		if (!player) return "";
+		HUD hud = HUD.Instance;
+		GameManager gm = GameManager.Instance;
+		string text = string.Format(CultureInfo.InvariantCulture, "player ({0:0.0}, {1:0.0}) {2}", player.transform.position.x, player.transform.position.y, player.State);
+		text += ", controls " + GameManager.LockControl;
+		if (gm) text += ", checkpoint " + gm.checkPoints.IndexOf(gm.CurrentCheckpoint) + (gm.Paused ? ", PAUSED" : "");
+		if (hud) text += ", score " + hud.score.text + (hud.levelName.gameObject.activeInHierarchy ? ", title '" + hud.levelName.GetComponentInChildren<TextMesh>().text + "'" : "");
+		return text;
+	}
 }

@@ -90,12 +90,16 @@ public static partial class Scenes
 		return animator;
 	}
 
-	/// <summary>A clip of the given length whose events call the named functions at the given times.</summary>
+	/// <summary>A clip of the given length whose events call the named functions ("Function" or "Function:text") at the
+	/// given times.</summary>
 	internal static AnimationClip Clip(string name, float length, params object[] events)
 	{
 		AnimationClip clip = new AnimationClip { name = name, length = length };
 		for (int i = 0; i + 1 < events.Length; i += 2)
-			clip.AddEvent(new AnimationEvent { functionName = (string)events[i], time = Convert.ToSingle(events[i + 1]) });
+		{
+			string[] call = ((string)events[i]).Split(':');
+			clip.AddEvent(new AnimationEvent { functionName = call[0], stringParameter = call.Length > 1 ? call[1] : "", time = Convert.ToSingle(events[i + 1]) });
+		}
 		return clip;
 	}
 }

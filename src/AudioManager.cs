@@ -122,13 +122,14 @@ public class AudioManager : MonoBehaviour, CheckpointListener {
 			
 			// Uses real time rather than game time so the fade keeps moving while the game is
 			// paused or time-scaled, and the clamp makes the equality checks below end the fade
-			// exactly.
+			// exactly. A zero duration (the pause's fade-out) is done at once.
 			volFadeElapsedTime = Mathf.Min(volFadeElapsedTime + Time.realtimeSinceStartup - lastTime, volFadeDuration);
+			float fade = volFadeElapsedTime == volFadeDuration ? 1f : volFadeElapsedTime / volFadeDuration;
 			if (volFadeIn) {
-				AudioListener.volume = volMin + (1f - volMin) * (volFadeElapsedTime / volFadeDuration);
+				AudioListener.volume = volMin + (1f - volMin) * fade;
 				if (volFadeElapsedTime == volFadeDuration) { volFadeIn = false; }
 			} else if (volFadeOut) {
-				AudioListener.volume = 1f - (1f - volMin) * (volFadeElapsedTime / volFadeDuration);
+				AudioListener.volume = 1f - (1f - volMin) * fade;
 				if (volFadeElapsedTime == volFadeDuration) { volFadeOut = false; }
 			}
 		} else {

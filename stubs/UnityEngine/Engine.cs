@@ -105,7 +105,9 @@ namespace UnityEngine
 			deltaTime = FrameTime * timeScale;
 			time += deltaTime; levelTime += deltaTime; unscaledTime += FrameTime;
 
-			foreach (MonoBehaviour mb in Live(false)) if (!mb.started) { mb.started = true; Send(mb, "Start", null, false); }
+			// Objects made during Start get their Start in this frame too.
+			for (List<MonoBehaviour> starting; (starting = Live(false).Where(b => !b.started).ToList()).Count > 0; FlushAwake())
+				foreach (MonoBehaviour mb in starting) if (!mb.started) { mb.started = true; Send(mb, "Start", null, false); }
 
 			fixedBacklog += deltaTime;
 			while (timeScale > 0 && fixedBacklog >= FrameTime - 1e-7)

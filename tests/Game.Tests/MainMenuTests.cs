@@ -21,7 +21,6 @@ public class MainMenuTests
 	{
 		// A known start whatever an earlier run left in the menu's statics: Reset goes back to the opening item
 		// (ignored while the intro plays), and reloading scene 0 from there plays the intro.
-		MainMenu.Initialized = false;
 		Boot.Scene("MainMenu");
 		Assert.Same(Assets.GameData, GameData.Instance);
 		Engine.Step(31);
