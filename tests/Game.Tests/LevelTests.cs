@@ -132,6 +132,49 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void AJumpJustAfterLeavingALedgeIsStillAcceptedButNotLater()
+	{
+		StartLevel();
+		Put(66, 10);
+		Input.SetAxis("Joypad_Analog_Horizontal", 1);
+		for (int i = 0; i < 60 && Player.State == PlayerState.Grounded; i++) Engine.Step(1);
+		Input.SetAxis("Joypad_Analog_Horizontal", 0);
+		Assert.Equal(PlayerState.Falling, Player.State);
+		Boot.Hold("A_and_Jump", 1);
+		Assert.Equal(PlayerState.Jumping, Player.State);
+
+		Put(50, 20);
+		Engine.Step(15);
+		Boot.Hold("A_and_Jump", 1);
+		Assert.Equal(PlayerState.Falling, Player.State);
+	}
+
+	[Fact]
+	public void ComingBackIntoTheLevelWithinHalfASecondCancelsTheOutOfBoundsDeath()
+	{
+		StartLevel();
+		Put(60, 10);
+		Put(60, 60);
+		Engine.Step(10);
+		Put(60, 10);
+		Engine.Step(60);
+		Assert.NotEqual(PlayerState.Dead, Player.State);
+	}
+
+	[Fact]
+	public void ValidatingACheckpointMarksItsActorsNoReset()
+	{
+		Boot.Scene("Level1");
+		Checkpoint second = GameManager.Instance.checkPoints[1];
+		Trigger kept = new GameObject("Kept").AddComponent<Trigger>();
+		second.noResetActors = new GameActor[] { kept };
+		Engine.Step(60);
+		Assert.False(kept.NoReset);
+		Put(40, 10);
+		Assert.True(kept.NoReset);
+	}
+
+	[Fact]
 	public void StartPausesAndResumesAndWhilePausedXReloadsTheLevelAndBGoesToTheHub()
 	{
 		StartLevel();

@@ -66,6 +66,24 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void FestivalUpFromTheFirstItemWrapsToTheLastAndEscapeQuits()
+	{
+		Boot.Scene("Festival");
+		TitleStunfest2015 menu = Object.FindObjectOfType<TitleStunfest2015>();
+		Engine.Step(2);
+		Input.SetKey(KeyCode.UpArrow, true);
+		Engine.Step(5);
+		Input.SetKey(KeyCode.UpArrow, false);
+		Engine.Step(1);
+		Assert.Equal(Color.yellow, menu.menuItems[menu.menuItems.Length - 1].GetComponent<TextMesh>().color);
+		Assert.Equal(menu.txtInitColor, menu.menuItems[0].GetComponent<TextMesh>().color);
+
+		Input.SetKey(KeyCode.Escape, true);
+		Engine.Step(1);
+		Assert.True(Engine.HasQuit);
+	}
+
+	[Fact]
 	public void FestivalCtrlDeleteWipesTheSave()
 	{
 		Boot.Scene("Festival");

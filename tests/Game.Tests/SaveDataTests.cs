@@ -44,6 +44,37 @@ public class SaveDataTests
 	}
 }
 
+public class SaveDataRulesTests
+{
+	[Fact]
+	public void LevelScoresKeepSixSlotsAndALevelAddedAfterASaveReadsEmpty()
+	{
+		Engine.Reset();
+		GameData data = ScriptableObject.CreateInstance<GameData>();
+		LevelMetaData first = ScriptableObject.CreateInstance<LevelMetaData>();
+		first.SceneName = "Level1";
+		data.LevelsData = new[] { first };
+		data.PaintMaskColors = new System.Collections.Generic.List<Color>();
+		data.InitializePlayerData(false);
+		data.SavePlayerData();
+
+		PlayerPrefs.SetString("LevelScore_Level1", "101");
+		LevelMetaData added = ScriptableObject.CreateInstance<LevelMetaData>();
+		added.SceneName = "Level2";
+		data.LevelsData = new[] { first, added };
+		data.InitializePlayerData(false);
+
+		data.GetLevelScore("Level1", out bool[] rescued);
+		Assert.Equal(new[] { true, false, true, false, false, false }, rescued);
+		data.GetLevelScore("Elsewhere", out rescued);
+		Assert.Equal(6, rescued.Length);
+		Assert.All(rescued, Assert.False);
+		Assert.Equal("", data.GetLevelBestTime("Level2"));
+		Assert.Equal(HubDoorState.Locked, data.GetLevelState("Level2"));
+		Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => data.GetLevelRescued("Elsewhere"));
+	}
+}
+
 public class SaveAcrossRunsTests
 {
 	static string RunHost(string prefs, string scene, string input)
