@@ -9,7 +9,7 @@
 // SetTrigger(name) enters the clip named like the trigger if there is one (the trigger is then consumed, else it
 // stays set); SetBool(name, true) enters the clip named like the bool if there is one and it is not current.
 // Each frame (Animator.UpdateAll, after Update and coroutines) a live Animator advances each layer's state by the
-// scaled delta (unscaled with updateMode UnscaledTime) times speed and sends every event whose time it has reached
+// scaled delta times speed and sends every event whose time it has reached
 // to all MonoBehaviours of its object, with the parameter that the method takes (string, float, int, enum from
 // intParameter, Object, or the AnimationEvent); a looping clip fires its events again each loop. cullingMode is kept
 // as data (nothing is ever off screen here). UpdateAll is also the per-frame hook that lets AudioSource and
@@ -22,7 +22,6 @@ using System.Reflection;
 namespace UnityEngine
 {
 	public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
-	public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
 	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
 
 	public sealed class AnimationEvent
@@ -86,7 +85,6 @@ namespace UnityEngine
 		internal string defaultState = "";
 		public float speed = 1f;
 		public AnimatorCullingMode cullingMode = AnimatorCullingMode.AlwaysAnimate;
-		public AnimatorUpdateMode updateMode = AnimatorUpdateMode.Normal;
 
 		[NonSerialized] Dictionary<int, State> layers = new Dictionary<int, State>();
 		[NonSerialized] Dictionary<int, float> weights = new Dictionary<int, float>();
@@ -167,7 +165,7 @@ namespace UnityEngine
 			if (!wasLive && !played && !string.IsNullOrEmpty(defaultState)) Enter(0, defaultState, 0);
 			wasLive = true;
 			played = false;
-			float step = (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : dt) * speed;
+			float step = dt * speed;
 			foreach (int layer in layers.Keys.OrderBy(k => k).ToList()) Advance(layer, step);
 		}
 

@@ -465,7 +465,6 @@ namespace UnityEngine
 	{
 		public static float deltaTime { get { return Engine.deltaTime; } }
 		public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
-		public static float fixedDeltaTime { get { return Engine.FrameTime; } set { } }
 		public static float time { get { return (float)Engine.time; } }
 		public static float unscaledTime { get { return (float)Engine.unscaledTime; } }
 		public static float realtimeSinceStartup { get { return (float)Engine.unscaledTime; } }
@@ -484,8 +483,6 @@ namespace UnityEngine
 			Engine.Errors.Add(exception.ToString());
 			Write("Exception: " + exception.GetType().Name + ": " + exception.Message + " " + exception.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
 		}
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 
 		static void Write(string line)
 		{

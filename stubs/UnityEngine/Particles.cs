@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): ParticleSystem with its emission module and MinMaxCurve. No particle is
-// simulated; the system keeps what is set on it and times its playback in game time (Time.time x playbackSpeed):
+// simulated; the system keeps what is set on it and times its playback in game time:
 // isPlaying is true from Play until duration + startLifetime have passed (for ever when looping), false after Stop
 // and after Simulate (which, as Unity, fast-forwards from the start and leaves the system paused). A system plays by
 // itself when its object first becomes active (and again on each re-activation) when playOnAwake; it stops when its
@@ -44,7 +44,6 @@ namespace UnityEngine
 		public float startSize = 1f;
 		public float startRotation;
 		public Color startColor = Color.white;
-		[SerializeField] float speedValue = 1f;
 		[SerializeField] bool emissionEnabled = true;
 		[SerializeField] MinMaxCurve emissionRate = new MinMaxCurve(10f);
 
@@ -55,12 +54,6 @@ namespace UnityEngine
 		public ParticleSystem() { all.Add(this); }
 
 		public EmissionModule emission { get { return new EmissionModule(this); } }
-
-		public float playbackSpeed
-		{
-			get { return speedValue; }
-			set { elapsed = Elapsed(); since = Time.time; speedValue = value; }
-		}
 
 		public bool isPlaying { get { Sync(); return running && !paused && (loop || Elapsed() < duration + startLifetime); } }
 
@@ -110,7 +103,7 @@ namespace UnityEngine
 			since = Time.time;
 		}
 
-		double Elapsed() { return running && !paused ? elapsed + (Time.time - since) * speedValue : elapsed; }
+		double Elapsed() { return running && !paused ? elapsed + (Time.time - since) : elapsed; }
 
 		// Follows the object being activated and deactivated (at each use and once a frame).
 		void Sync()

@@ -262,7 +262,7 @@ namespace UnityEngine
 		public TransparencySortMode transparencySortMode;
 
 		// The first enabled camera tagged MainCamera on an active object.
-		public static Camera main { get { return Engine.SceneObjects().OfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera")); } }
+		public static Camera main { get { return Engine.SceneObjects().OfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera"); } }
 
 		public Rect pixelRect
 		{
