@@ -86,7 +86,7 @@ public static partial class Assets
 		asset.name = type.Name;
 		foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{
-			if (f.GetValue(f.IsStatic ? null : asset) is UnityEngine.Object o && o) continue;
+			if (f.GetValue(asset) is UnityEngine.Object o && o) continue;
 			if (f.FieldType == typeof(Sprite)) f.SetValue(asset, Blank);
 			else if (f.FieldType == typeof(AudioClip)) f.SetValue(asset, Silence);
 			else if (f.FieldType == typeof(Texture2D)) f.SetValue(asset, Blank.texture);

@@ -26,7 +26,7 @@ public static partial class Assets
 		// A one-shot effect (the controller destroys it after duration + startLifetime), or a looping one.
 		ParticleSystem Effect(string name, bool loop, bool emitting = true)
 		{
-			ParticleSystem ps = new GameObject(name).AddComponent<ParticleSystem>();
+			ParticleSystem ps = Particle(name).GetComponent<ParticleSystem>();
 			ps.loop = loop;
 			ps.duration = loop ? 5f : 0.3f;
 			ps.startLifetime = loop ? 1f : 0.3f;

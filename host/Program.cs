@@ -74,9 +74,9 @@ static class Program
 
 	static void Report(string what)
 	{
-		Scene scene = SceneManager.GetActiveScene();
-		shown = Shape(Scenes.Status());
+		string status = Scenes.Status();
+		shown = Shape(status);
 		Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "[{0,5:0.00}s frame {1}] {2}{3}: {4}",
-			Time.unscaledTime, Time.frameCount, scene.name, what == "" ? "" : " " + what, Scenes.Status()));
+			Time.unscaledTime, Time.frameCount, SceneManager.GetActiveScene().name, what == "" ? "" : " " + what, status));
 	}
 }

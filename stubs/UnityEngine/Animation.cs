@@ -12,8 +12,7 @@
 // scaled delta times speed and sends every event whose time it has reached
 // to all MonoBehaviours of its object, with the parameter that the method takes (string, float, int, enum from
 // intParameter, Object, or the AnimationEvent); a looping clip fires its events again each loop. cullingMode is kept
-// as data (nothing is ever off screen here). UpdateAll is also the per-frame hook that lets AudioSource and
-// ParticleSystem (Audio.cs, Particles.cs) follow their objects being enabled and disabled.
+// as data (nothing is ever off screen here).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -152,8 +151,6 @@ namespace UnityEngine
 
 		internal static void UpdateAll(float dt)
 		{
-			AudioSource.UpdateAll();
-			ParticleSystem.UpdateAll();
 			all.RemoveAll(a => a.destroyed);
 			foreach (Animator a in all.ToList())
 				if (!a.destroyed && a.owner != null && !a.gameObject.IsAsset) a.Tick(dt);

@@ -107,7 +107,7 @@ namespace UnityEngine
 
 			// Objects made during Start get their Start in this frame too.
 			for (List<MonoBehaviour> starting; (starting = Live(false).Where(b => !b.started).ToList()).Count > 0; FlushAwake())
-				foreach (MonoBehaviour mb in starting) if (!mb.started) { mb.started = true; Send(mb, "Start", null, false); }
+				foreach (MonoBehaviour mb in starting) { mb.started = true; Send(mb, "Start", null, false); }
 
 			fixedBacklog += deltaTime;
 			while (timeScale > 0 && fixedBacklog >= FrameTime - 1e-7)
@@ -123,6 +123,8 @@ namespace UnityEngine
 
 			foreach (MonoBehaviour mb in Live(true)) Send(mb, "Update", null, false);
 			RunCoroutines(Resumes);
+			AudioSource.UpdateAll();
+			ParticleSystem.UpdateAll();
 			Animator.UpdateAll(deltaTime);
 			Holoville.HOTween.HOTween.Update(deltaTime, FrameTime);
 			foreach (MonoBehaviour mb in Live(true)) Send(mb, "LateUpdate", null, false);
@@ -332,10 +334,10 @@ namespace UnityEngine
 
 		static void RunCoroutines(Func<Coroutine, bool> ready)
 		{
+			foreach (Coroutine c in coroutines.Where(c => c.done)) c.owner.coroutines.Remove(c);
 			coroutines.RemoveAll(c => c.done || !c.owner);
 			foreach (Coroutine c in coroutines.ToList())
 				if (!c.done && c.owner && ready(c)) Advance(c);
-			foreach (MonoBehaviour mb in behaviours) mb.coroutines.RemoveAll(c => c.done);
 		}
 
 		// ---- Instantiate ----

@@ -120,15 +120,8 @@ namespace UnityEngine
 		public T GetComponentInParent<T>()
 		{
 			for (Transform t = transform; t != null; t = t.parent)
-				if (t.gameObject.activeInHierarchy) { T c = t.gameObject.GetComponent<T>(); if (c != null && !c.Equals(null)) return c; }
+				if (t.gameObject.activeInHierarchy) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
 			return default(T);
-		}
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			List<T> found = new List<T>();
-			for (Transform t = transform; t != null; t = t.parent)
-				if (includeInactive || t.gameObject.activeInHierarchy) found.AddRange(t.gameObject.GetComponents<T>());
-			return found.ToArray();
 		}
 
 
@@ -158,7 +151,7 @@ namespace UnityEngine
 			string[] path = name.Split(new[] { '/' }, 2);
 			foreach (GameObject g in Engine.SceneObjects().OfType<GameObject>())
 			{
-				if (!g.activeInHierarchy || g.name != path[0] || (path.Length > 1 && g.transform.parent != null)) continue;
+				if (g.name != path[0] || (path.Length > 1 && g.transform.parent != null)) continue;
 				if (path.Length == 1) return g;
 				Transform t = g.transform.Find(path[1]);
 				if (t != null) return t.gameObject;
@@ -184,7 +177,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return owner.GetComponentsInParent<T>(includeInactive); }
 		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { owner.SendMessage(methodName, options); }
@@ -228,7 +220,6 @@ namespace UnityEngine
 		public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.done = true; }
 
 		public static void print(object message) { Debug.Log(message); }
-
 	}
 
 	public class ScriptableObject : Object

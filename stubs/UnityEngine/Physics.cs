@@ -216,9 +216,6 @@ namespace UnityEngine
 	{
 		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
 		const float Skin = 0.01f, Eps = 1e-4f;
-		// Unity does not send Exit when a collider is disabled, deactivated or destroyed inside another (documented
-		// for OnTriggerExit); the pair is just dropped. src/ copes with it itself (PlayerController: "!currentGeyser.enabled").
-		const bool ExitOnRemoval = false;
 
 		internal static readonly List<Collider> colliders = new List<Collider>();
 		internal static readonly List<Rigidbody> bodies = new List<Rigidbody>();
@@ -301,7 +298,7 @@ namespace UnityEngine
 
 		internal static bool Live(Collider c)
 		{
-			if (!c || !c.enabled || c.gameObject == null) return false;
+			if (!c || !c.enabled) return false;
 			GameObject go = c.gameObject;
 			return go && go.activeInHierarchy && !go.IsAsset;
 		}
@@ -317,18 +314,21 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			colliders.RemoveAll(c => c.destroyed);
-			bodies.RemoveAll(b => b.destroyed);
-			joints.RemoveAll(j => j.destroyed);
+			ForgetDestroyed();
 			ignored.Clear();
 			contacts.Clear();
 		}
 
-		internal static void Simulate(float dt)
+		static void ForgetDestroyed()
 		{
 			colliders.RemoveAll(c => c.destroyed);
 			bodies.RemoveAll(b => b.destroyed);
 			joints.RemoveAll(j => j.destroyed);
+		}
+
+		internal static void Simulate(float dt)
+		{
+			ForgetDestroyed();
 
 			List<Collider> live = colliders.Where(Live).ToList();
 			Dictionary<Collider, Shape> shapes = new Dictionary<Collider, Shape>();
@@ -478,12 +478,13 @@ namespace UnityEngine
 			{
 				Pair p = e.Value;
 				if (now.TryGetValue(e.Key, out Pair cur) && cur.trigger == p.trigger) continue;
-				bool removed = !Live(p.a) || !Live(p.b);
-				if (removed)
+				if (!Live(p.a) || !Live(p.b))
 				{
 					// A body resting on a collider that went away wakes up (PhysX does so when a touching actor is removed).
 					foreach (Collider c in new[] { p.a, p.b }) { Rigidbody r = Live(c) ? c.attachedRigidbody : null; if (r && r.sleeping) r.sleeping = false; }
-					if (!ExitOnRemoval) continue;
+					// Unity sends no Exit when a collider is disabled, deactivated or destroyed inside another (documented
+					// for OnTriggerExit): the pair is just dropped. src/ copes itself (PlayerController: "!currentGeyser.enabled").
+					continue;
 				}
 				Notify(p, p.trigger ? "OnTriggerExit" : "OnCollisionExit");
 			}
@@ -622,18 +623,8 @@ namespace UnityEngine
 		// Early out: does the ray come within reach of the shape's box grown by R (origin inside counts)?
 		static bool QuickSlab(Vector3 o, Vector3 d, Shape s, float R, float maxDistance)
 		{
-			float tn = float.NegativeInfinity, tf = float.PositiveInfinity;
-			return Axis1(o.x, d.x, s.lo.x - R, s.hi.x + R, ref tn, ref tf) && Axis1(o.y, d.y, s.lo.y - R, s.hi.y + R, ref tn, ref tf)
-				&& Axis1(o.z, d.z, s.lo.z - R, s.hi.z + R, ref tn, ref tf) && tn <= tf && tf >= 0f && tn <= maxDistance;
-		}
-		static bool Axis1(float o, float d, float lo, float hi, ref float tn, ref float tf)
-		{
-			if (Math.Abs(d) < 1e-12f) return o >= lo && o <= hi;
-			float t1 = (lo - o) / d, t2 = (hi - o) / d;
-			if (t1 > t2) { float x = t1; t1 = t2; t2 = x; }
-			if (t1 > tn) tn = t1;
-			if (t2 < tf) tf = t2;
-			return true;
+			Vector3 g = new Vector3(R, R, R);
+			return Slab(o, d, s.lo - g, s.hi + g, out float tn, out float tf, out int axis) && tn <= maxDistance;
 		}
 
 		// Slab test of a ray against a box: entry/exit distances and the axis of entry.

@@ -13,6 +13,14 @@ public class LevelTests
 		Engine.Step(60);
 	}
 
+	/// <summary>The player's highest point over the next frames (from where it is now).</summary>
+	static float Highest(int frames)
+	{
+		float top = At.y;
+		for (int i = 0; i < frames; i++) { Engine.Step(1); top = Mathf.Max(top, At.y); }
+		return top;
+	}
+
 	static void Put(float x, float y)
 	{
 		Player.transform.position = new Vector3(x, y, 0);
@@ -63,8 +71,7 @@ public class LevelTests
 		Input.Press("A_and_Jump");
 		Engine.Step(1);
 		Assert.Equal(PlayerState.Jumping, Player.State);
-		float top = At.y;
-		for (int i = 0; i < 30; i++) { Engine.Step(1); top = Mathf.Max(top, At.y); }
+		float top = Highest(30);
 		Input.Release("A_and_Jump");
 		Assert.True(top > 14);
 		Engine.Step(30);
@@ -73,8 +80,7 @@ public class LevelTests
 
 		// A tap jump rises less than a held one; a long fall stops at the capped speed and lands on the ground.
 		Boot.Hold("A_and_Jump", 1);
-		float tapTop = At.y;
-		for (int i = 0; i < 30; i++) { Engine.Step(1); tapTop = Mathf.Max(tapTop, At.y); }
+		float tapTop = Highest(30);
 		Assert.True(tapTop - 14 < top - 10);
 		Put(60, 44);
 		Engine.Step(50);
@@ -114,9 +120,8 @@ public class LevelTests
 		int resets = 0;
 		GameManager.Instance.Reset += () => resets++;
 		Put(76, 6);
-		string trace = "";
-		for (int i = 0; i < 30; i++) { Engine.Step(1); trace += At.y + " " + Player.State + "; "; }
-		Assert.True(PlayerState.Dead == Player.State, trace);
+		Engine.Step(30);
+		Assert.Equal(PlayerState.Dead, Player.State);
 		Engine.Step(130);
 		Assert.Equal(1, resets);
 		Assert.Equal(PlayerState.Grounded, Player.State);

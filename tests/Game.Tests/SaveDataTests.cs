@@ -42,26 +42,18 @@ public class SaveDataTests
 		Assert.Equal(HubDoorState.Finished, data.GetLevelState("Level2"));
 		Assert.Equal(HubDoorState.Locked, data.GetLevelState("Level1"));
 	}
-}
 
-public class SaveDataRulesTests
-{
 	[Fact]
 	public void LevelScoresKeepSixSlotsAndALevelAddedAfterASaveReadsEmpty()
 	{
-		Engine.Reset();
-		GameData data = ScriptableObject.CreateInstance<GameData>();
-		LevelMetaData first = ScriptableObject.CreateInstance<LevelMetaData>();
-		first.SceneName = "Level1";
-		data.LevelsData = new[] { first };
-		data.PaintMaskColors = new System.Collections.Generic.List<Color>();
+		GameData data = NewGameData();
+		LevelMetaData[] levels = data.LevelsData;
+		data.LevelsData = new[] { levels[0] };
 		data.InitializePlayerData(false);
 		data.SavePlayerData();
 
 		PlayerPrefs.SetString("LevelScore_Level1", "101");
-		LevelMetaData added = ScriptableObject.CreateInstance<LevelMetaData>();
-		added.SceneName = "Level2";
-		data.LevelsData = new[] { first, added };
+		data.LevelsData = levels;
 		data.InitializePlayerData(false);
 
 		data.GetLevelScore("Level1", out bool[] rescued);
