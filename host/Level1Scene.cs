@@ -15,23 +15,8 @@ public static partial class Scenes
 	/// </summary>
 	static void Level1()
 	{
-		GameObject managers = Make("GameManager", null, new Vector3(LevelWidth / 2, LevelHeight / 2, 0));
-		GameManager gm = managers.AddComponent<GameManager>();
-		gm.gameData = Assets.GameData;
-		managers.AddComponent<GameGUI>();
-		AudioManager audio = managers.AddComponent<AudioManager>();
-		audio.levelMusic = Assets.Data<MusicSet>();
-		audio.levelMusic.normal = new[] { new AudioLayer { clip = Assets.Silence }, new AudioLayer { clip = Assets.Silence }, new AudioLayer { clip = Assets.Silence } };
-		audio.autoMusicStart = true;
-		managers.AddComponent<VictimeManager>();
-		BoxCollider bounds = managers.AddComponent<BoxCollider>();
-		bounds.isTrigger = true;
-		bounds.size = new Vector3(LevelWidth, LevelHeight, 20);
-
-		GameObject cam = Camera();
-		cam.transform.position = new Vector3(20, 12, -30);
-		Animated(cam, "None", Clip("None", 1), Clip("Death", 1), Clip("Pause", 1));
-		cam.AddComponent<PlayerCamera>();
+		GameManager gm = LevelBase(LevelWidth, LevelHeight);
+		GameObject cam = UnityEngine.Camera.main.gameObject;
 
 		Tiles(0, 34, 6, GameManager.TAG_BASIC, "Collision", 2);
 		Tiles(34, 36, 10, GameManager.TAG_BASIC, "Collision", 1);
@@ -48,6 +33,10 @@ public static partial class Scenes
 
 		PlayerController player = ((GameObject)Object.Instantiate(Assets.Player, new Vector3(4, 10, 0), Quaternion.identity)).GetComponent<PlayerController>();
 
+		PaintParts(gm, player);
+		ProgressParts(gm, player);
+		CameraAudioParts(gm, player, cam);
+
 		GameObject ritual = Make("LevelStartRitual", null, new Vector3(4, 10, 0));
 		ritual.AddComponent<LevelStartRitual>();
 		Make("Trigger", ritual).AddComponent<Trigger>();
@@ -59,6 +48,36 @@ public static partial class Scenes
 		exit.AddComponent<Exit>();
 
 		status = () => LevelStatus(player);
+	}
+
+	// What Level1 holds for the paint, progress, and camera and audio jobs, one file each.
+	static partial void PaintParts(GameManager gm, PlayerController player);
+	static partial void ProgressParts(GameManager gm, PlayerController player);
+	static partial void CameraAudioParts(GameManager gm, PlayerController player, GameObject cam);
+
+	/// <summary>What every level holds: the GameManager object (its bounds the level's size, from 0 to width and
+	/// height) and the camera.</summary>
+	internal static GameManager LevelBase(float width, float height)
+	{
+		GameObject managers = Make("GameManager", null, new Vector3(width / 2, height / 2, 0));
+		managers.layer = LayerMask.NameToLayer("Ignore Raycast");
+		GameManager gm = managers.AddComponent<GameManager>();
+		gm.gameData = Assets.GameData;
+		managers.AddComponent<GameGUI>();
+		AudioManager audio = managers.AddComponent<AudioManager>();
+		audio.levelMusic = Assets.Data<MusicSet>();
+		audio.levelMusic.normal = new[] { new AudioLayer { clip = Assets.Silence }, new AudioLayer { clip = Assets.Silence }, new AudioLayer { clip = Assets.Silence } };
+		audio.autoMusicStart = true;
+		managers.AddComponent<VictimeManager>();
+		BoxCollider bounds = managers.AddComponent<BoxCollider>();
+		bounds.isTrigger = true;
+		bounds.size = new Vector3(width, height, 20);
+
+		GameObject cam = Camera();
+		cam.transform.position = new Vector3(20, 12, -30);
+		Animated(cam, "None", Clip("None", 1), Clip("Death", 1), Clip("Pause", 1));
+		cam.AddComponent<PlayerCamera>();
+		return gm;
 	}
 
 	/// <summary>A row of 2x2 tiles from x0 to x1 whose lowest row is centred at y, rows high.</summary>

@@ -21,6 +21,8 @@ public static partial class Scenes
 		Engine.AddScene("Level1", Level1);
 		Engine.AddScene("Title", Title);
 		Engine.AddScene("Festival", Festival);
+		Engine.AddScene("Arena", Arena);
+		Engine.AddScene("Mechanisms", Mechanisms);
 	}
 
 	static void Title()

@@ -221,6 +221,7 @@ namespace UnityEngine
 		internal static readonly List<Rigidbody> bodies = new List<Rigidbody>();
 		internal static readonly List<SpringJoint> joints = new List<SpringJoint>();
 		static readonly HashSet<long> ignored = new HashSet<long>();
+		static readonly bool[,] ignoredLayers = new bool[32, 32];
 		static Dictionary<long, Pair> contacts = new Dictionary<long, Pair>();
 
 		class Pair { public Collider a, b; public bool trigger; }
@@ -292,6 +293,17 @@ namespace UnityEngine
 		{
 			if (!collider1 || !collider2) { Debug.LogError("Ignore collision failed. Both colliders need to be activated when calling this IgnoreCollision"); return; }
 			if (ignore) ignored.Add(Key(collider1, collider2)); else ignored.Remove(Key(collider1, collider2));
+		}
+
+		/// <summary>The project's layer collision matrix: layers set apart here never meet.</summary>
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		{
+			ignoredLayers[layer1, layer2] = ignoredLayers[layer2, layer1] = ignore;
+		}
+
+		static bool Ignored(Collider a, Collider b)
+		{
+			return ignored.Contains(Key(a, b)) || ignoredLayers[a.gameObject.layer, b.gameObject.layer];
 		}
 
 		// ---- the engine's side ----
@@ -378,7 +390,7 @@ namespace UnityEngine
 						Bounds a = shapes[c].Bounds; a.center += done;
 						foreach (Collider o in others)
 						{
-							if (ignored.Contains(Key(c, o))) continue;
+							if (Ignored(c, o)) continue;
 							Bounds b = shapes[o].Bounds;
 							if (!OverlapOthers(a, b, axis)) continue;
 							if (want > 0f) { float gap = Collider.Get(b.min, axis) - Collider.Get(a.max, axis); if (gap >= -Eps) allowed = Math.Min(allowed, Math.Max(0f, gap)); }
@@ -455,7 +467,7 @@ namespace UnityEngine
 					Rigidbody rb = owners[b];
 					if (rb && (ReferenceEquals(ra, rb) || a.GetInstanceID() > b.GetInstanceID())) continue;
 					long key = Key(a, b);
-					if (ignored.Contains(key)) continue;
+					if (Ignored(a, b)) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
 					if (!trigger && ra.isKinematic && (!rb || rb.isKinematic)) continue;
 					float sep = Separation(shapes[a], shapes[b]);
