@@ -65,8 +65,7 @@ public static partial class Scenes
 		gm.gameData = Assets.GameData;
 		managers.AddComponent<GameGUI>();
 		AudioManager audio = managers.AddComponent<AudioManager>();
-		audio.levelMusic = Assets.Data<MusicSet>();
-		audio.levelMusic.normal = new[] { new AudioLayer { clip = Assets.Silence }, new AudioLayer { clip = Assets.Silence }, new AudioLayer { clip = Assets.Silence } };
+		audio.levelMusic = LevelMusic();
 		audio.autoMusicStart = true;
 		managers.AddComponent<VictimeManager>();
 		BoxCollider bounds = managers.AddComponent<BoxCollider>();
@@ -118,6 +117,6 @@ public static partial class Scenes
 		text += ", controls " + GameManager.LockControl;
 		if (gm) text += ", checkpoint " + gm.checkPoints.IndexOf(gm.CurrentCheckpoint) + (gm.Paused ? ", PAUSED" : "");
 		if (hud) text += ", score " + hud.score.text + (hud.levelName.gameObject.activeInHierarchy ? ", title '" + hud.levelName.GetComponentInChildren<TextMesh>().text + "'" : "");
-		return text;
+		return text + CameraAudioStatus();
 	}
 }
