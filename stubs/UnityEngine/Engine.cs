@@ -70,6 +70,7 @@ namespace UnityEngine
 			timeScale = 1; deltaTime = 0; frameCount = 0; activeScene = -1; pendingScene = -1;
 			quitRequested = HasQuit = false;
 			Input.Clear();
+			Screen.SetSize(1920, 1080);
 			PlayerPrefs.Reset();
 			Physics.Reset();
 			Holoville.HOTween.HOTween.Reset();

@@ -94,7 +94,10 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width { get { return 1920; } }
-		public static int height { get { return 1080; } }
+		static int w = 1920, h = 1080;
+		public static int width { get { return w; } }
+		public static int height { get { return h; } }
+		/// <summary>Engine side: the size width and height give (1920x1080 after Engine.Reset).</summary>
+		public static void SetSize(int width, int height) { w = width; h = height; }
 	}
 }
