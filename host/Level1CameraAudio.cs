@@ -8,7 +8,7 @@ public static partial class Scenes
 	/// Level1's camera and sound: a close zone over the start, a field zone past the low wall (left and bottom edges)
 	/// with a higher-priority close-up inside, zones that turn the camera to the pit and back, shake it and set its
 	/// field of view, music zones that start layers (one before checkpoint 1, one after) and quiet the first before
-	/// the pit, a looping waterfall sound, a 16:9 letterbox, and a metric recorder on the player.
+	/// the pit, a looping waterfall sound, a bell under the ceiling whose swing rings its chime, a 16:9 letterbox, and a metric recorder on the player.
 	/// </summary>
 	static partial void CameraAudioParts(GameManager gm, PlayerController player, GameObject cam)
 	{
@@ -45,6 +45,15 @@ public static partial class Scenes
 		rush.priority = 64;
 		rush.maxDistance = 20;
 		rush.ForceSetup(waterfall.AudioSource, 0);
+
+		GameObject bell = Make("Bell", null, new Vector3(28, 20, 0));
+		bell.AddComponent<AnimSoundPlay>();
+		AudioSource chime = Make("Chime", bell).AddComponent<AudioSource>();
+		chime.clip = Track("chime", 0.5f);
+		chime.playOnAwake = false;
+		AnimationClip swing = Clip("Swing", 2, "PlayChildSound:Chime", 0.5f);
+		swing.wrapMode = WrapMode.Loop;
+		Animated(bell, "Swing", swing);
 
 		player.gameObject.AddComponent<MetricRecorder>().pointList = Assets.Data<MetricPointList>();
 	}

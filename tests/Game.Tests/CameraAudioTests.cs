@@ -181,6 +181,16 @@ public class CameraAudioTests
 	}
 
 	[Fact]
+	public void TheBellsSwingAnimEventRingsItsChimeEachLoop()
+	{
+		StartLevel();
+		AudioSource sound = GameObject.Find("Chime").GetComponent<AudioSource>();
+		int rings = 0;
+		for (int i = 0; i < 240; i++) { bool was = sound.isPlaying; Engine.Step(1); if (sound.isPlaying && !was) rings++; }
+		Assert.Equal(2, rings);
+	}
+
+	[Fact]
 	public void TheWaterfallLoopDropsToTheLowestPriorityFarFromThePlayerAndGetsItsOwnBackNear()
 	{
 		StartLevel();
