@@ -8,7 +8,8 @@ public static partial class Scenes
 	/// Level1's camera and sound: a close zone over the start, a field zone past the low wall (left and bottom edges)
 	/// with a higher-priority close-up inside, zones that turn the camera to the pit and back, shake it and set its
 	/// field of view, music zones that start layers (one before checkpoint 1, one after) and quiet the first before
-	/// the pit, a looping waterfall sound, a bell under the ceiling whose swing rings its chime, a 16:9 letterbox, and a metric recorder on the player.
+	/// the pit, a looping waterfall sound, a bell under the ceiling whose swing rings its chime, a 16:9 letterbox, and
+	/// a metric recorder on the player.
 	/// </summary>
 	static partial void CameraAudioParts(GameManager gm, PlayerController player, GameObject cam)
 	{
@@ -40,7 +41,7 @@ public static partial class Scenes
 		LoopingSound waterfall = Make("Waterfall", null, new Vector3(100, 12, 0)).AddComponent<LoopingSound>();
 		waterfall.AddSound();
 		SoundEffect rush = Assets.Data<SoundEffect>();
-		rush.clips = new[] { AudioClip.Create("waterfall", 44100 * 4, 1, 44100, false) };
+		rush.clips = new[] { Track("waterfall", 4) };
 		rush.loop = true;
 		rush.priority = 64;
 		rush.maxDistance = 20;
@@ -118,11 +119,14 @@ public static partial class Scenes
 		string text = string.Format(CultureInfo.InvariantCulture, ", camera ({0:0.0}, {1:0.0}, {2:0.0}) {3}", at.x, at.y, at.z, camera.CurrentZone ? camera.CurrentZone.name : "level");
 		if (camera.Camera.fieldOfView != 60) text += " fov " + camera.Camera.fieldOfView;
 		AudioSource[] sources = gm.AudioManager.AudioObject.GetComponents<AudioSource>();
-		string[] names = { "arena", "amb", "m0", "m1", "m2" };
+		string[] names = { "amb", "m0", "m1", "m2" };
 		text += ", music";
-		for (int i = 1; i < names.Length; i++)
-			text += string.Format(CultureInfo.InvariantCulture, " {0} {1:0.00}{2}", names[i], sources[i].volume,
-				!sources[i].isPlaying ? " off" : sources[i].clip.name.Contains("intro") ? " intro" : "");
+		for (int i = 0; i < names.Length; i++)
+		{
+			AudioSource layer = sources[(int)MusicLayerID.AMBIANCE + i];
+			text += string.Format(CultureInfo.InvariantCulture, " {0} {1:0.00} {2}", names[i], layer.volume,
+				!layer.isPlaying ? "off" : layer.clip.name.Contains("intro") ? "intro" : "loop");
+		}
 		return text + string.Format(CultureInfo.InvariantCulture, ", listener {0:0.0}", AudioListener.volume);
 	}
 }
