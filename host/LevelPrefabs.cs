@@ -25,6 +25,27 @@ public static partial class Assets
 		essence.AddComponent<TrailRenderer>();
 		Particle("EssenceParticles").transform.SetParent(essence.transform, false);
 		gd.CollectableData.PrefabCollectabe = essence.AddComponent<Essence>();
+
+		gd.GeyserData.PrefabWaterTrunc = Trunc("WaterTrunc", GameManager.TAG_WATERGEYSER);
+		gd.GeyserData.PrefabDeadlyTrunc = Trunc("DeadlyTrunc", GameManager.TAG_DEADLY);
+		gd.GeyserData.PrefabWaterBaseLiquid = Particle("WaterBaseLiquid");
+		gd.GeyserData.PrefabAntiwaterBaseLiquid = Particle("AntiwaterBaseLiquid");
+	}
+
+	// A geyser's trunk: a trigger box along its local z (turned to point up) that the geyser stretches to its head,
+	// its jet particles, a solid copy (DoubleCollider) and the "Limit" marker.
+	static GameObject Trunc(string name, string tag)
+	{
+		GameObject trunc = Particle(name);
+		trunc.tag = tag;
+		trunc.layer = LayerMask.NameToLayer("GeyserCast");
+		trunc.transform.localRotation = Quaternion.Euler(-90, 0, 0);
+		BoxCollider box = trunc.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(2, 2, 1);
+		trunc.AddComponent<DoubleCollider>();
+		Scenes.Make("Limit", trunc);
+		return trunc;
 	}
 
 	// A paint shot: sprite, trigger sphere on a kinematic body, and its trail particles as child 0.

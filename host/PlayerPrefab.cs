@@ -103,11 +103,11 @@ public static partial class Assets
 		trailEmission.enabled = false;
 
 		// The sprite (centred on the box) with its animator; its animation events reach the controller through
-		// ParentExecuteFunction ("ParentExecute:Method").
+		// ParentExecuteFunction ("ParentExecute:Method"). The movement states (Grounded, Wall, Ceiling, OnGeyser) have
+		// no clip: PowerGet plays on its own layer over them, and a clip named like their bools would cut it short.
 		GameObject sprite = Part("PlayerSprite", root, new Vector3(0f, 0.9f, 0f), playerLayer, GameManager.TAG_PLAYER);
 		Visual(sprite);
-		Scenes.Animated(sprite, "Grounded", Scenes.Clip("Grounded", 1), Scenes.Clip("Wall", 1), Scenes.Clip("Ceiling", 1),
-			Scenes.Clip("OnGeyser", 1), Scenes.Clip("Dead", 1),
+		Scenes.Animated(sprite, "Grounded", Scenes.Clip("Dead", 1),
 			Scenes.Clip("PowerGet", 2.5f, "ParentExecute:Feedback_ShakeCamera", 0.5f, "ParentExecute:GiveRewardOnPowerGet_Water", 1f,
 				"ParentExecute:UnlockControlAfterPower", 2.5f));
 		sprite.AddComponent<ParentExecuteFunction>().parentObject = root;

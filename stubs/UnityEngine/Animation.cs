@@ -7,7 +7,8 @@
 // re-enabled or its object re-activated, unless Play was called meanwhile. Entering a state: Play/CrossFade(name)
 // (at once, no blend; Play of the current state without a normalizedTime keeps it running, as Unity);
 // SetTrigger(name) enters the clip named like the trigger if there is one (the trigger is then consumed, else it
-// stays set); SetBool(name, true) enters the clip named like the bool if there is one and it is not current.
+// stays set); SetBool(name, true) enters the clip named like the bool if there is one and it is not current, and
+// SetBool(name, false) in that state goes back to the default state.
 // Each frame (Animator.UpdateAll, after Update and coroutines) a live Animator advances each layer's state by the
 // scaled delta times speed and sends every event whose time it has reached
 // to all MonoBehaviours of its object, with the parameter that the method takes (string, float, int, enum from
@@ -133,7 +134,9 @@ namespace UnityEngine
 		public void SetBool(string name, bool value)
 		{
 			bools[name] = value;
-			if (value && Clip(name) && !(layers.TryGetValue(0, out State s) && s.name == name)) { played = true; Enter(0, name, 0); }
+			bool current = layers.TryGetValue(0, out State s) && s.name == name;
+			if (value && Clip(name) && !current) { played = true; Enter(0, name, 0); }
+			else if (!value && current && !string.IsNullOrEmpty(defaultState)) Enter(0, defaultState, 0);
 		}
 		public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
 		public void SetFloat(string name, float value) { floats[name] = value; }
