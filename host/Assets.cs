@@ -23,6 +23,8 @@ public static partial class Assets
 		Physics.gravity = new Vector3(0, -60, 0);
 		// The layer collision matrix: the level bounds (on Ignore Raycast) meet the player, not paint shots or props.
 		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Ignore Raycast"), LayerMask.NameToLayer("Default"));
+		// Player zones (checkpoints, power zones, wind) meet the player only: paint shots fly through them.
+		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("PlayerZone"), LayerMask.NameToLayer("Default"));
 		Blank = Sprite.Create(Disc(64, Color.white, Color.white), new Rect(0, 0, 64, 64), Vector2.one * 0.5f, GameManager.PIXEL_TO_UNIT);
 		Blank.name = "blank";
 		Silence = AudioClip.Create("silence", 44100, 1, 44100, false);
