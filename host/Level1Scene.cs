@@ -42,6 +42,8 @@ public static partial class Scenes
 		Make("Trigger", ritual).AddComponent<Trigger>();
 
 		GameObject exit = Make("Exit", null, new Vector3(132, 11, 0));
+		// A player zone: Exit takes any collider that enters, and paint shots must fly through it.
+		exit.layer = LayerMask.NameToLayer("PlayerZone");
 		BoxCollider exitZone = exit.AddComponent<BoxCollider>();
 		exitZone.isTrigger = true;
 		exitZone.size = new Vector3(2, 6, 4);
