@@ -25,7 +25,7 @@ public static partial class Scenes
 		head.AddComponent<ParticleSystem>();
 		Make("CollisionPlane", head);
 		geyser.AddComponent<Geyser>();
-		Zone("GeyserSwitch", new Vector3(108, 12, 0), new Vector3(2, 4, 4), "PlayerZone", "Untagged").AddComponent<PlayerDetectZone>().toTrigger = new[] { geyser };
+		Zone("GeyserSwitch", new Vector3(108, 11, 0), new Vector3(2, 4, 4), "PlayerZone", "Untagged").AddComponent<PlayerDetectZone>().toTrigger = new[] { geyser };
 
 		// Wind blows along the zone's up: turned a quarter clockwise, it blows right.
 		GameObject wind = Zone("Wind", new Vector3(91, 23, 0), new Vector3(6, 14, 4), "PlayerZone", GameManager.TAG_WIND);

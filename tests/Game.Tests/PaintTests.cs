@@ -150,6 +150,20 @@ public class PaintTests
 	}
 
 	[Fact]
+	public void DeathWipesThePaintFromTheLevel()
+	{
+		Boot.Scene("Level1");
+		Engine.Step(60);
+		GM.PaintSpot(new Vector3(50, 10, 0), PaintType.StickyPaint);
+		Assert.Equal(PaintType.StickyPaint, GM.GetPaintType(new Vector3(50, 10, 0), 1, 0.25f));
+		Player.Die();
+		Engine.Step(150);
+		Assert.Equal(PlayerState.Grounded, Player.State);
+		Assert.Equal(PaintType.None, GM.GetPaintType(new Vector3(50, 10, 0), 1, 0.25f));
+		Assert.Null(GM.GetOverlay(TileAt(51, 9).gameObject));
+	}
+
+	[Fact]
 	public void TheGeyserRisesWhenItsZoneIsEnteredAndLiftsThePlayerAndWindPushesButNotInTheNoWindZone()
 	{
 		Boot.Scene("Level1");
@@ -182,8 +196,9 @@ public class PaintTests
 		Engine.Step(60);
 		Assert.Equal(PlayerState.OnGeyser, Player.State);
 		Put(108, 10);
-		Engine.Step(3);
-		Assert.NotEqual(PlayerState.OnGeyser, Player.State);
+		Engine.Step(30);
+		Assert.Equal(PlayerState.Grounded, Player.State);
+		Assert.Equal(10f, At.y, 3);
 	}
 
 	[Fact]
@@ -196,8 +211,13 @@ public class PaintTests
 		float y = At.y;
 		Input.SetKey(KeyCode.LeftShift, true);
 		Hold(0, 1, 10);
+		// Back while flying steps through the powers: water first.
+		Boot.Hold("Reset", 1);
+		Engine.Step(1);
 		Input.SetKey(KeyCode.LeftShift, false);
 		Assert.True(At.y > y + 15);
+		Assert.True(Player.SauceMachine.water);
+		Assert.False(Player.SauceMachine.stickyPaint);
 		Engine.Step(60);
 
 		Input.SetKey(KeyCode.I, true);
