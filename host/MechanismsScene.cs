@@ -96,6 +96,7 @@ public static partial class Scenes
 		Laser laser = LaserPart<Laser>("Laser", new Vector3(71, 21, 0));
 		ElectronicTrigger laserSwitch = Switch("LaserSwitch", new Vector3(67, 17, 0), laser.gameObject);
 		LaserTrap trap = LaserPart<LaserTrap>("LaserTrap", new Vector3(79, 21, 0));
+		gm.checkPoints[1].noResetActors = new GameActor[] { laser, laserSwitch };
 
 		// ---- J32: windmills overhead: one moves a bridge and starts the sky, a golden one, one with music steps ----
 		GameObject sky = Make("Sky", null, new Vector3(100, 30, 0));
@@ -209,7 +210,8 @@ public static partial class Scenes
 			CultureInfo ci = CultureInfo.InvariantCulture;
 			return string.Format(ci, " | door {0:0.0}, lamps {1}/{2}, sparks {3}, sign {4}, crate ({5:0},{6:0})", door.transform.position.y,
 					lampOn.activeSelf ? "on" : "off", lampOff.activeSelf ? "on" : "off", sparkFx.emission.enabled ? "on" : "off", Engine.StateOf(sign), crate.transform.position.x, crate.transform.position.y)
-				+ string.Format(ci, " | switches {0}/{1}/{2}, gate {3:0.0}", Life(switch1), Life(switch2), Life(laserSwitch), gate.transform.position.y)
+				+ string.Format(ci, " | switches {0}/{1}/{2}, lock {3}, gate {4:0.0}", Life(switch1), Life(switch2), Life(laserSwitch),
+					lockPart.GetComponentInChildren<Animator>() ? Engine.StateOf(lockPart.GetComponentInChildren<Animator>()) : "", gate.transform.position.y)
 				+ string.Format(ci, " | laser {0} {1:0.0}, trap {2}", laser.State, laser.GetComponent<BoxCollider>().size.x, trap.GetComponent<BoxCollider>().enabled ? "lethal" : Engine.StateOf(trap.GetComponent<Animator>()))
 				+ string.Format(ci, " | moulins {0:0}/{1:0}/{2:0}, bridge {3:0.0}, sky {4:0.0}, crowd {5} {6}", moulin.GetCursor() * 100, golden.GetCursor() * 100, dancer.GetCursor() * 100,
 					bridge.transform.position.y, sky.GetComponent<MeshRenderer>().material.mainTextureOffset.x, Engine.StateOf(crowd), spot.activeSelf ? "lit" : "dark")
@@ -297,7 +299,7 @@ public static partial class Scenes
 		radius.layer = LayerMask.NameToLayer("AimingAssist");
 		SphereCollider aim = radius.AddComponent<SphereCollider>();
 		aim.isTrigger = true;
-		aim.radius = 2;
+		aim.radius = 2.5f;
 		T moulin = go.AddComponent<T>();
 		moulin.toTrigger = new GameObject[0];
 		moulin.tweens = new HOTweenComponent[0];
