@@ -133,7 +133,7 @@ public static partial class Scenes
 		Tween(lift, "localPosition", Vector3.zero, 4, -1, LoopType.Yoyo);
 		TweenLine liftLine = Make("LiftLine", lift, new Vector3(16, 0, 0)).AddComponent<TweenLine>();
 		liftLine.autoStart = false;
-		GenericTrigger liftCall = Zone("LiftCall", null, new Vector3(102, 12, 0), 2, 6).AddComponent<GenericTrigger>();
+		GenericTrigger liftCall = Zone("LiftCall", null, new Vector3(106, 12, 0), 2, 6).AddComponent<GenericTrigger>();
 		liftCall.toCheck = new List<Collider> { playerBox };
 		liftCall.toTrigger = new[] { lift };
 		GameObject liftLamp = Make("LiftLamp");
@@ -193,7 +193,9 @@ public static partial class Scenes
 		counter.AddComponent<DigitRenderer>();
 
 		// ---- J33: the vortex to the arena (x 172-198) and back ----
+		// On Ignore Raycast, which the layer matrix keeps apart from Default: paint shots and splashes pass the vortex.
 		GameObject vortexZone = Make("ArenaVortex", null, new Vector3(160, 12, 0));
+		vortexZone.layer = LayerMask.NameToLayer("Ignore Raycast");
 		BoxCollider vortexBox = vortexZone.AddComponent<BoxCollider>();
 		vortexBox.isTrigger = true;
 		vortexBox.size = new Vector3(2, 4, 4);
