@@ -36,6 +36,9 @@ public static partial class Assets
 		gd.CommonEnemyData.VortexAnimation = Scenes.Animated(vortex, "On", Scenes.Clip("On", 1), Scenes.Clip("In", 0.5f),
 			Scenes.Clip("Out", 1, "ParentExecute:UnfreezePlayer", 0.5f), Scenes.Clip("Appear", 1, "ParentExecute:ActivateCollider", 0.5f));
 
+		// Digits told apart by name, for the DigitRenderer.
+		gd.digitSprites = new Sprite[10];
+		for (int i = 0; i < 10; i++) { gd.digitSprites[i] = Sprite.Create(Blank.texture, new Rect(0, 0, 64, 64), Vector2.one * 0.5f, 32); gd.digitSprites[i].name = "digit " + i; }
 		gd.SpikeFX = Particle("SpikeFX").GetComponent<ParticleSystem>();
 		gd.PrefabScrollingLetter = ScrollingPart("ScrollingLetter");
 		gd.PrefabScrollingLetter.AddComponent<TextMesh>();

@@ -162,7 +162,10 @@ public static partial class Scenes
 		poster.gameObject.AddComponent<Reskin>().reskinPools = new List<ReskinPool> { new ReskinPool { startRole = ReskinSet.Role.Reskin, name = "Posters",
 			reskinSets = new[] { new ReskinSet { toReskin = new[] { poster }, reskinWith = alt } } } };
 		GameObject banner = Make("Banner", null, new Vector3(150, 24, 0));
-		banner.AddComponent<BoxCollider>().size = new Vector3(10, 1, 1);
+		banner.layer = LayerMask.NameToLayer("LEVEL_ART");
+		BoxCollider band = banner.AddComponent<BoxCollider>();
+		band.isTrigger = true;
+		band.size = new Vector3(10, 1, 1);
 		ScrollingMessage message = banner.AddComponent<ScrollingMessage>();
 		message.text = "GO";
 		message.speed = 4;
@@ -184,7 +187,7 @@ public static partial class Scenes
 		GameObject fans = Make("Fans", null, new Vector3(156, 20, 0));
 		for (int i = 0; i < 3; i++) Animated(Make("Fan" + i, fans, new Vector3(i, 0, 0)), "Idle", Clip("Idle", 1));
 		fans.AddComponent<AnimDesynchronizer>();
-		GameObject tuto = Make("Tuto", null, new Vector3(128, 14, 0));
+		GameObject tuto = Make("Tuto", null, new Vector3(132, 14, 0));
 		Animated(tuto, "", Clip("Open", 0.5f), Clip("Close", 0.5f));
 		Make("InfoIcon", tuto);
 		tuto.AddComponent<Tuto>().radius = 6;
