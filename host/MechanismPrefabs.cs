@@ -39,6 +39,7 @@ public static partial class Assets
 		// Digits told apart by name, for the DigitRenderer.
 		gd.digitSprites = new Sprite[10];
 		for (int i = 0; i < 10; i++) { gd.digitSprites[i] = Sprite.Create(Blank.texture, new Rect(0, 0, 64, 64), Vector2.one * 0.5f, 32); gd.digitSprites[i].name = "digit " + i; }
+		gd.Splasherdata.RocketTrail = Particle("RocketTrail").GetComponent<ParticleSystem>();
 		gd.SpikeFX = Particle("SpikeFX").GetComponent<ParticleSystem>();
 		gd.PrefabScrollingLetter = ScrollingPart("ScrollingLetter");
 		gd.PrefabScrollingLetter.AddComponent<TextMesh>();

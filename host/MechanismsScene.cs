@@ -18,8 +18,9 @@ public static partial class Scenes
 	{
 		GameManager gm = LevelBase(200, 40);
 		Animator camAnim = UnityEngine.Camera.main.GetComponent<Animator>();
-		// The vortex screen effect: its events drive PlayerCamera.VortexState and the HUD fades.
-		AnimationClip vortexFx = Clip("Vortex", 2, "ScreenFadeOut", 0.3f, "SetVoretxEffectState", 0.8f, "ScreenFadeIn", 1f, "SetVoretxEffectState", 1.8f);
+		// The vortex screen effect: its events drive PlayerCamera.VortexState and the HUD fades, then go back to None
+		// (as the controller's exit transition would) so that the next PlayVortexEffect enters it again.
+		AnimationClip vortexFx = Clip("Vortex", 2, "ScreenFadeOut", 0.3f, "SetVoretxEffectState", 0.8f, "ScreenFadeIn", 1f, "SetVoretxEffectState", 1.8f, "PlayNoEffect", 2);
 		AnimationEvent[] fx = vortexFx.events;
 		fx[0].floatParameter = fx[2].floatParameter = 0.3f;
 		fx[1].intParameter = (int)VortexEffectState.Half;
@@ -205,9 +206,9 @@ public static partial class Scenes
 		ArenaVortex vortex = vortexZone.AddComponent<ArenaVortex>();
 		vortex.toTrigger = new GameObject[0];
 		vortex.destination = Make("ArenaEntry", null, new Vector3(185, 11, 0)).transform;
-		GameObject caged = Make("Splasher", null, new Vector3(192, 11, 0));
-		caged.SetActive(false);
-		vortex.splasher = caged.AddComponent<Splasher>();
+		// The arena's splashers (a level holds six): touching the first frees the way back.
+		gm.GetComponent<VictimeManager>().splashers = Enumerable.Range(0, 6).Select(i => SplasherPart(new Vector3(188 + 2 * i, 12, 0))).ToList();
+		vortex.splasher = gm.GetComponent<VictimeManager>().splashers[0];
 
 		status = () => LevelStatus(player) + MechanismStatus();
 		string MechanismStatus()
@@ -220,8 +221,36 @@ public static partial class Scenes
 				+ string.Format(ci, " | laser {0} {1:0.0}, trap {2}", laser.State, laser.GetComponent<BoxCollider>().size.x, trap.GetComponent<BoxCollider>().enabled ? "lethal" : Engine.StateOf(trap.GetComponent<Animator>()))
 				+ string.Format(ci, " | moulins {0:0}/{1:0}/{2:0}, bridge {3:0.0}, sky {4:0.0}, crowd {5} {6}", moulin.GetCursor() * 100, golden.GetCursor() * 100, dancer.GetCursor() * 100,
 					bridge.transform.position.y, sky.GetComponent<MeshRenderer>().material.mainTextureOffset.x, Engine.StateOf(crowd), spot.activeSelf ? "lit" : "dark")
-				+ string.Format(ci, " | lift {0:0.0}, vortex {1}", lift.transform.position.x, vortexZone.transform.position.x);
+				+ string.Format(ci, " | lift {0:0.0}, vortex {1} {2}, splasher {3}", lift.transform.position.x, vortexZone.transform.position.x,
+					vortexBox.enabled ? "open" : "closed", vortex.splasher.Rescued ? "rescued" : "waiting");
 		}
+	}
+
+	/// <summary>A splasher: its body, aim-assist sphere, backpack with the rocket anchor, help icon and letter.</summary>
+	static Splasher SplasherPart(Vector3 position)
+	{
+		GameObject go = Make("Splasher", null, position);
+		go.tag = GameManager.TAG_SPLASHER;
+		go.layer = LayerMask.NameToLayer("Splashers");
+		go.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionZ;
+		SphereCollider body = go.AddComponent<SphereCollider>();
+		body.radius = 0.75f;
+		body.center = new Vector3(0, 0.75f, 0);
+		go.AddComponent<SpriteRenderer>().sprite = Assets.Blank;
+		Animated(go, "Idle_Stand", Clip("Idle_Stand", 1), Clip("Collect", 1));
+		GameObject aim = Make("AimingAssist", go);
+		aim.tag = GameManager.TAG_SPLASHER;
+		aim.layer = LayerMask.NameToLayer("AimingAssist");
+		SphereCollider aimSphere = aim.AddComponent<SphereCollider>();
+		aimSphere.isTrigger = true;
+		aimSphere.radius = 1.5f;
+		aimSphere.center = body.center;
+		GameObject backpack = Make("BackpackParent", go);
+		Make("RocketTrailAnchor", backpack);
+		Animated(Make("Backpack", backpack), "Idle", Clip("Idle", 1), Clip("Start", 1));
+		Animated(Make("Icon", go, Vector3.up * 2), "", Clip("Help", 1), Clip("Death", 1));
+		Text(Make("Letter", go, Vector3.up), "");
+		return go.AddComponent<Splasher>();
 	}
 
 	static string Life(ElectronicTrigger e) { return e.Destroyed ? "destroyed" : e.RemainingLife.ToString(); }
