@@ -195,6 +195,33 @@ public class MechanismTests
 	}
 
 	[Fact]
+	public void TheVortexTakesThePlayerToTheArenaAndBackOnceTheSplasherThereIsFree()
+	{
+		StartLevel();
+		ArenaVortex vortex = Part<ArenaVortex>("ArenaVortex");
+		Put(160);
+		Engine.Step(2);
+		Assert.Equal(LockControlType.FreezeAllAndHide, GameManager.LockControl);
+		Engine.Step(90);
+		Assert.Equal(185, Player.transform.position.x, 1);
+		Assert.Equal(LockControlType.None, GameManager.LockControl);
+		Assert.False(vortex.Collider.enabled);
+
+		Input.SetAxis("Joypad_Analog_Horizontal", 1);
+		for (int i = 0; i < 60 && !vortex.splasher.Rescued; i++) Engine.Step(1);
+		Input.SetAxis("Joypad_Analog_Horizontal", 0);
+		Engine.Step(60);
+		Assert.True(vortex.Collider.enabled);
+		Input.SetAxis("Joypad_Analog_Horizontal", -1);
+		for (int i = 0; i < 60 && GameManager.LockControl == LockControlType.None; i++) Engine.Step(1);
+		Input.SetAxis("Joypad_Analog_Horizontal", 0);
+		Engine.Step(120);
+		Assert.Equal(160, Player.transform.position.x, 1);
+		Assert.Equal(LockControlType.None, GameManager.LockControl);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void TheLiftCalledFromItsStartCarriesThePlayerOverThePit()
 	{
 		StartLevel();
