@@ -218,8 +218,8 @@ public static partial class Scenes
 					lampOn.activeSelf ? "on" : "off", lampOff.activeSelf ? "on" : "off", sparkFx.emission.enabled ? "on" : "off", Engine.StateOf(sign), crate.transform.position.x, crate.transform.position.y)
 				+ string.Format(ci, " | switches {0}/{1}/{2}, lock {3}, gate {4:0.0}", Life(switch1), Life(switch2), Life(laserSwitch),
 					lockPart.GetComponentInChildren<Animator>() ? Engine.StateOf(lockPart.GetComponentInChildren<Animator>()) : "", gate.transform.position.y)
-				+ string.Format(ci, " | laser {0} {1:0.0}, trap {2}", laser.State, laser.GetComponent<BoxCollider>().size.x, trap.GetComponent<BoxCollider>().enabled ? "lethal" : Engine.StateOf(trap.GetComponent<Animator>()))
-				+ string.Format(ci, " | moulins {0:0}/{1:0}/{2:0}, bridge {3:0.0}, sky {4:0.0}, crowd {5} {6}", moulin.GetCursor() * 100, golden.GetCursor() * 100, dancer.GetCursor() * 100,
+				+ string.Format(ci, " | laser {0} {1:0.0}, trap {2}", Engine.StateOf(laser.GetComponent<Animator>()), laser.GetComponent<BoxCollider>().size.x, trap.GetComponent<BoxCollider>().enabled ? "lethal" : Engine.StateOf(trap.GetComponent<Animator>()))
+				+ string.Format(ci, " | moulins {0}/{1}/{2}, bridge {3:0.0}, sky {4:0.0}, crowd {5} {6}", Turn(moulin), Turn(golden), Turn(dancer),
 					bridge.transform.position.y, sky.GetComponent<MeshRenderer>().material.mainTextureOffset.x, Engine.StateOf(crowd), spot.activeSelf ? "lit" : "dark")
 				+ string.Format(ci, " | lift {0:0.0}, vortex {1} {2}, splasher {3}", lift.transform.position.x, vortexZone.transform.position.x,
 					vortexBox.enabled ? "open" : "closed", vortex.splasher.Rescued ? "rescued" : "waiting");
@@ -252,6 +252,8 @@ public static partial class Scenes
 		Text(Make("Letter", go, Vector3.up), "");
 		return go.AddComponent<Splasher>();
 	}
+
+	static string Turn(Moulin m) { return m.Collider.enabled ? (m.GetCursor() * 100).ToString("0", CultureInfo.InvariantCulture) + "%" : "exploded"; }
 
 	static string Life(ElectronicTrigger e) { return e.Destroyed ? "destroyed" : e.RemainingLife.ToString(); }
 

@@ -48,6 +48,7 @@ public class MechanismTests
 		Assert.Equal("Lit", Engine.StateOf(sign));
 		Assert.Equal(new Vector3(24, 16, 0), crate.position);
 		Assert.True(Find("Chime").transform.childCount > 0);
+		Assert.Equal(0.5f, GameManager.Instance.AudioManager.GetVolume(MusicLayerID.MUSIC1), 1);
 		Assert.Equal(18, door.position.y, 1);
 
 		Player.Die();
