@@ -23,6 +23,8 @@ public static partial class Assets
 		Physics.gravity = new Vector3(0, -60, 0);
 		// The layer collision matrix: the level bounds (on Ignore Raycast) meet the player, not paint shots or props.
 		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Ignore Raycast"), LayerMask.NameToLayer("Default"));
+		// The script execution order: the HUD starts first (VictimeManager.Start marks icons that HUD.Start makes).
+		Engine.ExecutionOrder[typeof(HUD)] = -100;
 		Blank = Sprite.Create(Disc(64, Color.white, Color.white), new Rect(0, 0, 64, 64), Vector2.one * 0.5f, GameManager.PIXEL_TO_UNIT);
 		Blank.name = "blank";
 		Silence = AudioClip.Create("silence", 44100, 1, 44100, false);
@@ -38,13 +40,14 @@ public static partial class Assets
 		gd.WaterMask = Disc(64, Color.black, Color.white);
 		gd.digitSprites = Enumerable.Range(0, 10).Select(i => Blank).ToArray();
 		GameData = gd;
-		Engine.BuildAssets(() => { HudPrefab(gd); PlayerPrefabs(gd); LevelPrefabs(gd); });
+		Engine.BuildAssets(() => { HudPrefab(gd); PlayerPrefabs(gd); LevelPrefabs(gd); ProgressPrefabs(gd); });
 	}
 
 	// The prefabs, one part each (HudPrefab.cs, PlayerPrefab.cs, LevelPrefabs.cs).
 	static partial void HudPrefab(GameData gd);
 	static partial void PlayerPrefabs(GameData gd);
 	static partial void LevelPrefabs(GameData gd);
+	static partial void ProgressPrefabs(GameData gd);
 
 	static LevelMetaData Level(string scene, string name)
 	{

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes
@@ -117,6 +118,7 @@ public static partial class Scenes
 		string text = string.Format(CultureInfo.InvariantCulture, "player ({0:0.0}, {1:0.0}) {2}", player.transform.position.x, player.transform.position.y, player.State);
 		text += ", controls " + GameManager.LockControl;
 		if (gm) text += ", checkpoint " + gm.checkPoints.IndexOf(gm.CurrentCheckpoint) + (gm.Paused ? ", PAUSED" : "");
+		if (gm && gm.VictimManager.splashers.Count > 0) text += ", rescued " + gm.VictimManager.splashers.Count(s => s && s.Rescued);
 		if (hud) text += ", score " + hud.score.text + (hud.levelName.gameObject.activeInHierarchy ? ", title '" + hud.levelName.GetComponentInChildren<TextMesh>().text + "'" : "");
 		return text;
 	}

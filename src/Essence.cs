@@ -93,8 +93,7 @@ public class Essence : GameActor
         }
         else
         {
-            // A placed essence is collected within 2 units of the capsule centre; Desapear leaves
-            // it in place because autoCollect is false.
+            // A placed essence is collected within 2 units of the capsule centre.
             if (Vector3.Distance(PlayerController.Instance.Capsule.bounds.center, transform.position) < 2)
             {
                 Collect();
@@ -127,8 +126,7 @@ public class Essence : GameActor
 
     void Desapear()
     {
-        if (autoCollect)
-            Destroy(this.gameObject);
+        Destroy(this.gameObject);
     }
 
 

@@ -23,6 +23,14 @@ public class Exit : GameActor
 
     void OnTriggerEnter(Collider col)
     {
+        // Leaving a level saves its result: the rescued score, the level finished, the progression raised.
+        if (!Hub.IsLoaded)
+        {
+            GM.VictimManager.SaveScore();
+            GD.SetLevelState(SceneManager.GetActiveScene().name, HubDoorState.Finished);
+            if (outProgression > GD.GetGameProgression())
+                GD.SetGameProgression(outProgression);
+        }
         if (Hub.IsLoaded)
             MainMenu.Load();
         else if (!GotoNext)

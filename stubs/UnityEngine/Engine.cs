@@ -37,6 +37,9 @@ namespace UnityEngine
 		/// <summary>True while BuildAssets runs: the GameObjects made then are prefab assets (no messages, not found).</summary>
 		public static bool BuildingAssets { get; private set; }
 		public static bool HasQuit { get; private set; }
+		/// <summary>The project's script execution order: a script with a lower number gets Start and its updates first
+		/// (scripts not listed: 0).</summary>
+		public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
 
 		/// <summary>Adds a scene to the build list; its builder makes the scene's objects when it loads.</summary>
 		public static void AddScene(string name, Action build) { buildList.Add(new KeyValuePair<string, Action>(name, build)); }
@@ -65,7 +68,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in gameObjects.ToList()) Kill(go, false);
 			gameObjects.Clear(); behaviours.Clear(); coroutines.Clear(); destroys.Clear(); buildList.Clear();
-			Errors.Clear(); LogLines.Clear();
+			Errors.Clear(); LogLines.Clear(); ExecutionOrder.Clear();
 			time = unscaledTime = levelTime = fixedBacklog = 0;
 			timeScale = 1; deltaTime = 0; frameCount = 0; activeScene = -1; pendingScene = -1;
 			quitRequested = HasQuit = false;
@@ -153,7 +156,8 @@ namespace UnityEngine
 
 		static List<MonoBehaviour> Live(bool started)
 		{
-			return behaviours.Where(b => b && b.awoken && b.enabled && (b.started || !started) && b.gameObject.activeInHierarchy).ToList();
+			return behaviours.Where(b => b && b.awoken && b.enabled && (b.started || !started) && b.gameObject.activeInHierarchy)
+				.OrderBy(b => ExecutionOrder.TryGetValue(b.GetType(), out int order) ? order : 0).ToList();
 		}
 
 		internal static IEnumerable<Object> SceneObjects()

@@ -1,0 +1,99 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// Level1's progress parts: six splashers listed in the VictimeManager, placed essences, a mine whose explosion drops
+/// essences, a star fill trigger with its bar and switch, and a backdrop the flying letters aim at.
+/// </summary>
+public static partial class Scenes
+{
+	static partial void ProgressParts(GameManager gm, PlayerController player)
+	{
+		// Splashers stand on the ground (top at y 10): near checkpoint 0, under the ceiling, past checkpoint 1, past the pit.
+		float[] splashers = { 16, 30, 48, 60, 92, 104 };
+		gm.GetComponent<VictimeManager>().splashers = splashers.Select(x => ((GameObject)Object.Instantiate(Assets.GameData.Splasherdata.PrefabSplasher.gameObject,
+			new Vector3(x, 10, 0), Quaternion.identity)).GetComponent<Splasher>()).ToList();
+
+		foreach (float x in new[] { 20f, 21.5f, 23f })
+			Object.Instantiate(Assets.GameData.CollectableData.PrefabCollectabe.gameObject, new Vector3(x, 11.5f, 0), Quaternion.identity);
+
+		// The mine: a water shot destroys its switch, which drops the mine's essences.
+		GameObject mine = Make("Mine", null, new Vector3(54, 11, 0));
+		mine.layer = LayerMask.NameToLayer("Targetable");
+		mine.AddComponent<SpriteRenderer>().sprite = Assets.Blank;
+		mine.AddComponent<BoxCollider>().size = new Vector3(1.5f, 1.5f, 1);
+		mine.AddComponent<ElectronicTrigger>();
+		mine.AddComponent<Mine>();
+
+		// The star fill trigger: star shots aim at its AimingRadius; its Rigidbody is the essences' target.
+		GameObject fill = Make("StarFillTrigger", null, new Vector3(66, 10, 0));
+		fill.AddComponent<Rigidbody>().isKinematic = true;
+		GameObject aim = Make("AimingRadius", fill, new Vector3(0, 2, 0));
+		aim.tag = GameManager.TAG_STARFILLTRIGGER;
+		aim.layer = LayerMask.NameToLayer("AimingAssist");
+		BoxCollider aimBox = aim.AddComponent<BoxCollider>();
+		aimBox.isTrigger = true;
+		aimBox.size = new Vector3(2, 4, 2);
+		GameObject bar = Make("Bar", fill, new Vector3(1.5f, 0, 0));
+		bar.AddComponent<SpriteRenderer>().sprite = Assets.Blank;
+		bar.transform.localScale = new Vector3(0.5f, 0.1f, 1);
+		LifeBar lifeBar = bar.AddComponent<LifeBar>();
+		lifeBar.endY = 2;
+		lifeBar.endScaleY = 4;
+		Text(Make("ScoreTxt", fill), "");
+		Make("Switch", fill, new Vector3(0, 4, 0)).AddComponent<SpriteRenderer>().sprite = Assets.Blank;
+		fill.transform.Find("Switch").gameObject.AddComponent<ElectronicTrigger>();
+		fill.AddComponent<StarFillTrigger>();
+
+		// The backdrop behind the level: the flying letters cast through their HUD icon onto the Default layer.
+		Make("Backdrop", null, new Vector3(LevelWidth / 2, LevelHeight / 2, 10)).AddComponent<BoxCollider>().size = new Vector3(LevelWidth * 4, LevelHeight * 4, 1);
+	}
+}
+
+public static partial class Assets
+{
+	/// <summary>The splasher prefab and its letter, trail and data; the switches' smoke; the hub's named sprites.</summary>
+	static partial void ProgressPrefabs(GameData gd)
+	{
+		// Root: feet at the pivot (the character snaps onto the ground below), a solid box the player's body touches.
+		GameObject root = new GameObject("Splasher");
+		root.layer = LayerMask.NameToLayer("Splashers");
+		root.AddComponent<SpriteRenderer>().sprite = Blank;
+		BoxCollider box = root.AddComponent<BoxCollider>();
+		box.center = new Vector3(0, 0.8f, 0);
+		box.size = new Vector3(1.2f, 1.6f, 1);
+		root.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionZ;
+		// The rescue: the letter leaves at DetachLetter, the rocket at TakeOff.
+		Scenes.Animated(root, "Idle_Stand", Scenes.Clip("Idle_Stand", 1), Scenes.Clip("Jump", 1), Scenes.Clip("Fall", 1), Scenes.Clip("WaterSplash", 0.5f),
+			Scenes.Clip("Glued", 1), Scenes.Clip("Die", 1), Scenes.Clip("Collect", 1, "DetachLetter", 0.3f, "TakeOff", 0.8f));
+		GameObject assist = Scenes.Make("AimingAssist", root, new Vector3(0, 0.8f, 0));
+		assist.layer = LayerMask.NameToLayer("AimingAssist");
+		BoxCollider assistBox = assist.AddComponent<BoxCollider>();
+		assistBox.isTrigger = true;
+		assistBox.size = new Vector3(2, 2, 2);
+		GameObject backpackParent = Scenes.Make("BackpackParent", root, new Vector3(-0.4f, 0.8f, 0));
+		Scenes.Make("RocketTrailAnchor", backpackParent, new Vector3(0, -0.5f, 0));
+		Scenes.Animated(Scenes.Make("Backpack", backpackParent), "Idle", Scenes.Clip("Idle", 1), Scenes.Clip("Start", 1));
+		Scenes.Animated(Scenes.Make("Icon", root, new Vector3(0, 2.5f, 0)), "Idle", Scenes.Clip("Idle", 1), Scenes.Clip("Help", 1), Scenes.Clip("Death", 1));
+		Scenes.Text(Scenes.Make("Letter", root, new Vector3(0, 2, 0)), "");
+		SplasherData sd = gd.Splasherdata;
+		sd.PrefabSplasher = root.AddComponent<Splasher>();
+		sd.RocketTrail = Particle("RocketTrail").GetComponent<ParticleSystem>();
+		sd.LetterFeedback = Scenes.Text(new GameObject("SplasherLetter"), "").gameObject.AddComponent<SplasherLetterFeedback>();
+		sd.SpecialSparkles = Particle("SpecialSparkles");
+		if (!gd.ElectronicTriggerData.SmokeParticles) gd.ElectronicTriggerData.SmokeParticles = Particle("Smoke");
+		// A star fill the level's essences can fill.
+		gd.CollectableData.StarFillCount = 10;
+
+		// The hub's medals and door sprites, named so the hub shows which one a door holds.
+		foreach (FieldInfo f in typeof(HubData).GetFields().Where(f => f.FieldType == typeof(Sprite)))
+		{
+			Sprite s = Sprite.Create(Blank.texture, new Rect(0, 0, 64, 64), Vector2.one * 0.5f, GameManager.PIXEL_TO_UNIT);
+			s.name = f.Name.Replace("_Sprite", "");
+			f.SetValue(gd.HubData, s);
+		}
+		gd.HubData.MedalColors = new[] { Color.white, new Color(0.8f, 0.5f, 0.2f, 1), new Color(0.75f, 0.75f, 0.75f, 1), new Color(1, 0.85f, 0, 1) };
+	}
+}
