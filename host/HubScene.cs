@@ -41,7 +41,7 @@ public static partial class Scenes
 		Zone("Exit", new Vector3(56, 10, 0), 2).AddComponent<Exit>();
 
 		status = () => !player ? "" : string.Format(CultureInfo.InvariantCulture, "player ({0:0.0}, {1:0.0}) {2}", player.transform.position.x, player.transform.position.y, player.State)
-			+ ", " + string.Join(", ", hub.doors.Select(d => "door " + d.levelData.SceneName + " " + d.State + " medal " + d.medal.sprite.name + (d.button.enabled ? " [A]" : "")))
+			+ ", " + string.Join(", ", hub.doors.Select(d => "door " + d.levelData.SceneName + " " + d.State + " medal " + d.medal.sprite.name + " " + Engine.StateOf(d.medal.GetComponent<Animator>()) + (d.button.enabled ? " [A]" : "")))
 			+ ", saved Level1 rescued " + GameActor.GD.GetLevelRescued("Level1") + " " + GameActor.GD.GetLevelState("Level1")
 			+ ", screen " + Engine.StateOf(screen.GetComponent<Animator>()) + ", bell " + Engine.StateOf(bell.GetComponent<Animator>())
 			+ ", secretary " + Engine.StateOf(secretary.GetComponent<Animator>()) + (HUD.Instance ? ", fade " + HUD.Instance.blackScreen.color.a.ToString("0.0", CultureInfo.InvariantCulture) : "");

@@ -12,11 +12,11 @@ public static partial class Scenes
 	static partial void ProgressParts(GameManager gm, PlayerController player)
 	{
 		// Splashers stand on the ground (top at y 10): near checkpoint 0, under the ceiling, past checkpoint 1, past the pit.
-		float[] splashers = { 16, 30, 48, 60, 92, 104 };
+		float[] splashers = { 20, 30, 48, 60, 92, 104 };
 		gm.GetComponent<VictimeManager>().splashers = splashers.Select(x => ((GameObject)Object.Instantiate(Assets.GameData.Splasherdata.PrefabSplasher.gameObject,
-			new Vector3(x, 10, 0), Quaternion.identity)).GetComponent<Splasher>()).ToList();
+			new Vector3(x, 10.5f, 0), Quaternion.identity)).GetComponent<Splasher>()).ToList();
 
-		foreach (float x in new[] { 20f, 21.5f, 23f })
+		foreach (float x in new[] { 23f, 24.5f, 26f })
 			Object.Instantiate(Assets.GameData.CollectableData.PrefabCollectabe.gameObject, new Vector3(x, 11.5f, 0), Quaternion.identity);
 
 		// The mine: a water shot destroys its switch, which drops the mine's essences.
@@ -46,6 +46,14 @@ public static partial class Scenes
 		Make("Switch", fill, new Vector3(0, 4, 0)).AddComponent<SpriteRenderer>().sprite = Assets.Blank;
 		fill.transform.Find("Switch").gameObject.AddComponent<ElectronicTrigger>();
 		fill.AddComponent<StarFillTrigger>();
+
+		// The time trial's finish line before the exit (it switches itself off out of that mode).
+		GameObject finish = Make("Chronometer", null, new Vector3(126, 12, 0));
+		finish.layer = LayerMask.NameToLayer("PlayerZone");
+		BoxCollider finishBox = finish.AddComponent<BoxCollider>();
+		finishBox.isTrigger = true;
+		finishBox.size = new Vector3(2, 4, 4);
+		finish.AddComponent<Chronometer>();
 
 		// The backdrop behind the level: the flying letters cast through their HUD icon onto the Default layer.
 		Make("Backdrop", null, new Vector3(LevelWidth / 2, LevelHeight / 2, 10)).AddComponent<BoxCollider>().size = new Vector3(LevelWidth * 4, LevelHeight * 4, 1);
@@ -84,6 +92,11 @@ public static partial class Assets
 		sd.LetterFeedback = Scenes.Text(new GameObject("SplasherLetter"), "").gameObject.AddComponent<SplasherLetterFeedback>();
 		sd.SpecialSparkles = Particle("SpecialSparkles");
 		if (!gd.ElectronicTriggerData.SmokeParticles) gd.ElectronicTriggerData.SmokeParticles = Particle("Smoke");
+		// The time trial's finish flag, its pole a line.
+		GameObject flag = new GameObject("ChronoFlag");
+		Scenes.Animated(flag, "Idle", Scenes.Clip("Idle", 1), Scenes.Clip("Appear", 1));
+		Scenes.Make("Pole", flag).AddComponent<LineRenderer>();
+		gd.CheckpointData.ChronoVisual = flag;
 		// A star fill the level's essences can fill.
 		gd.CollectableData.StarFillCount = 10;
 

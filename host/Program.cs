@@ -20,6 +20,8 @@ static class Program
 		PlayerPrefs.FilePath = Environment.GetEnvironmentVariable("GAME_PREFS") ?? Path.GetFullPath("player.prefs");
 		Engine.LogOutput = line => Console.WriteLine("    log: " + line);
 		Scenes.Register();
+		// The time trial's launcher: --chrono starts the game in that mode.
+		if (args.Contains("--chrono")) { Chronometer.ChronoModeOn = true; args = args.Where(a => a != "--chrono").ToArray(); }
 
 		List<string> lines = args.Length > 1 ? File.ReadAllLines(args[1]).ToList() : new List<string> { "600" };
 		Engine.LoadScene(0);
