@@ -23,8 +23,9 @@ public static partial class Assets
 		Physics.gravity = new Vector3(0, -60, 0);
 		// The layer collision matrix: the level bounds (on Ignore Raycast) meet the player, not paint shots or props.
 		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Ignore Raycast"), LayerMask.NameToLayer("Default"));
-		// The script execution order: the HUD starts first (VictimeManager.Start marks icons that HUD.Start makes).
+		// The script execution order: the HUD and its icons start first (VictimeManager.Start marks the icons HUD.Start makes).
 		Engine.ExecutionOrder[typeof(HUD)] = -100;
+		Engine.ExecutionOrder[typeof(SplasherIcon)] = -90;
 		Blank = Sprite.Create(Disc(64, Color.white, Color.white), new Rect(0, 0, 64, 64), Vector2.one * 0.5f, GameManager.PIXEL_TO_UNIT);
 		Blank.name = "blank";
 		Silence = AudioClip.Create("silence", 44100, 1, 44100, false);

@@ -108,9 +108,8 @@ namespace UnityEngine
 			deltaTime = FrameTime * timeScale;
 			time += deltaTime; levelTime += deltaTime; unscaledTime += FrameTime;
 
-			// Objects made during Start get their Start in this frame too.
-			for (List<MonoBehaviour> starting; (starting = Live(false).Where(b => !b.started).ToList()).Count > 0; FlushAwake())
-				foreach (MonoBehaviour mb in starting) { mb.started = true; Send(mb, "Start", null, false); }
+			// Objects made during Start get their Start in this frame too; each next one in the script execution order.
+			for (MonoBehaviour mb; (mb = Live(false).FirstOrDefault(b => !b.started)) != null; FlushAwake()) { mb.started = true; Send(mb, "Start", null, false); }
 
 			fixedBacklog += deltaTime;
 			while (timeScale > 0 && fixedBacklog >= FrameTime - 1e-7)
