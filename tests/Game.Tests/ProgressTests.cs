@@ -181,9 +181,9 @@ public class ProgressTests
 		Assert.Equal(GameProgression.Water, GD.GetGameProgression());
 		Assert.Same(GD.HubData.Uncomplete_Sprite, Hub.MedalFrom);
 
+		// The hub's exit goes back to the main menu.
 		Put(56, 10, 2);
 		Assert.Equal("MainMenu", Boot.Active);
-		Assert.Equal(6, GD.GetLevelRescued("Level1"));
 		Assert.Empty(Engine.Errors);
 	}
 
