@@ -53,7 +53,8 @@ public static partial class Scenes
 		BoxCollider finishBox = finish.AddComponent<BoxCollider>();
 		finishBox.isTrigger = true;
 		finishBox.size = new Vector3(2, 4, 4);
-		finish.AddComponent<Chronometer>();
+		// Crossing it stops the player, who then restarts (X) or goes back to the hub (B).
+		finish.AddComponent<Chronometer>().lockType = LockControlType.NoInputs;
 
 		// The backdrop behind the level: the flying letters cast through their HUD icon onto the Default layer.
 		Make("Backdrop", null, new Vector3(LevelWidth / 2, LevelHeight / 2, 10)).AddComponent<BoxCollider>().size = new Vector3(LevelWidth * 4, LevelHeight * 4, 1);
