@@ -39,6 +39,7 @@ public static partial class Assets
 		gd.digitSprites = Enumerable.Range(0, 10).Select(i => Blank).ToArray();
 		GameData = gd;
 		Engine.BuildAssets(() => { HudPrefab(gd); PlayerPrefabs(gd); LevelPrefabs(gd); });
+		Engine.BuildAssets(() => EnemyPrefabs(gd));
 	}
 
 	// The prefabs, one part each (HudPrefab.cs, PlayerPrefab.cs, LevelPrefabs.cs).

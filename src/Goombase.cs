@@ -215,9 +215,9 @@ public class Goombase : Sentinel
 		
 		yield return new WaitForSeconds(AimDelay);
 		
-		// The charge starts only once the player is dead or the enemy is off the ground, with the
+		// The charge starts only once the player is alive or the enemy is off the ground, with the
 		// player in sight and no void or wall ahead.
-		while ((PlayerController.Instance.State != PlayerState.Dead && OnGround) ||
+		while ((PlayerController.Instance.State == PlayerState.Dead && OnGround) ||
 			   !playerOnSight ||
 			   voidDetected ||
 			   wallDetected != null)
