@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Holoville.HOTween;
 using UnityEngine;
@@ -154,9 +155,10 @@ public static partial class Scenes
 		if (!player) return "";
 		Vector3 at = player.transform.position;
 		IEnumerable<string> near = Object.FindObjectsOfType<Sentinel>().Where(s => Vector3.Distance(s.transform.position, at) < 40)
-			.OrderBy(s => s.transform.position.x).Select(s => s.name.Replace("(Clone)", "") + " " + s.CurrentState);
+			.OrderBy(s => s.transform.position.x).Select(s => string.Format(CultureInfo.InvariantCulture, "{0} ({1:0.0}, {2:0.0}) {3}", s.name.Replace("(Clone)", ""), s.transform.position.x, s.transform.position.y, s.CurrentState));
 		Sentinel[] spawned = Object.FindObjectsOfType<Sentinel>().Where(s => s.ParentSpawner == spawner).ToArray();
 		return LevelStatus(player) + ", near [" + string.Join(", ", near) + "], spawner " + (spawner.Destroyed ? "finished" : spawner.EnableEmission ? "on" : spawner.Started ? "paused" : "off")
-			+ " spawned " + spawned.Length + " alive " + spawned.Count(s => s.CurrentState != GameCharacter.State.Dead);
+			+ " spawned " + spawned.Length + " alive " + spawned.Count(s => s.CurrentState != GameCharacter.State.Dead)
+			+ ", arena music " + (GameManager.Instance.AudioManager.AudioObject.GetComponent<AudioSource>().isPlaying ? "on" : "off");
 	}
 }

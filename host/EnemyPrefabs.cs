@@ -11,6 +11,10 @@ public static partial class Assets
 	static void EnemyPrefabs(GameData gd)
 	{
 		CommonEnemyData ced = gd.CommonEnemyData;
+		// The fly steers with these as per-second rates (x Time.deltaTime): the class defaults (0.1) would turn and
+		// speed it up by 0.1/60 a frame, so it drifted away on its spawn heading; 6 a second is 0.1 a frame.
+		ced.AirSpeedLerpCoef = 6;
+		gd.FlyData.DirectionLerpCoef = 6;
 		ced.PrefabPlayerZone = Zone("PlayerZone", Vector3.one).gameObject;
 		ced.PrefabGoombase = Enemy<Goombase>("Goombase", true);
 		Scenes.Make("SolidCollision", ced.PrefabGoombase.gameObject, new Vector3(0, 1, 0)).AddComponent<BoxCollider>().size = new Vector3(1.6f, 1.6f, 1);
