@@ -12,8 +12,8 @@ public static partial class Scenes
 	/// Build index 5: ground (top at y 10) from a left wall to a right wall, one part every 70 units so that each is
 	/// alone on screen. The player spawns at (4, 10) by checkpoint 0; a zone at x 16 pauses the spawner, a zone at
 	/// x 28 starts it (at x 50, three waves) with the arena music; checkpoint 1 at x 76; then a Goombase (x 110), a
-	/// Fly (x 180), an Egg (x 250), a Shooter (x 320), a wall (x 360-362) and a ShooterWater (x 400), a FlyShooter
-	/// (x 460), a wall (x 500-502) and a FlyShooterWater (x 530), a RandomSpawner (x 600, zone at x 580), under a
+	/// Fly (x 180), an Egg (x 250), a Shooter (x 320), a sticky wall (x 360-362) and a ShooterWater (x 400), a FlyShooter
+	/// (x 460), a sticky wall (x 500-502) and a FlyShooterWater (x 530), a RandomSpawner (x 600, zone at x 580), under a
 	/// ceiling (y 30) a MucusSpawner (x 650), a MucusAreaSpawner (x 670) over a MucusLaser, a PaintCanon (x 740)
 	/// sweeping between its anchors, a PaintSpawner (x 780-790) and a FireworkZone (x 820, zone at x 805).
 	/// </summary>
@@ -25,8 +25,9 @@ public static partial class Scenes
 		Tiles(0, ArenaWidth, 8, GameManager.TAG_BASIC, "Collision", 1);
 		Tiles(0, 2, 10, GameManager.TAG_BASIC, "Collision", 13);
 		Tiles(ArenaWidth - 2, ArenaWidth, 10, GameManager.TAG_BASIC, "Collision", 13);
-		Tiles(360, 362, 10, GameManager.TAG_BASIC, "Collision", 10);
-		Tiles(500, 502, 10, GameManager.TAG_BASIC, "Collision", 10);
+		// Sticky walls the player clings to, for the water shooters.
+		Tiles(360, 362, 10, GameManager.TAG_STICKY, "Collision", 10);
+		Tiles(500, 502, 10, GameManager.TAG_STICKY, "Collision", 10);
 		Tiles(630, 700, 30, GameManager.TAG_BASIC, "Collision", 1);
 		gm.checkPoints = new List<Checkpoint> { Checkpoint("Checkpoint0", 8), Checkpoint("Checkpoint1", 76) };
 
