@@ -604,6 +604,7 @@ public class PaintBullet : GameActor
 					{
 						moulin.Hit();
 					}
+					else if (col.GetComponent<Mucus>()) col.GetComponent<Mucus>().HandlePaintShot(this);
 				}
 			}
 		}
