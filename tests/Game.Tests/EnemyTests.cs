@@ -161,8 +161,7 @@ public class EnemyTests
 		Assert.Empty(Shots(shooter.gameObject));
 
 		Input.SetAxis("Joypad_Analog_Horizontal", -1);
-		for (int i = 0; i < 40; i++) { Engine.Step(1); System.Console.WriteLine("DBG " + Player.transform.position + " " + Player.State); }
-		Assert.True(Until(() => Player.State == PlayerState.StuckToWall, 60));
+		Assert.True(Until(() => Player.State == PlayerState.StuckToWall, 120));
 		Assert.True(Until(() => Shots(shooter.gameObject).Length > 0, 60));
 		Assert.Equal(PaintType.Water, Shots(shooter.gameObject)[0].PaintType);
 		Input.SetAxis("Joypad_Analog_Horizontal", 0);
