@@ -82,7 +82,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void ACharginGoombaseThatTouchesThePlayerKillsItAndDiesAndAResetRestoresIt()
+	public void AChargingGoombaseThatTouchesThePlayerKillsItAndDiesAndAResetRestoresIt()
 	{
 		StartAt(90);
 		Goombase goombase = Only<Goombase>();
@@ -267,7 +267,7 @@ public class EnemyTests
 	[Fact]
 	public void TheCanonSweepsAndFiresNearThePlayerThePaintSpawnerPaintsItsLineAndTheFireworksBurst()
 	{
-		StartAt(600 + 100);
+		StartAt(700);
 		PaintCanon canon = UnityEngine.Object.FindObjectOfType<PaintCanon>();
 		Engine.Step(60);
 		Assert.Empty(Shots(canon.gameObject));
