@@ -13,7 +13,7 @@ public static partial class Scenes
 	/// alone on screen. The player spawns at (4, 10) by checkpoint 0; a zone at x 16 pauses the spawner, a zone at
 	/// x 28 starts it (at x 50, three waves) with the arena music; checkpoint 1 at x 76; then a Goombase (x 110), a
 	/// Fly (x 180), an Egg (x 250), a Shooter (x 320), a sticky wall (x 360-362) and a ShooterWater (x 385), a FlyShooter
-	/// (x 460), a sticky wall (x 500-502) and a FlyShooterWater (x 530), a RandomSpawner (x 600, zone at x 580), under a
+	/// (x 460), a sticky wall (x 500-502) and a FlyShooterWater (x 520), a RandomSpawner (x 600, zone at x 580), under a
 	/// ceiling (y 30) a MucusSpawner (x 650), a MucusAreaSpawner (x 670) over a MucusLaser, a PaintCanon (x 740)
 	/// sweeping between its anchors, a PaintSpawner (x 780-790) and a FireworkZone (x 820, zone at x 805).
 	/// </summary>
@@ -73,7 +73,7 @@ public static partial class Scenes
 		Place(ced.PrefabShooter, 320, 10.5f);
 		Place(ced.PrefabShooterWater, 385, 10.5f);
 		Place(ced.PrefabFlyShooter, 460, 18);
-		Place(ced.PrefabFlyShooterWater, 530, 18);
+		Place(ced.PrefabFlyShooterWater, 520, 18);
 
 		GameObject random = Make("RandomSpawner", null, new Vector3(600, 14, 0));
 		Animated(random, "Idle", Clip("Idle", 1), Clip("Open", 0.5f, "PlayDoorOpenSound", 0), Clip("Close", 0.5f, "PlayDoorCloseSound", 0));

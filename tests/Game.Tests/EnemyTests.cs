@@ -152,7 +152,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void WaterShootersFireOnlyWhileThePlayerClingsToAWall()
+	public void WaterShootersAndFlyingWaterShootersFireOnlyWhileThePlayerClingsToAWall()
 	{
 		StartAt(374);
 		ShooterWater shooter = Only<ShooterWater>();
@@ -164,6 +164,17 @@ public class EnemyTests
 		Assert.True(Until(() => Player.State == PlayerState.StuckToWall, 120));
 		Assert.True(Until(() => Shots(shooter.gameObject).Length > 0, 60));
 		Assert.Equal(PaintType.Water, Shots(shooter.gameObject)[0].PaintType);
+		Input.SetAxis("Joypad_Analog_Horizontal", 0);
+
+		Put(508, 10);
+		FlyShooterWater flyShooter = Only<FlyShooterWater>();
+		Assert.True(Until(() => flyShooter.CurrentState == State.Aiming, 90));
+		Engine.Step(60);
+		Assert.Empty(Shots(flyShooter.gameObject));
+		Input.SetAxis("Joypad_Analog_Horizontal", -1);
+		Assert.True(Until(() => Player.State == PlayerState.StuckToWall, 120));
+		Assert.True(Until(() => Shots(flyShooter.gameObject).Length > 0, 60));
+		Assert.Equal(PaintType.Water, Shots(flyShooter.gameObject)[0].PaintType);
 		Input.SetAxis("Joypad_Analog_Horizontal", 0);
 		Assert.Empty(Engine.Errors);
 	}
@@ -243,6 +254,22 @@ public class EnemyTests
 		Assert.True(Essence.Instances.Count > essences);
 		Assert.False(arena.isPlaying);
 		Assert.Equal(0, EnemySpawner.AlertedSpawnerCount);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void DyingDuringTheFightRemovesTheSpawnedEnemiesAndResetsTheSpawnerForTheNextTry()
+	{
+		StartAt(28);
+		EnemySpawner spawner = Spawner;
+		Assert.True(Until(() => UnityEngine.Object.FindObjectsOfType<Sentinel>().Any(s => s.ParentSpawner == spawner), 300));
+		Player.Die();
+		Assert.True(Until(() => Player.State != PlayerState.Dead, 300));
+		Engine.Step(1);
+		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Sentinel>(), s => s.ParentSpawner == spawner);
+		Assert.False(spawner.Started || spawner.EnableEmission);
+		Put(28, 10);
+		Assert.True(spawner.EnableEmission);
 		Assert.Empty(Engine.Errors);
 	}
 
