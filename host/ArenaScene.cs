@@ -44,6 +44,8 @@ public static partial class Scenes
 		EnemySpawner spawner = spawnerObject.AddComponent<EnemySpawner>();
 		spawner.toTrigger = new GameObject[0];
 		spawner.collectableCount = 4;
+		// The arena music is ArenaSounds': on with the zone, off when the spawner's core pays out to it.
+		spawner.playMusic = false;
 		spawner.enemies = new[]
 		{
 			new EnemySet { enemyType = Enemy.Fly, spawnDelay = 1 },

@@ -235,6 +235,7 @@ public class EnemyTests
 		StartAt(28);
 		EnemySpawner spawner = Spawner;
 		AudioSource arena = GameManager.Instance.AudioManager.AudioObject.GetComponents<AudioSource>()[0];
+		AudioSource music = GameManager.Instance.AudioManager.AudioObject.GetComponents<AudioSource>()[2];
 		Assert.True(spawner.EnableEmission);
 		List<string> waves = new List<string>();
 		for (int i = 0; i < 1200 && !spawner.Destroyed; i++)
@@ -245,14 +246,17 @@ public class EnemyTests
 				waves.Add(s.GetType().Name);
 				s.Die();
 			}
-			if (waves.Count == 1) Assert.True(arena.isPlaying);
+			if (waves.Count == 1) Assert.True(arena.isPlaying && music.volume < 1);
 		}
 		Assert.Equal(new[] { "Fly", "Shooter", "Goombase" }, waves);
 		Assert.True(spawner.Destroyed);
 		int essences = Essence.Instances.Count;
-		Engine.Step(120);
+		Engine.Step(60);
 		Assert.True(Essence.Instances.Count > essences);
-		Assert.False(arena.isPlaying);
+		Assert.True(arena.isPlaying);
+		Assert.True(Until(() => !arena.isPlaying, 60));
+		Engine.Step(150);
+		Assert.Equal(1f, music.volume);
 		Assert.Equal(0, EnemySpawner.AlertedSpawnerCount);
 		Assert.Empty(Engine.Errors);
 	}
