@@ -44,10 +44,11 @@ public static partial class Assets
 		gd.WaterMask = Disc(64, Color.black, Color.white);
 		gd.digitSprites = Enumerable.Range(0, 10).Select(i => Blank).ToArray();
 		GameData = gd;
-		Engine.BuildAssets(() => { HudPrefab(gd); PlayerPrefabs(gd); LevelPrefabs(gd); ProgressPrefabs(gd); MechanismPrefabs(gd); });
+		Engine.BuildAssets(() => { HudPrefab(gd); PlayerPrefabs(gd); LevelPrefabs(gd); ProgressPrefabs(gd); MechanismPrefabs(gd); EnemyPrefabs(gd); });
 	}
 
-	// The prefabs, one part each (HudPrefab.cs, PlayerPrefab.cs, LevelPrefabs.cs).
+	// The prefabs, one part each (HudPrefab.cs, PlayerPrefab.cs, LevelPrefabs.cs, Level1Progress.cs, MechanismPrefabs.cs,
+	// EnemyPrefabs.cs).
 	static partial void HudPrefab(GameData gd);
 	static partial void PlayerPrefabs(GameData gd);
 	static partial void LevelPrefabs(GameData gd);
