@@ -74,6 +74,15 @@ public static partial class Assets
 		return go;
 	}
 
+	/// <summary>A feedback that plays the shared particle system.</summary>
+	public static Feedback Effect(string name)
+	{
+		Feedback feedback = Data<Feedback>();
+		feedback.name = name;
+		feedback.particles = Particles;
+		return feedback;
+	}
+
 	/// <summary>A square texture holding a disc of one colour on another.</summary>
 	public static Texture2D Disc(int size, Color inside, Color outside)
 	{
@@ -100,7 +109,7 @@ public static partial class Assets
 			if (f.FieldType == typeof(Sprite)) f.SetValue(asset, Blank);
 			else if (f.FieldType == typeof(AudioClip)) f.SetValue(asset, Silence);
 			else if (f.FieldType == typeof(Texture2D)) f.SetValue(asset, Blank.texture);
-			else if (f.FieldType == typeof(Feedback)) { Feedback fb = Data<Feedback>(); fb.particles = Particles; fb.name = f.Name; f.SetValue(asset, fb); }
+			else if (f.FieldType == typeof(Feedback)) f.SetValue(asset, Effect(f.Name));
 			else if (f.FieldType == typeof(SoundEffect)) { SoundEffect s = Data<SoundEffect>(); s.clips = new[] { Silence }; s.name = f.Name; f.SetValue(asset, s); }
 			else if (typeof(ScriptableObject).IsAssignableFrom(f.FieldType) && f.FieldType != typeof(LevelMetaData)) f.SetValue(asset, Data(f.FieldType));
 		}

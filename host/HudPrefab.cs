@@ -81,11 +81,7 @@ public static partial class Assets
 	// A paused component tween of localPosition by offset, left alive for the code's Play and GoTo.
 	static void HudTween(GameObject go, Vector3 offset, float duration, int loops, LoopType loopType)
 	{
-		HOTweenComponent tween = go.AddComponent<HOTweenComponent>();
-		tween.tweenDatas = new List<HOTweenManager.HOTweenData> { new HOTweenManager.HOTweenData {
-			duration = duration, loops = loops, loopType = loopType, easeType = EaseType.EaseInOutSine,
-			updateType = UpdateType.TimeScaleIndependentUpdate, autoPlay = false, autoKill = false,
-			propDatas = new List<HOTweenManager.HOPropData> { new HOTweenManager.HOPropData { propName = "localPosition", endValVector3 = offset, isRelative = true } } } };
+		Scenes.Tween(go, "localPosition", offset, duration, loops, loopType, false, EaseType.EaseInOutSine, UpdateType.TimeScaleIndependentUpdate);
 	}
 
 	static SpriteRenderer HudSprite(GameObject go, int order)

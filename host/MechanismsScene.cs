@@ -46,7 +46,7 @@ public static partial class Scenes
 		GameObject board = Make("Switchboard", null, new Vector3(20, 12, 0));
 		GenericTrigger generic = board.AddComponent<GenericTrigger>();
 		generic.toCheck = new List<Collider> { playerBox };
-		Zone("Zone", board, Vector3.zero, 2, 6).AddComponent<ChildTrigger>();
+		TriggerBox("Zone", board, Vector3.zero, new Vector3(2, 6, 4)).AddComponent<ChildTrigger>();
 		GameObject door = Block("Door", new Vector3(29, 12, 0), 2, 4);
 		Tween(door, "localPosition", new Vector3(0, 6, 0), 0.5f);
 		GameObject lampOn = Make("LampOn", null, new Vector3(24, 20, 0)), lampOff = Make("LampOff", null, new Vector3(26, 20, 0));
@@ -62,7 +62,7 @@ public static partial class Scenes
 		Animate signAnimate = Make("SignAnimate", null, new Vector3(20, 20, 0)).AddComponent<Animate>();
 		signAnimate.animSets = new[] { new AnimationSet { toAnimate = sign.gameObject, anim = "Lit", startAnim = "Dark" } };
 		PlayFX chime = Make("Chime", null, new Vector3(20, 16, 0)).AddComponent<PlayFX>();
-		chime.fx = Effect("Chime");
+		chime.fx = Assets.Effect("Chime");
 		SetMusic music = Make("Music", null, new Vector3(20, 16, 0)).AddComponent<SetMusic>();
 		music.layer = MusicLayerID.MUSIC1;
 		music.newVolume = 0.5f;
@@ -75,7 +75,7 @@ public static partial class Scenes
 		generic.toTrigger = new[] { door, lights.gameObject, sparks.gameObject, signAnimate.gameObject, chime.gameObject, music.gameObject, quake.gameObject, mover.gameObject };
 
 		// The cut-scene zone locks the controls; its release trigger, a second later, enters it again, which unlocks.
-		LockControlTrigger cutscene = Zone("Cutscene", null, new Vector3(36, 12, 0), 2, 6).AddComponent<LockControlTrigger>();
+		LockControlTrigger cutscene = TriggerBox("Cutscene", null, new Vector3(36, 12, 0), new Vector3(2, 6, 4)).AddComponent<LockControlTrigger>();
 		cutscene.lockType = LockControlType.NoInputs;
 		Trigger release = Make("CutsceneRelease", null, new Vector3(36, 16, 0)).AddComponent<Trigger>();
 		release.delay = 1;
@@ -125,7 +125,7 @@ public static partial class Scenes
 		spot.SetActive(false);
 		danceLights.toTrigger = new[] { spot };
 		PlayFX fanfare = Make("Fanfare", null, new Vector3(96, 26, 0)).AddComponent<PlayFX>();
-		fanfare.fx = Effect("Fanfare");
+		fanfare.fx = Assets.Effect("Fanfare");
 		steps.triggerSteps = new[] { new MoulinTriggerStep { toTrigger = new List<GameObject> { danceLights.gameObject } },
 			new MoulinTriggerStep { toTrigger = new List<GameObject> { fanfare.gameObject } }, new MoulinTriggerStep { toTrigger = new List<GameObject> { fanfare.gameObject } } };
 
@@ -134,7 +134,7 @@ public static partial class Scenes
 		Tween(lift, "localPosition", Vector3.zero, 4, -1, LoopType.Yoyo);
 		TweenLine liftLine = Make("LiftLine", lift, new Vector3(16, 0, 0)).AddComponent<TweenLine>();
 		liftLine.autoStart = false;
-		GenericTrigger liftCall = Zone("LiftCall", null, new Vector3(106, 12, 0), 2, 6).AddComponent<GenericTrigger>();
+		GenericTrigger liftCall = TriggerBox("LiftCall", null, new Vector3(106, 12, 0), new Vector3(2, 6, 4)).AddComponent<GenericTrigger>();
 		liftCall.toCheck = new List<Collider> { playerBox };
 		liftCall.toTrigger = new[] { lift };
 		GameObject liftLamp = Make("LiftLamp");
@@ -148,7 +148,7 @@ public static partial class Scenes
 		spikesPart.normals = new[] { new Vector2(0, 1), new Vector2(0, 1) };
 		spikesPart.magnitudes = new[] { 4f, 0f };
 		SpriteRenderer foliage = Make("Foliage", null, new Vector3(134, 12, 0)).AddComponent<SpriteRenderer>();
-		Cover cover = Zone("Cover", null, new Vector3(134, 12, 0), 4, 6).AddComponent<Cover>();
+		Cover cover = TriggerBox("Cover", null, new Vector3(134, 12, 0), new Vector3(4, 6, 4)).AddComponent<Cover>();
 		cover.renderers = new Renderer[] { foliage };
 		cover.fadeMax = 1;
 		cover.fadeSpeed = 2;
@@ -162,11 +162,7 @@ public static partial class Scenes
 		alt.name = "reskinned";
 		poster.gameObject.AddComponent<Reskin>().reskinPools = new List<ReskinPool> { new ReskinPool { startRole = ReskinSet.Role.Reskin, name = "Posters",
 			reskinSets = new[] { new ReskinSet { toReskin = new[] { poster }, reskinWith = alt } } } };
-		GameObject banner = Make("Banner", null, new Vector3(150, 24, 0));
-		banner.layer = LayerMask.NameToLayer("LEVEL_ART");
-		BoxCollider band = banner.AddComponent<BoxCollider>();
-		band.isTrigger = true;
-		band.size = new Vector3(10, 1, 1);
+		GameObject banner = TriggerBox("Banner", null, new Vector3(150, 24, 0), new Vector3(10, 1, 1), "LEVEL_ART");
 		ScrollingMessage message = banner.AddComponent<ScrollingMessage>();
 		message.text = "GO";
 		message.speed = 4;
@@ -182,7 +178,7 @@ public static partial class Scenes
 		Tween(pool, "localScale", new Vector3(0, 1, 0), 2, -1, LoopType.Yoyo);
 		GameObject surface = Make("Surface", pool, new Vector3(0, 0.5f, 0));
 		PlayFX splash = surface.AddComponent<PlayFX>();
-		splash.fx = Effect("AntiwaterSplash");
+		splash.fx = Assets.Effect("AntiwaterSplash");
 		splash.parentFX = false;
 		surface.AddComponent<AutoAntiwaterFX>();
 		GameObject fans = Make("Fans", null, new Vector3(156, 20, 0));
@@ -197,12 +193,8 @@ public static partial class Scenes
 		counter.AddComponent<DigitRenderer>();
 
 		// ---- J33: the vortex to the arena (x 172-198) and back ----
-		// On Ignore Raycast, which the layer matrix keeps apart from Default: paint shots and splashes pass the vortex.
-		GameObject vortexZone = Make("ArenaVortex", null, new Vector3(160, 12, 0));
-		vortexZone.layer = LayerMask.NameToLayer("Ignore Raycast");
-		BoxCollider vortexBox = vortexZone.AddComponent<BoxCollider>();
-		vortexBox.isTrigger = true;
-		vortexBox.size = new Vector3(2, 4, 4);
+		// A player zone: paint shots and splashes pass the vortex, and the player enters it once.
+		GameObject vortexZone = TriggerBox("ArenaVortex", null, new Vector3(160, 12, 0), new Vector3(2, 4, 4));
 		ArenaVortex vortex = vortexZone.AddComponent<ArenaVortex>();
 		vortex.toTrigger = new GameObject[0];
 		vortex.destination = Make("ArenaEntry", null, new Vector3(185, 11, 0)).transform;
@@ -222,7 +214,7 @@ public static partial class Scenes
 				+ string.Format(ci, " | moulins {0}/{1}/{2}, bridge {3:0.0}, sky {4:0.0}, crowd {5} {6}", Turn(moulin), Turn(golden), Turn(dancer),
 					bridge.transform.position.y, sky.GetComponent<MeshRenderer>().material.mainTextureOffset.x, Engine.StateOf(crowd), spot.activeSelf ? "lit" : "dark")
 				+ string.Format(ci, " | lift {0:0.0}, vortex {1} {2}, splasher {3}", lift.transform.position.x, vortexZone.transform.position.x,
-					vortexBox.enabled ? "open" : "closed", vortex.splasher.Rescued ? "rescued" : "waiting");
+					vortex.GetComponent<Collider>().enabled ? "open" : "closed", vortex.splasher.Rescued ? "rescued" : "waiting");
 		}
 	}
 
@@ -257,17 +249,6 @@ public static partial class Scenes
 
 	static string Life(ElectronicTrigger e) { return e.Destroyed ? "destroyed" : e.RemainingLife.ToString(); }
 
-	/// <summary>A trigger zone on the PlayerZone layer.</summary>
-	static GameObject Zone(string name, GameObject parent, Vector3 position, float width, float height)
-	{
-		GameObject zone = Make(name, parent, position);
-		zone.layer = LayerMask.NameToLayer("PlayerZone");
-		BoxCollider box = zone.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.size = new Vector3(width, height, 4);
-		return zone;
-	}
-
 	/// <summary>A solid block (a tile scaled to width x height).</summary>
 	static GameObject Block(string name, Vector3 position, float width, float height)
 	{
@@ -276,30 +257,10 @@ public static partial class Scenes
 		return block;
 	}
 
-	static HOTweenComponent Tween(GameObject go, string property, Vector3 by, float duration, int loops = 1, LoopType loopType = LoopType.Restart, bool autoPlay = true)
-	{
-		HOTweenComponent tween = go.AddComponent<HOTweenComponent>();
-		tween.tweenDatas.Add(new HOTweenManager.HOTweenData { duration = duration, loops = loops, loopType = loopType, easeType = EaseType.Linear, autoPlay = autoPlay,
-			propDatas = new List<HOTweenManager.HOPropData> { new HOTweenManager.HOPropData { propName = property, endValVector3 = by } } });
-		return tween;
-	}
-
-	static Feedback Effect(string name)
-	{
-		Feedback feedback = Assets.Data<Feedback>();
-		feedback.name = name;
-		feedback.particles = Assets.Particles;
-		return feedback;
-	}
-
 	/// <summary>A switch that shots can target.</summary>
 	static ElectronicTrigger Switch(string name, Vector3 position, params GameObject[] clients)
 	{
-		GameObject box = Make(name, null, position);
-		box.layer = LayerMask.NameToLayer("Targetable");
-		BoxCollider col = box.AddComponent<BoxCollider>();
-		col.isTrigger = true;
-		col.size = new Vector3(2, 2, 2);
+		GameObject box = TriggerBox(name, null, position, new Vector3(2, 2, 2), "Targetable");
 		box.AddComponent<SpriteRenderer>().sprite = Assets.Blank;
 		ElectronicTrigger e = box.AddComponent<ElectronicTrigger>();
 		e.toTrigger = clients;

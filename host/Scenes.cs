@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using Holoville.HOTween;
 using UnityEngine;
 
 /// <summary>
@@ -68,6 +70,28 @@ public static partial class Scenes
 		if (parent) go.transform.SetParent(parent.transform, false);
 		go.transform.localPosition = position;
 		return go;
+	}
+
+	/// <summary>A trigger box of the given size on the layer, by default a player zone: "PlayerZone" meets the player's
+	/// box only, once, and paint shots fly through it.</summary>
+	internal static GameObject TriggerBox(string name, GameObject parent, Vector3 position, Vector3 size, string layer = "PlayerZone")
+	{
+		GameObject go = Make(name, parent, position);
+		go.layer = LayerMask.NameToLayer(layer);
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = size;
+		return go;
+	}
+
+	/// <summary>A component tween of the property by the given amount (relative).</summary>
+	internal static HOTweenComponent Tween(GameObject go, string property, Vector3 by, float duration, int loops = 1, LoopType loopType = LoopType.Restart, bool autoPlay = true,
+		EaseType ease = EaseType.Linear, UpdateType update = UpdateType.Update)
+	{
+		HOTweenComponent tween = go.AddComponent<HOTweenComponent>();
+		tween.tweenDatas.Add(new HOTweenManager.HOTweenData { duration = duration, loops = loops, loopType = loopType, easeType = ease, updateType = update, autoPlay = autoPlay,
+			propDatas = new List<HOTweenManager.HOPropData> { new HOTweenManager.HOPropData { propName = property, endValVector3 = by } } });
+		return tween;
 	}
 
 	internal static GameObject Camera()
