@@ -91,19 +91,11 @@ public static partial class Scenes
 		MucusSpawner mucusSpawner = mucus.AddComponent<MucusSpawner>();
 		mucusSpawner.zone = mucusZone;
 		mucusSpawner.maxCount = 12;
-		GameObject area = Make("MucusAreaSpawner", null, new Vector3(670, 24, 0));
+		GameObject area = TriggerBox("MucusAreaSpawner", null, new Vector3(670, 24, 0), new Vector3(5, 2, 1));
 		area.tag = GameManager.TAG_DEADLY;
-		area.layer = LayerMask.NameToLayer("Ignore Raycast");
-		BoxCollider areaBox = area.AddComponent<BoxCollider>();
-		areaBox.isTrigger = true;
-		areaBox.size = new Vector3(5, 2, 1);
 		area.AddComponent<MucusAreaSpawner>().zone = mucusSpawner.zone;
-		GameObject laser = Make("MucusLaser", null, new Vector3(670, 12, 0));
+		GameObject laser = TriggerBox("MucusLaser", null, new Vector3(670, 12, 0), new Vector3(0.5f, 1, 1), GameManager.TAG_LASER);
 		laser.tag = GameManager.TAG_LASER;
-		laser.layer = LayerMask.NameToLayer(GameManager.TAG_LASER);
-		BoxCollider laserBox = laser.AddComponent<BoxCollider>();
-		laserBox.isTrigger = true;
-		laserBox.size = new Vector3(0.5f, 1, 1);
 		laser.AddComponent<LineRenderer>();
 		laser.AddComponent<MucusLaser>();
 
@@ -122,11 +114,7 @@ public static partial class Scenes
 		PaintSpawner paintSpawner = line.AddComponent<PaintSpawner>();
 		paintSpawner.paintType = PaintType.BouncyPaint;
 		paintSpawner.to = Make("PaintSpawnerEnd", null, new Vector3(790, 11, 0));
-		GameObject fireworks = Make("FireworkZone", null, new Vector3(820, 22, 0));
-		fireworks.layer = LayerMask.NameToLayer("Ignore Raycast");
-		BoxCollider fireBox = fireworks.AddComponent<BoxCollider>();
-		fireBox.isTrigger = true;
-		fireBox.size = new Vector3(20, 16, 1);
+		GameObject fireworks = TriggerBox("FireworkZone", null, new Vector3(820, 22, 0), new Vector3(20, 16, 1));
 		fireworks.AddComponent<FireworkZone>();
 		PlayerDetectZone fireZone = Assets.Zone("FireworkTrigger", new Vector3(2, 12, 4), null, new Vector3(805, 15, 0));
 		fireZone.toTrigger = new[] { fireworks };

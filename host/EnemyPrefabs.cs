@@ -43,16 +43,10 @@ public static partial class Assets
 		if (!etd.Prefab_UnlockFeedback) { etd.Prefab_UnlockFeedback = new GameObject("UnlockFeedback"); etd.Prefab_UnlockFeedback.AddComponent<UnlockFeedback>(); }
 	}
 
-	/// <summary>A player zone: a trigger box on "Ignore Raycast" (paint shots pass it; PlayerDetectZone tests the
-	/// player's position itself).</summary>
+	/// <summary>A PlayerDetectZone on a player zone's trigger box (it tests the player's position itself).</summary>
 	internal static PlayerDetectZone Zone(string name, Vector3 size, GameObject parent = null, Vector3 position = default(Vector3))
 	{
-		GameObject zone = Scenes.Make(name, parent, position);
-		zone.layer = LayerMask.NameToLayer("Ignore Raycast");
-		BoxCollider box = zone.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.size = size;
-		PlayerDetectZone detect = zone.AddComponent<PlayerDetectZone>();
+		PlayerDetectZone detect = Scenes.TriggerBox(name, parent, position, size).AddComponent<PlayerDetectZone>();
 		detect.toTrigger = new GameObject[0];
 		return detect;
 	}

@@ -47,14 +47,11 @@ public static partial class Scenes
 			+ ", secretary " + Engine.StateOf(secretary.GetComponent<Animator>()) + (HUD.Instance ? ", fade " + HUD.Instance.blackScreen.color.a.ToString("0.0", CultureInfo.InvariantCulture) : "");
 	}
 
-	// A trigger zone standing on the ground at position (the player's body enters it).
+	// A player zone standing on the ground at position (the player's body enters it).
 	static GameObject Zone(string name, Vector3 position, float width)
 	{
-		GameObject go = Make(name, null, position);
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.center = new Vector3(0, 2, 0);
-		box.size = new Vector3(width, 4, 4);
+		GameObject go = TriggerBox(name, null, position, new Vector3(width, 4, 4));
+		go.GetComponent<BoxCollider>().center = new Vector3(0, 2, 0);
 		return go;
 	}
 

@@ -75,12 +75,7 @@ public static partial class Scenes
 
 	static CameraZone CamZone(string name, float x0, float x1, float y0, float y1, int priority)
 	{
-		GameObject zone = Make(name, null, new Vector3((x0 + x1) / 2, (y0 + y1) / 2, 0));
-		zone.layer = LayerMask.NameToLayer("PlayerZone");
-		BoxCollider box = zone.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.size = new Vector3(x1 - x0, y1 - y0, 20);
-		CameraZone camZone = zone.AddComponent<CameraZone>();
+		CameraZone camZone = TriggerBox(name, null, new Vector3((x0 + x1) / 2, (y0 + y1) / 2, 0), new Vector3(x1 - x0, y1 - y0, 20)).AddComponent<CameraZone>();
 		camZone.priority = priority;
 		return camZone;
 	}
@@ -89,12 +84,7 @@ public static partial class Scenes
 	/// player enters it.</summary>
 	static PlayerDetectZone Zone(string name, float x0, float x1, GameObject receivers)
 	{
-		GameObject zone = Make(name, null, new Vector3((x0 + x1) / 2, 12, 0));
-		zone.layer = LayerMask.NameToLayer("PlayerZone");
-		BoxCollider box = zone.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.size = new Vector3(x1 - x0, 8, 4);
-		PlayerDetectZone detect = zone.AddComponent<PlayerDetectZone>();
+		PlayerDetectZone detect = Assets.Zone(name, new Vector3(x1 - x0, 8, 4), null, new Vector3((x0 + x1) / 2, 12, 0));
 		detect.toTrigger = new[] { receivers };
 		return detect;
 	}

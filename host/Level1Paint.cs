@@ -25,31 +25,21 @@ public static partial class Scenes
 		head.AddComponent<ParticleSystem>();
 		Make("CollisionPlane", head);
 		geyser.AddComponent<Geyser>();
-		Zone("GeyserSwitch", new Vector3(108, 11, 0), new Vector3(2, 4, 4), "PlayerZone", "Untagged").AddComponent<PlayerDetectZone>().toTrigger = new[] { geyser };
+		TriggerBox("GeyserSwitch", null, new Vector3(108, 11, 0), new Vector3(2, 4, 4)).AddComponent<PlayerDetectZone>().toTrigger = new[] { geyser };
 
 		// Wind blows along the zone's up: turned a quarter clockwise, it blows right.
-		GameObject wind = Zone("Wind", new Vector3(91, 23, 0), new Vector3(6, 14, 4), "PlayerZone", GameManager.TAG_WIND);
+		GameObject wind = TriggerBox("Wind", null, new Vector3(91, 23, 0), new Vector3(6, 14, 4));
+		wind.tag = GameManager.TAG_WIND;
 		wind.transform.rotation = Quaternion.Euler(0, 0, -90);
 		wind.AddComponent<Wind>();
-		Zone("NoWind", new Vector3(86, 23, 0), new Vector3(4, 6, 4), "PlayerZone", GameManager.TAG_NOWIND);
-	}
-
-	static GameObject Zone(string name, Vector3 position, Vector3 size, string layer, string tag)
-	{
-		GameObject zone = Make(name, null, position);
-		zone.layer = LayerMask.NameToLayer(layer);
-		zone.tag = tag;
-		BoxCollider box = zone.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.size = size;
-		return zone;
+		TriggerBox("NoWind", null, new Vector3(86, 23, 0), new Vector3(4, 6, 4)).tag = GameManager.TAG_NOWIND;
 	}
 
 	/// <summary>A zone on the ground that locks the controls and grants a power once; the player's PowerGet animation
 	/// unlocks them.</summary>
 	static CheckpointNewPower PowerZone(string name, float x, CheckpointNewPower.PaintPower power)
 	{
-		GameObject zone = Zone(name, new Vector3(x, 12, 0), new Vector3(2, 4, 4), "PlayerZone", "Untagged");
+		GameObject zone = TriggerBox(name, null, new Vector3(x, 12, 0), new Vector3(2, 4, 4));
 		Make("Capsule", Make("Visual", zone, Vector3.up * 2)).AddComponent<SpriteRenderer>();
 		CheckpointNewPower checkpoint = zone.AddComponent<CheckpointNewPower>();
 		checkpoint.power = power;

@@ -30,12 +30,7 @@ public static partial class Scenes
 		// The star fill trigger: star shots aim at its AimingRadius; its Rigidbody is the essences' target.
 		GameObject fill = Make("StarFillTrigger", null, new Vector3(66, 10, 0));
 		fill.AddComponent<Rigidbody>().isKinematic = true;
-		GameObject aim = Make("AimingRadius", fill, new Vector3(0, 2, 0));
-		aim.tag = GameManager.TAG_STARFILLTRIGGER;
-		aim.layer = LayerMask.NameToLayer("AimingAssist");
-		BoxCollider aimBox = aim.AddComponent<BoxCollider>();
-		aimBox.isTrigger = true;
-		aimBox.size = new Vector3(2, 4, 2);
+		TriggerBox("AimingRadius", fill, new Vector3(0, 2, 0), new Vector3(2, 4, 2), "AimingAssist").tag = GameManager.TAG_STARFILLTRIGGER;
 		GameObject bar = Make("Bar", fill, new Vector3(1.5f, 0, 0));
 		bar.AddComponent<SpriteRenderer>().sprite = Assets.Blank;
 		bar.transform.localScale = new Vector3(0.5f, 0.1f, 1);
@@ -48,13 +43,8 @@ public static partial class Scenes
 		fill.AddComponent<StarFillTrigger>();
 
 		// The time trial's finish line before the exit (it switches itself off out of that mode).
-		GameObject finish = Make("Chronometer", null, new Vector3(126, 12, 0));
-		finish.layer = LayerMask.NameToLayer("PlayerZone");
-		BoxCollider finishBox = finish.AddComponent<BoxCollider>();
-		finishBox.isTrigger = true;
-		finishBox.size = new Vector3(2, 4, 4);
 		// Crossing it stops the player, who then restarts (X) or goes back to the hub (B).
-		finish.AddComponent<Chronometer>().lockType = LockControlType.NoInputs;
+		TriggerBox("Chronometer", null, new Vector3(126, 12, 0), new Vector3(2, 4, 4)).AddComponent<Chronometer>().lockType = LockControlType.NoInputs;
 
 		// The backdrop behind the level: the flying letters cast through their HUD icon onto the Default layer.
 		Make("Backdrop", null, new Vector3(LevelWidth / 2, LevelHeight / 2, 10)).AddComponent<BoxCollider>().size = new Vector3(LevelWidth * 4, LevelHeight * 4, 1);
@@ -77,11 +67,7 @@ public static partial class Assets
 		// The rescue: the letter leaves at DetachLetter, the rocket at TakeOff.
 		Scenes.Animated(root, "Idle_Stand", Scenes.Clip("Idle_Stand", 1), Scenes.Clip("Jump", 1), Scenes.Clip("Fall", 1), Scenes.Clip("WaterSplash", 0.5f),
 			Scenes.Clip("Glued", 1), Scenes.Clip("Die", 1), Scenes.Clip("Collect", 1, "DetachLetter", 0.3f, "TakeOff", 0.8f));
-		GameObject assist = Scenes.Make("AimingAssist", root, new Vector3(0, 0.8f, 0));
-		assist.layer = LayerMask.NameToLayer("AimingAssist");
-		BoxCollider assistBox = assist.AddComponent<BoxCollider>();
-		assistBox.isTrigger = true;
-		assistBox.size = new Vector3(2, 2, 2);
+		Scenes.TriggerBox("AimingAssist", root, new Vector3(0, 0.8f, 0), new Vector3(2, 2, 2), "AimingAssist");
 		GameObject backpackParent = Scenes.Make("BackpackParent", root, new Vector3(-0.4f, 0.8f, 0));
 		Scenes.Make("RocketTrailAnchor", backpackParent, new Vector3(0, -0.5f, 0));
 		Scenes.Animated(Scenes.Make("Backpack", backpackParent), "Idle", Scenes.Clip("Idle", 1), Scenes.Clip("Start", 1));

@@ -42,13 +42,8 @@ public static partial class Scenes
 		ritual.AddComponent<LevelStartRitual>();
 		Make("Trigger", ritual).AddComponent<Trigger>();
 
-		GameObject exit = Make("Exit", null, new Vector3(132, 11, 0));
 		// A player zone: Exit takes any collider that enters, and paint shots must fly through it.
-		exit.layer = LayerMask.NameToLayer("PlayerZone");
-		BoxCollider exitZone = exit.AddComponent<BoxCollider>();
-		exitZone.isTrigger = true;
-		exitZone.size = new Vector3(2, 6, 4);
-		exit.AddComponent<Exit>();
+		TriggerBox("Exit", null, new Vector3(132, 11, 0), new Vector3(2, 6, 4)).AddComponent<Exit>();
 
 		status = () => LevelStatus(player);
 	}
@@ -103,12 +98,7 @@ public static partial class Scenes
 	/// <summary>A checkpoint zone standing on the ground at x (its spawn point is found by a ray down).</summary>
 	static Checkpoint Checkpoint(string name, float x)
 	{
-		GameObject zone = Make(name, null, new Vector3(x, 12, 0));
-		zone.layer = LayerMask.NameToLayer("PlayerZone");
-		BoxCollider box = zone.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.size = new Vector3(4, 10, 4);
-		return zone.AddComponent<Checkpoint>();
+		return TriggerBox(name, null, new Vector3(x, 12, 0), new Vector3(4, 10, 4)).AddComponent<Checkpoint>();
 	}
 
 	static string LevelStatus(PlayerController player)
