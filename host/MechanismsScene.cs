@@ -270,15 +270,11 @@ public static partial class Scenes
 	/// <summary>A laser pointing down: its beam box (tag Laser) and its double, sprite and animator.</summary>
 	static T LaserPart<T>(string name, Vector3 position) where T : Laser
 	{
-		GameObject go = Make(name, null, position);
+		GameObject go = TriggerBox(name, null, position, new Vector3(1, 1, 1), "Laser");
 		go.transform.rotation = Quaternion.Euler(0, 0, -90);
 		go.tag = GameManager.TAG_LASER;
-		go.layer = LayerMask.NameToLayer("Laser");
 		go.AddComponent<SpriteRenderer>().sprite = Assets.Blank;
 		Animated(go, "On", Clip("On", 1), Clip("Off", 1), Clip("Broken", 1), Clip("Trap", 1));
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.size = new Vector3(1, 1, 1);
 		go.AddComponent<DoubleCollider>();
 		return go.AddComponent<T>();
 	}
