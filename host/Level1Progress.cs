@@ -44,7 +44,9 @@ public static partial class Scenes
 
 		// The time trial's finish line before the exit (it switches itself off out of that mode).
 		// Crossing it stops the player, who then restarts (X) or goes back to the hub (B).
-		TriggerBox("Chronometer", null, new Vector3(126, 12, 0), new Vector3(2, 4, 4)).AddComponent<Chronometer>().lockType = LockControlType.NoInputs;
+		Chronometer finish = TriggerBox("Chronometer", null, new Vector3(126, 12, 0), new Vector3(2, 4, 4)).AddComponent<Chronometer>();
+		finish.lockType = LockControlType.NoInputs;
+		finish.triggerOnce = true;
 
 		// The backdrop behind the level: the flying letters cast through their HUD icon onto the Default layer.
 		Make("Backdrop", null, new Vector3(LevelWidth / 2, LevelHeight / 2, 10)).AddComponent<BoxCollider>().size = new Vector3(LevelWidth * 4, LevelHeight * 4, 1);
