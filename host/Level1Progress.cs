@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Level1's progress parts: six splashers listed in the VictimeManager, placed essences, a mine whose explosion drops
-/// essences, a star fill trigger with its bar and switch, and a backdrop the flying letters aim at.
+/// essences, a star fill trigger with its bar and switch, a gold ink line, and a backdrop the flying letters aim at.
 /// </summary>
 public static partial class Scenes
 {
@@ -41,6 +41,13 @@ public static partial class Scenes
 		Make("Switch", fill, new Vector3(0, 4, 0)).AddComponent<SpriteRenderer>().sprite = Assets.Blank;
 		fill.transform.Find("Switch").gameObject.AddComponent<ElectronicTrigger>();
 		fill.AddComponent<StarFillTrigger>();
+
+		// A line of gold ink on the ground before the exit (cast down from y 11): paint over one of its drops for an essence.
+		GameObject gold = Make("GoldInk", null, new Vector3(119, 11, 0));
+		gold.transform.rotation = Quaternion.AngleAxis(180, Vector3.forward);
+		PaintSpawner goldLine = gold.AddComponent<PaintSpawner>();
+		goldLine.paintType = PaintType.Goldink;
+		goldLine.to = Make("GoldInkEnd", null, new Vector3(125, 11, 0));
 
 		// The time trial's finish line before the exit (it switches itself off out of that mode).
 		// Crossing it stops the player, who then restarts (X) or goes back to the hub (B).
@@ -86,6 +93,14 @@ public static partial class Assets
 		Scenes.Animated(flag, "Idle", Scenes.Clip("Idle", 1), Scenes.Clip("Appear", 1));
 		Scenes.Make("Pole", flag).AddComponent<LineRenderer>();
 		gd.CheckpointData.ChronoVisual = flag;
+		// A gold ink drop: painting over it gives an essence.
+		GameObject goldDrop = Particle("GoldinkAssist");
+		goldDrop.layer = LayerMask.NameToLayer("AimingAssist");
+		SphereCollider dropSphere = goldDrop.AddComponent<SphereCollider>();
+		dropSphere.isTrigger = true;
+		dropSphere.radius = 0.5f;
+		goldDrop.AddComponent<DirtinkAssist>();
+		gd.GoldinkAssit = goldDrop;
 		// A star fill the level's essences can fill.
 		gd.CollectableData.StarFillCount = 10;
 

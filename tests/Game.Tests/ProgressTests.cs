@@ -57,6 +57,28 @@ public class ProgressTests
 	}
 
 	[Fact]
+	public void GoldInkLaidOnTheGroundGivesAnEssenceWhenPaintedOver()
+	{
+		StartLevel();
+		Player.GetComponent<SauceMachine>().stickyPaint = true;
+		Put(119, 10, 120);
+		int drops = Object.FindObjectsOfType<DirtinkAssist>().Length, start = Score;
+		Assert.True(drops > 0);
+
+		// Sticky paint laid ahead while running over the line covers drops: each gives an essence the player collects.
+		Input.SetAxis("Joypad_Analog_Horizontal", 1);
+		Input.SetAxis("Joypad_Analog_Vertical", -1);
+		Boot.Hold("B", 20);
+		Input.SetAxis("Joypad_Analog_Horizontal", 0);
+		Input.SetAxis("Joypad_Analog_Vertical", 0);
+		Engine.Step(60);
+		int used = drops - Object.FindObjectsOfType<DirtinkAssist>().Length;
+		Assert.True(used > 0);
+		Assert.Equal(start + used, Score);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void ShootingTheStarFillMovesStarsFromTheScoreIntoItsBarAndFullFiresItsSwitch()
 	{
 		StartLevel();
