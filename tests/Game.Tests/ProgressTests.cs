@@ -71,9 +71,11 @@ public class ProgressTests
 		Boot.Hold("B", 20);
 		Input.SetAxis("Joypad_Analog_Horizontal", 0);
 		Input.SetAxis("Joypad_Analog_Vertical", 0);
-		Engine.Step(60);
+		Engine.Step(1);
 		int used = drops - Object.FindObjectsOfType<DirtinkAssist>().Length;
 		Assert.True(used > 0);
+		// The essences burst out at random, then home in.
+		for (int i = 0; i < 300 && Score < start + used; i++) Engine.Step(1);
 		Assert.Equal(start + used, Score);
 		Assert.Empty(Engine.Errors);
 	}
