@@ -15,11 +15,7 @@ public static partial class Scenes
 		Tiles(0, 2, 10, GameManager.TAG_BASIC, "Collision", 8);
 		Tiles(58, 60, 10, GameManager.TAG_BASIC, "Collision", 8);
 		gm.checkPoints = new System.Collections.Generic.List<Checkpoint> { Checkpoint("Checkpoint0", 8) };
-		PlayerController player = ((GameObject)Object.Instantiate(Assets.Player, new Vector3(4, 10, 0), Quaternion.identity)).GetComponent<PlayerController>();
-
-		GameObject ritual = Make("LevelStartRitual", null, new Vector3(4, 10, 0));
-		ritual.AddComponent<LevelStartRitual>();
-		Make("Trigger", ritual).AddComponent<Trigger>();
+		PlayerController player = LevelStart();
 
 		LevelMetaData locked = Assets.Data<LevelMetaData>();
 		locked.SceneName = "Level2";

@@ -32,15 +32,11 @@ public static partial class Scenes
 
 		gm.checkPoints = new List<Checkpoint> { Checkpoint("Checkpoint0", 12), Checkpoint("Checkpoint1", 42) };
 
-		PlayerController player = ((GameObject)Object.Instantiate(Assets.Player, new Vector3(4, 10, 0), Quaternion.identity)).GetComponent<PlayerController>();
+		PlayerController player = LevelStart();
 
 		PaintParts(gm, player);
 		ProgressParts(gm, player);
 		CameraAudioParts(gm, player, cam);
-
-		GameObject ritual = Make("LevelStartRitual", null, new Vector3(4, 10, 0));
-		ritual.AddComponent<LevelStartRitual>();
-		Make("Trigger", ritual).AddComponent<Trigger>();
 
 		// A player zone: Exit takes any collider that enters, and paint shots must fly through it.
 		TriggerBox("Exit", null, new Vector3(132, 11, 0), new Vector3(2, 6, 4)).AddComponent<Exit>();
@@ -75,6 +71,16 @@ public static partial class Scenes
 		Animated(cam, "None", Clip("None", 1), Clip("Death", 1), Clip("Pause", 1));
 		cam.AddComponent<PlayerCamera>();
 		return gm;
+	}
+
+	/// <summary>The player at the level's start (4, 10) and the LevelStartRitual that walks it in to checkpoint 0.</summary>
+	internal static PlayerController LevelStart()
+	{
+		PlayerController player = ((GameObject)Object.Instantiate(Assets.Player, new Vector3(4, 10, 0), Quaternion.identity)).GetComponent<PlayerController>();
+		GameObject ritual = Make("LevelStartRitual", null, new Vector3(4, 10, 0));
+		ritual.AddComponent<LevelStartRitual>();
+		Make("Trigger", ritual).AddComponent<Trigger>();
+		return player;
 	}
 
 	/// <summary>A row of 2x2 tiles from x0 to x1 whose lowest row is centred at y, rows high.</summary>

@@ -35,12 +35,9 @@ public static partial class Scenes
 		Tiles(198, 200, 10, GameManager.TAG_BASIC, "Collision", 15);
 		gm.checkPoints = new List<Checkpoint> { Checkpoint("Checkpoint0", 12), Checkpoint("Checkpoint1", 60) };
 
-		PlayerController player = ((GameObject)Object.Instantiate(Assets.Player, new Vector3(4, 10, 0), Quaternion.identity)).GetComponent<PlayerController>();
+		PlayerController player = LevelStart();
 		player.GetComponent<SauceMachine>().water = true;
 		Collider playerBox = player.GetComponent<BoxCollider>();
-		GameObject ritual = Make("LevelStartRitual", null, new Vector3(4, 10, 0));
-		ritual.AddComponent<LevelStartRitual>();
-		Make("Trigger", ritual).AddComponent<Trigger>();
 
 		// ---- J29: the switchboard and its clients ----
 		GameObject board = Make("Switchboard", null, new Vector3(20, 12, 0));
