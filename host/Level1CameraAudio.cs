@@ -98,8 +98,8 @@ public static partial class Scenes
 		return music.gameObject;
 	}
 
-	/// <summary>The camera (its position, zone, field of view), the music layers' volumes and clips (intro, loop or off)
-	/// and the listener's volume, for the level's status line.</summary>
+	/// <summary>The camera (its position, zone, field of view, viewport rect when not the whole screen), the music
+	/// layers' volumes and clips (intro, loop or off) and the listener's volume, for the level's status line.</summary>
 	static string CameraAudioStatus()
 	{
 		PlayerCamera camera = PlayerCamera.Instance;
@@ -108,6 +108,8 @@ public static partial class Scenes
 		Vector3 at = camera.transform.position;
 		string text = string.Format(CultureInfo.InvariantCulture, ", camera ({0:0.0}, {1:0.0}, {2:0.0}) {3}", at.x, at.y, at.z, camera.CurrentZone ? camera.CurrentZone.name : "level");
 		if (camera.Camera.fieldOfView != 60) text += " fov " + camera.Camera.fieldOfView;
+		Rect rect = camera.Camera.rect;
+		if (rect.width < 1 || rect.height < 1) text += string.Format(CultureInfo.InvariantCulture, " rect ({0:0.00}, {1:0.00}, {2:0.00}, {3:0.00})", rect.x, rect.y, rect.width, rect.height);
 		AudioSource[] sources = gm.AudioManager.AudioObject.GetComponents<AudioSource>();
 		string[] names = { "amb", "m0", "m1", "m2" };
 		text += ", music";

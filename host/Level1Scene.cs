@@ -113,7 +113,10 @@ public static partial class Scenes
 		HUD hud = HUD.Instance;
 		GameManager gm = GameManager.Instance;
 		string text = string.Format(CultureInfo.InvariantCulture, "player ({0:0.0}, {1:0.0}) {2}", player.transform.position.x, player.transform.position.y, player.State);
-		text += ", controls " + GameManager.LockControl;
+		if (player.PaintGround != PaintType.None) text += " on " + player.PaintGround;
+		text += ", controls " + GameManager.LockControl + ", input " + (GameActor.GD.KeyboardMode ? "keyboard" : "pad");
+		MetricRecorder metric = player.GetComponent<MetricRecorder>();
+		if (metric && metric.pointList.points?.Count > 0) text += ", metric points " + metric.pointList.points.Count;
 		if (gm) text += ", checkpoint " + gm.checkPoints.IndexOf(gm.CurrentCheckpoint) + (gm.Paused ? ", PAUSED" : "");
 		if (gm && gm.VictimManager.splashers.Count > 0) text += ", rescued " + gm.VictimManager.splashers.Count(s => s && s.Rescued);
 		if (hud) text += ", score " + hud.score.text + (hud.levelName.gameObject.activeInHierarchy ? ", title '" + hud.levelName.GetComponentInChildren<TextMesh>().text + "'" : "");

@@ -10,7 +10,8 @@ using UnityEngine.SceneManagement;
 /// The start: boots scene 0 as the engine's player does, then (a launch option) the scene given, feeds the input
 /// file's lines and prints a status line every simulated second and whenever more than numbers change in it, and
 /// the engine's log lines.
-/// Input file lines: FRAMES [Button ...] [Axis=value ...] [Key ...] (a KeyCode name is a key, any other word a button).
+/// Input file lines: FRAMES [Button ...] [Axis=value ...] [Key ...] (a KeyCode name is a key, any other word a button);
+/// Pads=NAME[,NAME] plugs those pads from that line on, Pads= none.
 /// </summary>
 static class Program
 {
@@ -22,6 +23,9 @@ static class Program
 		Scenes.Register();
 		// The time trial's launcher: --chrono starts the game in that mode.
 		if (args.Contains("--chrono")) { Chronometer.ChronoModeOn = true; args = args.Where(a => a != "--chrono").ToArray(); }
+		// --screen=WIDTHxHEIGHT: the screen's size (1920x1080 without it), set before scene 0.
+		string screen = args.FirstOrDefault(a => a.StartsWith("--screen="));
+		if (screen != null) { string[] size = screen.Substring(9).Split('x'); Screen.SetSize(int.Parse(size[0]), int.Parse(size[1])); args = args.Where(a => a != screen).ToArray(); }
 
 		List<string> lines = args.Length > 1 ? File.ReadAllLines(args[1]).ToList() : new List<string> { "600" };
 		Engine.LoadScene(0);
@@ -63,7 +67,8 @@ static class Program
 	{
 		foreach (string word in words)
 		{
-			if (word.Contains('='))
+			if (word.StartsWith("Pads=")) { if (down) Input.JoystickNames = word.Substring(5).Split(',', StringSplitOptions.RemoveEmptyEntries); }
+			else if (word.Contains('='))
 				Input.SetAxis(word.Split('=')[0], down ? float.Parse(word.Split('=')[1], CultureInfo.InvariantCulture) : 0);
 			else if (Enum.TryParse(word, out KeyCode key)) Input.SetKey(key, down);
 			else if (down) Input.Press(word);
