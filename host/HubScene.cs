@@ -6,7 +6,8 @@ public static partial class Scenes
 {
 	/// <summary>
 	/// Build index 1: the hub. The player walks in to checkpoint 0 (x 8); the door to Level1 (x 20) with its screen
-	/// above, a locked door (x 26), the bell (x 34) that wakes the secretary (x 38), and the exit to the main menu (x 56).
+	/// above, a locked door to no level yet (no scene name, x 26), the bell (x 34) that wakes the secretary (x 38), and
+	/// the exit to the main menu (x 56).
 	/// </summary>
 	static void Hub()
 	{
@@ -18,10 +19,9 @@ public static partial class Scenes
 		PlayerController player = LevelStart();
 
 		LevelMetaData locked = Assets.Data<LevelMetaData>();
-		locked.SceneName = "Level2";
+		locked.SceneName = "";
 		Hub hub = Make("Hub").AddComponent<Hub>();
 		hub.doors = new[] { Door(20, Assets.GameData.LevelsData[0]), Door(26, locked) };
-		hub.doors[1].lockForDemo = true;
 		hub.progressionTxt = Text(Make("Progression", hub.gameObject), "");
 		hub.fakeSplashers = Make("FakeSplashers", hub.gameObject);
 		HubScreen screen = HubScreen(new Vector3(20, 18, 0));
@@ -39,8 +39,21 @@ public static partial class Scenes
 		status = () => !player ? "" : string.Format(CultureInfo.InvariantCulture, "player ({0:0.0}, {1:0.0}) {2}", player.transform.position.x, player.transform.position.y, player.State)
 			+ ", " + string.Join(", ", hub.doors.Select(d => "door " + d.levelData.SceneName + " " + d.State + " medal " + d.medal.sprite.name + " " + Engine.StateOf(d.medal.GetComponent<Animator>()) + (d.button.enabled ? " [A]" : "")))
 			+ ", saved Level1 rescued " + GameActor.GD.GetLevelRescued("Level1") + " " + GameActor.GD.GetLevelState("Level1")
-			+ ", screen " + Engine.StateOf(screen.GetComponent<Animator>()) + ", bell " + Engine.StateOf(bell.GetComponent<Animator>())
+			+ ", screen " + ScreenStatus(screen) + ", bell " + Engine.StateOf(bell.GetComponent<Animator>())
 			+ ", secretary " + Engine.StateOf(secretary.GetComponent<Animator>()) + (HUD.Instance ? ", fade " + HUD.Instance.blackScreen.color.a.ToString("0.0", CultureInfo.InvariantCulture) : "");
+	}
+
+	// The screen's state; while shown, what it shows: the level's name and rescued icons (1 saved), its best time and
+	// medals.
+	static string ScreenStatus(HubScreen screen)
+	{
+		string state = Engine.StateOf(screen.GetComponent<Animator>());
+		if (state != "Show") return state;
+		if (screen.levelName.gameObject.activeSelf)
+			state += " " + screen.levelName.text + " " + string.Concat(screen.splasherIcons.Select(a => Engine.StateOf(a) == "SavedIdle" ? "1" : "0"));
+		if (screen.bestTime.gameObject.activeSelf)
+			state += " best " + screen.bestTime.text + " " + string.Join("/", screen.medals.Take(3).Select(m => m.sprite.name));
+		return state;
 	}
 
 	// A player zone standing on the ground at position (the player's body enters it).
@@ -51,7 +64,8 @@ public static partial class Scenes
 		return go;
 	}
 
-	// A door: its animator opens and closes it, its medal flips, its button shows when A can be pressed.
+	// A door: its animator opens and closes it, its medal flips (turning to the door's medal halfway), its button shows
+	// when A can be pressed.
 	static Door Door(float x, LevelMetaData level)
 	{
 		GameObject go = Zone("Door " + level.SceneName, new Vector3(x, 10, 0), 3);
@@ -60,7 +74,8 @@ public static partial class Scenes
 		door.levelData = level;
 		door.leds = Enumerable.Range(0, 3).Select(i => SpriteOn(Make("Led" + i, go, new Vector3(i - 1, 5, 0)))).ToArray();
 		door.medal = SpriteOn(Make("Medal", go, new Vector3(0, 4, 0)));
-		Animated(door.medal.gameObject, "Idle", Clip("Idle", 1), Clip("Flip", 1), Clip("FlipShort", 0.5f));
+		Animated(door.medal.gameObject, "Idle", Clip("Idle", 1), Clip("Flip", 1, "ParentExecute:UpdateMedal", 0.5f), Clip("FlipShort", 0.5f));
+		door.medal.gameObject.AddComponent<ParentExecuteFunction>().parentObject = go;
 		door.button = SpriteOn(Make("Button", go, new Vector3(0, 6, 0)));
 		door.newTxt = Make("New", go, new Vector3(0, 7, 0));
 		door.txt1 = Text(Make("Txt1", go, new Vector3(0, 3, 0)), level.LevelName);
@@ -75,7 +90,7 @@ public static partial class Scenes
 		Animated(go, "Hidden", Clip("Hidden", 1), Clip("Show", 0.5f), Clip("Hide", 0.5f));
 		HubScreen screen = go.AddComponent<HubScreen>();
 		screen.basics = Make("Basics", go);
-		screen.levelName = Text(Make("LevelName", screen.basics, new Vector3(0, 2, 0)), "");
+		screen.levelName = Text(Make("LevelName", screen.basics, new Vector3(0, 2, 0)), Assets.GameData.LevelsData[0].LevelName);
 		screen.splasherIcons = Enumerable.Range(0, 6).Select(i => Animated(Make("Icon" + i, screen.basics, new Vector3(i * 1.5f - 4, 0, 0)), "NotSavedIdle",
 			Clip("NotSavedIdle", 1), Clip("SavedIdle", 1))).ToArray();
 		screen.bestTime = Text(Make("BestTime", go, new Vector3(0, -2, 0)), "");

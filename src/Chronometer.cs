@@ -151,5 +151,18 @@ public class Chronometer : LockControlTrigger {
         HUD.Instance.SetBestTime_Gold(GD.GetCurrentLevelBestTime_Gold());
         HUD.Instance.SetBestTime_Silver(GD.GetCurrentLevelBestTime_Silver());
         HUD.Instance.SetBestTime_Bronze(GD.GetCurrentLevelBestTime_Bronze());
+        // The medal earned is the highest whose time in the level's meta data the run beats; it is
+        // saved only when better, and the hub door flips from the medal held on entering.
+        Medal medal = Medal.None;
+        foreach (LevelMetaData l in GD.LevelsData)
+            if (l.SceneName == SceneManager.GetActiveScene().name)
+                for (Medal m = Medal.Bronze; m <= Medal.Gold; m++)
+                    if (IsTimeBeaten(text, l.GetMedalTime(m)))
+                        medal = m;
+        if (medal > GD.GetCurrentLevelMedal()) {
+            GD.SetCurrentLevelMedal(medal);
+            GD.SavePlayerData();
+        }
+        Hub.MedalFrom = GD.GetCurrentLevelMedal() > InitialSessionMedal ? GD.GetMedalSprite(InitialSessionMedal) : null;
     }
 }

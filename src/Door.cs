@@ -146,10 +146,16 @@ public class Door : GameActor {
 
     void OnTriggerEnter (Collider col) {
         canPressEnter = true;
+        if (enabled) {
+            HubScreen.Instance.SetLevel(levelData.SceneName);
+            HubScreen.Instance.Show();
+        }
     }
 
     void OnTriggerExit (Collider col) {
         canPressEnter = false;
+        if (enabled)
+            HubScreen.Instance.Hide();
     }
 
 }

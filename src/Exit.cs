@@ -30,6 +30,7 @@ public class Exit : GameActor
             GD.SetLevelState(SceneManager.GetActiveScene().name, HubDoorState.Finished);
             if (outProgression > GD.GetGameProgression())
                 GD.SetGameProgression(outProgression);
+            GD.SavePlayerData();
         }
         if (Hub.IsLoaded)
             MainMenu.Load();

@@ -612,8 +612,8 @@ public class GameData : ScriptableObject
 	/// <returns>The level best time.</returns>
 	/// <param name="sceneName">Scene name.</param>
 	public string GetLevelBestTime(string sceneName) {
-		// This reads the plain LevelTime key, which the setters here never write.
-		return PlayerPrefs_Strings["LevelTime_"+sceneName];
+		// The best time is the gold slot, which the Chronometer's finish writes.
+		return PlayerPrefs_Strings["LevelTimeGold_"+sceneName];
 	}
 	
 	/// <summary>

@@ -80,6 +80,7 @@ public class HubScreen : GameActor {
 		if (Chronometer.ChronoModeOn && state == HubDoorState.Finished) {
 			basics.transform.localPosition = Vector3.zero;
 			bestTime.gameObject.SetActive (true);
+			bestTime.text = GD.GetLevelBestTime (sceneName);
 			medals [0].gameObject.SetActive (true);
 			medals [1].gameObject.SetActive (true);
 			medals [2].gameObject.SetActive (true);

@@ -205,9 +205,11 @@ public class ProgressTests
 		Assert.Equal(GameProgression.Water, GD.GetGameProgression());
 		Assert.Same(GD.HubData.Uncomplete_Sprite, Hub.MedalFrom);
 
-		// The hub's exit goes back to the main menu.
+		// The hub's exit goes back to the main menu; the result was saved at the exit, so a quit from there keeps it.
 		Put(56, 10, 2);
 		Assert.Equal("MainMenu", Boot.Active);
+		Engine.Quit();
+		Assert.Equal(6, PlayerPrefs.GetInt("LevelRescued_Level1"));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -244,21 +246,21 @@ public class ProgressTests
 		Door door = Object.FindObjectOfType<Hub>().doors[0];
 		Assert.Same(GD.HubData.Uncomplete_Sprite, door.medal.sprite);
 
-		// The bell wakes the secretary; the screen shows a level's saved data.
-		Put(34, 10, 2);
-		HubSecretaire secretary = Object.FindObjectOfType<HubSecretaire>();
-		Assert.Equal("Ding", Engine.StateOf(Object.FindObjectOfType<HubBell>().GetComponent<Animator>()));
-		Assert.Equal("Detect", Engine.StateOf(secretary.GetComponent<Animator>()));
-		Assert.Equal("Open", Engine.StateOf(secretary.buble));
+		// In front of the door the screen shows its level, not finished yet (no name, no icons); leaving hides it.
+		Put(20, 10, 2);
 		HubScreen screen = HubScreen.Instance;
-		screen.SetLevel("Level1");
-		screen.Show();
 		Assert.Equal("Show", Engine.StateOf(screen.GetComponent<Animator>()));
 		Assert.False(screen.levelName.gameObject.activeSelf);
 		Assert.All(screen.splasherIcons, a => Assert.False(a.gameObject.activeSelf));
 		Assert.False(screen.bestTime.gameObject.activeSelf);
-		screen.Hide();
+
+		// The bell wakes the secretary.
+		Put(34, 10, 2);
 		Assert.Equal("Hide", Engine.StateOf(screen.GetComponent<Animator>()));
+		HubSecretaire secretary = Object.FindObjectOfType<HubSecretaire>();
+		Assert.Equal("Ding", Engine.StateOf(Object.FindObjectOfType<HubBell>().GetComponent<Animator>()));
+		Assert.Equal("Detect", Engine.StateOf(secretary.GetComponent<Animator>()));
+		Assert.Equal("Open", Engine.StateOf(secretary.buble));
 
 		// A in front of the door fades out and loads Level1; the exit brings the player back to that door.
 		Put(20, 10, 5);
@@ -274,7 +276,7 @@ public class ProgressTests
 		door = Object.FindObjectOfType<Hub>().doors[0];
 		Assert.Equal(door.transform.position, Player.transform.position);
 		Assert.Equal("Close", Engine.StateOf(door.GetComponent<Animator>()));
-		HubScreen.Instance.SetLevel("Level1");
+		Assert.Equal("Show", Engine.StateOf(HubScreen.Instance.GetComponent<Animator>()));
 		Assert.True(HubScreen.Instance.levelName.gameObject.activeSelf);
 		Assert.Equal(new[] { "SavedIdle", "SavedIdle", "NotSavedIdle", "NotSavedIdle", "NotSavedIdle", "NotSavedIdle" }, HubScreen.Instance.splasherIcons.Select(Engine.StateOf));
 
@@ -286,10 +288,12 @@ public class ProgressTests
 	}
 
 	[Fact]
-	public void TimeTrialTimerRunsInMedalColoursAndTheFinishShiftsAndSavesTheBestTimes()
+	public void TimeTrialTimerRunsInMedalColoursAndTheFinishShiftsAndSavesTheBestTimesAndTheMedalTheHubDoorFlipsTo()
 	{
 		Boot.Scene("Level1");
 		Chronometer.ChronoModeOn = true;
+		// As the hub's Level1 door leaves it when entered.
+		Hub.ExitingLevel = GD.LevelsData[0];
 		Engine.Step(2);
 		Assert.Equal("READY", HUD.Instance.chronoText.text);
 		Engine.Step(120);
@@ -302,10 +306,24 @@ public class ProgressTests
 		Assert.Equal(first, HUD.Instance.bestTimeGold.text);
 		Assert.Equal(first, PlayerPrefs.GetString("LevelTimeGold_Level1"));
 
-		// X restarts; a faster run takes gold and shifts the first time to silver; past the gold time the timer
-		// shows silver.
-		Boot.Hold("X", 1);
-		Engine.Step(80);
+		// Under the level's gold time the run earns Gold, saved; B goes back to the hub, whose Level1 door flips from
+		// the medal held on entering (none) to Gold and whose screen shows the finished level's best time and medals.
+		Assert.Equal((int)Medal.Gold, PlayerPrefs.GetInt("LevelMedal_Level1"));
+		GD.SetLevelState("Level1", HubDoorState.Finished);
+		Boot.Hold("B", 1);
+		Engine.Step(2);
+		Door door = Object.FindObjectOfType<Hub>().doors[0];
+		Assert.Same(GD.HubData.NoMedal_Sprite, door.medal.sprite);
+		Assert.Equal("Flip", Engine.StateOf(door.medal.GetComponent<Animator>()));
+		Engine.Step(30);
+		Assert.Same(GD.HubData.GoldMedal_Sprite, door.medal.sprite);
+		Assert.Equal(first, HubScreen.Instance.bestTime.text);
+		Assert.Same(GD.HubData.GoldMedal_Sprite, HubScreen.Instance.medals[2].sprite);
+
+		// Back in the level, a faster run takes gold and shifts the first time to silver; X restarts; past the gold
+		// time the timer shows silver.
+		SceneManager.LoadScene("Level1");
+		Engine.Step(81);
 		Put(127, 10);
 		Assert.Equal(first, GD.GetCurrentLevelBestTime_Silver());
 		Assert.Equal(first, PlayerPrefs.GetString("LevelTimeSilver_Level1"));
@@ -315,6 +333,30 @@ public class ProgressTests
 		Assert.Equal(GD.GetMedalColor(Medal.Gold), HUD.Instance.chronoText.color);
 		for (int i = 0; i < 120 && HUD.Instance.chronoText.color == GD.GetMedalColor(Medal.Gold); i++) Engine.Step(1);
 		Assert.Equal(GD.GetMedalColor(Medal.Silver), HUD.Instance.chronoText.color);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ARunEarningNoMedalOrOneNoBetterThanTheMedalHeldKeepsItAndFlipsNothing()
+	{
+		Boot.Scene("Level1");
+		Chronometer.ChronoModeOn = true;
+		LevelMetaData level = GD.LevelsData[0];
+		level.Gold = level.Silver = "00:00:01";
+		level.Bronze = "09:00:00";
+		Engine.Step(120);
+		GD.SetCurrentLevelMedal(Medal.Silver);
+		Chronometer.InitialSessionMedal = Medal.Silver;
+		Hub.MedalFrom = GD.HubData.NoMedal_Sprite;
+		Put(127, 10);
+		Assert.Equal(Medal.Silver, GD.GetCurrentLevelMedal());
+		Assert.Null(Hub.MedalFrom);
+
+		level.Bronze = "00:00:01";
+		Boot.Hold("X", 1);
+		Engine.Step(80);
+		Put(127, 10);
+		Assert.Equal(Medal.Silver, GD.GetCurrentLevelMedal());
 		Assert.Empty(Engine.Errors);
 	}
 
