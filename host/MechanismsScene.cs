@@ -71,13 +71,12 @@ public static partial class Scenes
 		mover.toTeleport = crate;
 		generic.toTrigger = new[] { door, lights.gameObject, sparks.gameObject, signAnimate.gameObject, chime.gameObject, music.gameObject, quake.gameObject, mover.gameObject };
 
-		// The cut-scene zone locks the controls; its release trigger, a second later, enters it again, which unlocks.
+		// The cut-scene zone locks the controls on each entry; its release, a lock trigger of its own, unlocks a second later.
 		LockControlTrigger cutscene = TriggerBox("Cutscene", null, new Vector3(36, 12, 0), new Vector3(2, 6, 4)).AddComponent<LockControlTrigger>();
 		cutscene.lockType = LockControlType.NoInputs;
-		Trigger release = Make("CutsceneRelease", null, new Vector3(36, 16, 0)).AddComponent<Trigger>();
+		LockControlTrigger release = Make("CutsceneRelease", null, new Vector3(36, 16, 0)).AddComponent<LockControlTrigger>();
 		release.delay = 1;
-		release.triggerOnce = true;
-		release.toTrigger = new[] { cutscene.gameObject };
+		release.toTrigger = new GameObject[0];
 		cutscene.toTrigger = new[] { release.gameObject };
 
 		// ---- J30: two switches overhead unlock the gate through the lock ----

@@ -79,6 +79,12 @@ public class MechanismTests
 		Assert.Equal(LockControlType.NoInputs, GameManager.LockControl);
 		Engine.Step(60);
 		Assert.Equal(LockControlType.None, GameManager.LockControl);
+		Put(32);
+		Put(36);
+		Engine.Step(2);
+		Assert.Equal(LockControlType.NoInputs, GameManager.LockControl);
+		Engine.Step(60);
+		Assert.Equal(LockControlType.None, GameManager.LockControl);
 		Assert.Empty(Engine.Errors);
 	}
 
