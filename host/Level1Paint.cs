@@ -4,7 +4,7 @@ public static partial class Scenes
 {
 	/// <summary>
 	/// Level1's paint parts, past the deadly pit (ground x 82-110, top at y 10): a power zone for each paint
-	/// (water x 85, sticky x 89, bouncy x 93), a wall hanging from y 13 to y 29 at x 98-100 (the player walks under
+	/// (water x 85, sticky x 89, bouncy x 93), a wall hanging from y 14 to y 30 at x 98-100 (the player walks under
 	/// it), a ceiling at y 16-18 over x 102-106, a geyser at x 108 switched on by a zone at its foot, and high up a
 	/// wind zone blowing right over x 84-98 (y 20-26) whose left end (x 84-88) is a NoWind zone.
 	/// </summary>
@@ -14,7 +14,7 @@ public static partial class Scenes
 		PowerZone("StickyPower", 89, CheckpointNewPower.PaintPower.Sticky);
 		PowerZone("BouncyPower", 93, CheckpointNewPower.PaintPower.Bouncy);
 
-		Tiles(98, 100, 13, GameManager.TAG_BASIC, "Collision", 8);
+		Tiles(98, 100, 14, GameManager.TAG_BASIC, "Collision", 8);
 		Tiles(102, 106, 16, GameManager.TAG_BASIC, "Collision", 1);
 
 		// The geyser: base on the ground, head (with its collision plane) 12 above; off until its zone is entered.

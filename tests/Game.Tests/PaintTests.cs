@@ -94,7 +94,7 @@ public class PaintTests
 	public void StickyPaintHoldsThePlayerOnAWallAndACeilingAndBouncyPaintBouncesOffAWall()
 	{
 		StartWithPowers();
-		// Jumping at the hanging wall (x 98-100, from y 13) with sticky paint: stuck; a jump leaves it to the left.
+		// Jumping at the hanging wall (x 98-100, from y 14) with sticky paint: stuck; a jump leaves it to the left.
 		Put(93, 10);
 		Hold(1, 0, 20, "A_and_Jump", "B");
 		Stick(1, 0);
