@@ -16,6 +16,8 @@ public static partial class Assets
 	/// <summary>The particle system that every feedback plays.</summary>
 	public static GameObject Particles;
 	static readonly Color Clear = new Color(1, 1, 1, 0);
+	/// <summary>The paint shots' layer: a built-in one that nothing else uses.</summary>
+	static readonly int ShotLayer = LayerMask.NameToLayer("TransparentFX");
 
 	public static void Build()
 	{
@@ -23,12 +25,18 @@ public static partial class Assets
 		Physics.gravity = new Vector3(0, -60, 0);
 		// The layer collision matrix: the level bounds (on Ignore Raycast) meet the player, not paint shots or props.
 		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Ignore Raycast"), LayerMask.NameToLayer("Default"));
+		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Ignore Raycast"), ShotLayer);
 		// Player zones (checkpoints, power zones, wind, exits) meet the player's box only, once: paint shots fly through them.
 		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("PlayerZone"), LayerMask.NameToLayer("Default"));
+		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("PlayerZone"), ShotLayer);
 		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("PlayerZone"), LayerMask.NameToLayer("Player"));
+		// Paint shots have a layer of their own that ignores itself: the drops a burst spawns at one point don't meet.
+		Physics.IgnoreLayerCollision(ShotLayer, ShotLayer);
 		// The script execution order: the HUD and its icons start first (VictimeManager.Start marks the icons HUD.Start makes).
 		Engine.ExecutionOrder[typeof(HUD)] = -100;
 		Engine.ExecutionOrder[typeof(SplasherIcon)] = -90;
+		// The egg starts before its ElectronicTrigger, which copies the Life that Egg.Start sets into its remaining life.
+		Engine.ExecutionOrder[typeof(Egg)] = -10;
 		Blank = Sprite.Create(Disc(64, Color.white, Color.white), new Rect(0, 0, 64, 64), Vector2.one * 0.5f, GameManager.PIXEL_TO_UNIT);
 		Blank.name = "blank";
 		Silence = AudioClip.Create("silence", 44100, 1, 44100, false);

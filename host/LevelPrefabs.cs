@@ -48,11 +48,12 @@ public static partial class Assets
 		return trunc;
 	}
 
-	// A paint shot: sprite, trigger sphere on a kinematic body, and its trail particles as child 0.
+	// A paint shot on its own layer: sprite, trigger sphere on a kinematic body, and its trail particles as child 0.
 	static PaintBullet Bullet(string name)
 	{
 		GameObject bullet = new GameObject(name);
 		bullet.tag = GameManager.TAG_PAINT_BULLET;
+		bullet.layer = ShotLayer;
 		bullet.AddComponent<SpriteRenderer>().sprite = Blank;
 		SphereCollider sphere = bullet.AddComponent<SphereCollider>();
 		sphere.isTrigger = true;

@@ -134,6 +134,21 @@ public class EnemyTests
 	}
 
 	[Fact]
+	public void TheEggTakesItsLifeInWaterHits()
+	{
+		StartAt(226);
+		ElectronicTrigger egg = GameObject.Find("Egg").GetComponent<ElectronicTrigger>();
+		int life = GameData.Instance.EggData.Life;
+		Input.Press("X");
+		Assert.True(Until(() => egg.RemainingLife < life, 120));
+		Assert.Equal(life - 1, egg.RemainingLife);
+		Assert.False(egg.Destroyed);
+		Assert.True(Until(() => egg.Destroyed, 600));
+		Input.Release("X");
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void ShootersAimAndFireAntiWaterThatKillsThePlayer()
 	{
 		StartAt(308);
@@ -318,8 +333,10 @@ public class EnemyTests
 		Engine.Step(120);
 		Assert.Equal(10, painted.Count(t => t == PaintType.BouncyPaint));
 
+		painted.Clear();
 		Put(805, 10);
 		Assert.True(Until(() => UnityEngine.Object.FindObjectsOfType<PaintBullet>().Count(b => b.Sender == null && b.transform.position.x > 808) >= 7, 30));
+		Assert.True(Until(() => painted.Contains(PaintType.BouncyPaint) && painted.Contains(PaintType.SpeedyPaint), 600));
 		Assert.Empty(Engine.Errors);
 	}
 }
