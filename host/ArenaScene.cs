@@ -11,8 +11,9 @@ public static partial class Scenes
 	/// <summary>
 	/// Build index 5: ground (top at y 10) from a left wall to a right wall, one part every 70 units so that each is
 	/// alone on screen. The player spawns at (4, 10) by checkpoint 0; a zone at x 16 pauses the spawner, a zone at
-	/// x 28 starts it (at x 50, three waves) with the arena music; checkpoint 1 at x 76; then a Goombase (x 110), a
-	/// Fly (x 180), an Egg (x 250), a Shooter (x 320), a sticky wall (x 360-362) and a ShooterWater (x 385), a FlyShooter
+	/// x 28 starts it (at x 50, three waves) with the arena music; checkpoint 1 at x 76; then a Goombase on patrol
+	/// (x 110), a Fly (x 180), an Egg (x 250), a splasher (x 306) in the line of fire of a Shooter (x 320) and five
+	/// behind it (x 326-334), a sticky wall (x 360-362) and a ShooterWater (x 385), a FlyShooter
 	/// (x 460), a sticky wall (x 500-502) and a FlyShooterWater (x 520), a RandomSpawner (x 600, zone at x 580), under a
 	/// ceiling (y 30) a MucusSpawner (x 650), a MucusAreaSpawner (x 670) over a MucusLaser, a PaintCanon (x 740)
 	/// sweeping between its anchors, a PaintSpawner (x 780-790) and a FireworkZone (x 820, zone at x 805).
@@ -69,10 +70,13 @@ public static partial class Scenes
 			return (Sentinel)Object.Instantiate(prefab, new Vector3(x, y, 0), Quaternion.AngleAxis(180, Vector3.up));
 		}
 		CommonEnemyData ced = Assets.GameData.CommonEnemyData;
-		Place(ced.PrefabGoombase, 110, 10.5f);
+		Place(ced.PrefabGoombase, 110, 10.5f).patrol = true;
 		Place(ced.PrefabFly, 180, 16);
 		Egg();
 		Place(ced.PrefabShooter, 320, 10.5f);
+		// The level's six splashers, on the HUD: the first in the Shooter's line of fire, the others behind it.
+		gm.GetComponent<VictimeManager>().splashers = new[] { 306f, 326, 328, 330, 332, 334 }.Select(x => ((GameObject)Object.Instantiate(
+			Assets.GameData.Splasherdata.PrefabSplasher.gameObject, new Vector3(x, 10.5f, 0), Quaternion.identity)).GetComponent<Splasher>()).ToList();
 		Place(ced.PrefabShooterWater, 385, 10.5f);
 		Place(ced.PrefabFlyShooter, 460, 18);
 		Place(ced.PrefabFlyShooterWater, 520, 18);

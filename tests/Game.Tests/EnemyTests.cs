@@ -167,6 +167,17 @@ public class EnemyTests
 	}
 
 	[Fact]
+	public void TheShootersShotKillsTheSplasherInItsLineOfFireAndItsHudIconDies()
+	{
+		StartAt(296);
+		Splasher splasher = GameManager.Instance.GetComponent<VictimeManager>().splashers[0];
+		Assert.True(Until(() => splasher.Dead, 240));
+		Assert.False(splasher.Rescued);
+		Assert.Equal("Death", Engine.StateOf(HUD.Instance.splasherIconsParent.transform.GetChild(0).GetComponent<Animator>()));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void WaterShootersAndFlyingWaterShootersFireOnlyWhileThePlayerClingsToAWall()
 	{
 		StartAt(374);
