@@ -144,13 +144,15 @@ public static partial class Scenes
 		egg.AddComponent<Egg>();
 	}
 
-	/// <summary>The level status, the enemies within 40 units of the player with their states, and the spawner's.</summary>
+	/// <summary>The level status, the enemies within 40 units of the player with their states (an egg with its life), and
+	/// the spawner's.</summary>
 	static string ArenaStatus(PlayerController player, EnemySpawner spawner)
 	{
 		if (!player) return "";
 		Vector3 at = player.transform.position;
 		IEnumerable<string> near = Object.FindObjectsOfType<Sentinel>().Where(s => Vector3.Distance(s.transform.position, at) < 40)
-			.OrderBy(s => s.transform.position.x).Select(s => string.Format(CultureInfo.InvariantCulture, "{0} ({1:0.0}, {2:0.0}) {3}", s.name.Replace("(Clone)", ""), s.transform.position.x, s.transform.position.y, s.CurrentState));
+			.OrderBy(s => s.transform.position.x).Select(s => string.Format(CultureInfo.InvariantCulture, "{0} ({1:0.0}, {2:0.0}) {3}", s.name.Replace("(Clone)", ""), s.transform.position.x, s.transform.position.y, s.CurrentState))
+			.Concat(Object.FindObjectsOfType<Egg>().Where(e => Vector3.Distance(e.transform.position, at) < 40).Select(e => "Egg life " + e.GetComponent<ElectronicTrigger>().RemainingLife));
 		Sentinel[] spawned = Object.FindObjectsOfType<Sentinel>().Where(s => s.ParentSpawner == spawner).ToArray();
 		return LevelStatus(player) + ", near [" + string.Join(", ", near) + "], spawner " + (spawner.Destroyed ? "finished" : spawner.EnableEmission ? "on" : spawner.Started ? "paused" : "off")
 			+ " spawned " + spawned.Length + " alive " + spawned.Count(s => s.CurrentState != GameCharacter.State.Dead)
