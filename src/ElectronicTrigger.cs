@@ -27,6 +27,7 @@ public class ElectronicTrigger : Trigger
     private Collider _aimingRadius;
 
     private bool _destroyed;
+    private bool _finishing;
     private SpriteRenderer spriteRenderer;
     private Animator keyAnimator;
     private UnlockFeedback[] unlockFeedbacks;
@@ -108,6 +109,7 @@ public class ElectronicTrigger : Trigger
         // Clear removes particles already emitted; StopSmoke only sets the emission rate to zero.
         _smoke.Clear();
         _destroyed = false;
+        _finishing = false;
 
         if (keyAnimator)
         {
@@ -236,12 +238,13 @@ public class ElectronicTrigger : Trigger
     }
 
     /// <summary>
-    /// The _destroyed guard is set only after the delay inside the coroutine, so two calls during
-    /// that delay both start Coroutine_Finish.
+    /// _destroyed is set only after the delay inside the coroutine, so _finishing keeps a second
+    /// call during that delay from starting Coroutine_Finish again.
     /// </summary>
     public virtual void Finish()
     {
-        if (_destroyed) return;
+        if (_destroyed || _finishing) return;
+        _finishing = true;
 
         // RemainingLife is still positive only when the switch is destroyed without the last Hit,
         // for example by AntiWater or a generic trigger, so the extra hit effect plays here.

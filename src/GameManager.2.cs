@@ -753,10 +753,10 @@ public class GameManager : MonoBehaviour, CheckpointListener {
 					
 					spotGridX = (int)((posToCheck.x - col.bounds.min.x) / col.bounds.size.x * overlayMask.width) - scaledWidth / 2;
 					spotGridY = (int)((posToCheck.y - col.bounds.min.y) / col.bounds.size.y * overlayMask.height) - scaledHeight / 2;
-					spotGridX = Mathf.Max(0, spotGridX);
-					spotGridY = Mathf.Max(0, spotGridY);
 					spotGridWidth = Mathf.Min(overlayMask.width, spotGridX + scaledWidth);
 					spotGridHeight = Mathf.Min(overlayMask.height, spotGridY + scaledHeight);
+					spotGridX = Mathf.Max(0, spotGridX);
+					spotGridY = Mathf.Max(0, spotGridY);
 					
 					if (spotGridX < spotGridWidth && spotGridY < spotGridHeight) {
 						matchPixels = overlayMask.GetPixels(spotGridX, spotGridY, spotGridWidth - spotGridX, spotGridHeight - spotGridY);
@@ -771,10 +771,10 @@ public class GameManager : MonoBehaviour, CheckpointListener {
 				} else if(col.tag == TAG_BOUNCY || col.tag == TAG_STICKY || col.tag == TAG_SPEEDY) {
 					spotGridX = (int)((posToCheck.x - col.bounds.min.x) / col.bounds.size.x * GameManager.TILE_PIXEL_SIZE) - scaledWidth / 2;
 					spotGridY = (int)((posToCheck.y - col.bounds.min.y) / col.bounds.size.y * GameManager.TILE_PIXEL_SIZE) - scaledHeight / 2;
-					spotGridX = Mathf.Max(0, spotGridX);
-					spotGridY = Mathf.Max(0, spotGridY);
 					spotGridWidth = Mathf.Min(GameManager.TILE_PIXEL_SIZE, spotGridX + scaledWidth);
 					spotGridHeight = Mathf.Min(GameManager.TILE_PIXEL_SIZE, spotGridY + scaledHeight);
+					spotGridX = Mathf.Max(0, spotGridX);
+					spotGridY = Mathf.Max(0, spotGridY);
 					
 					if (spotGridX < spotGridWidth && spotGridY < spotGridHeight) {
 						expectedPixelsCount = (spotGridWidth - spotGridX) * (spotGridHeight - spotGridY);

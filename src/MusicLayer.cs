@@ -222,7 +222,7 @@ public class MusicLayer {
 		if (!Audio.isPlaying) {
 			if (referenceVol == 0)
 				return;
-			Audio.Play();
+			Play();
 		}
 		// A zero duration sets the volume at once, which also avoids dividing by zero in Update.
 		if (duration == 0) {

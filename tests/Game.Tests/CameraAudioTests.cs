@@ -111,6 +111,12 @@ public class CameraAudioTests
 		Assert.Equal("loop 0", music.clip.name);
 		Assert.True(music.loop);
 
+		// A fade-down starts the stopped bass on its intro, which goes on to its loop.
+		Audio.VolumeFade(MusicLayerID.MUSIC1, 0.4f, 0.5f);
+		Engine.Step(130);
+		Assert.True(Layer(MusicLayerID.MUSIC1).isPlaying);
+		Assert.Equal("loop 1", Layer(MusicLayerID.MUSIC1).clip.name);
+
 		// The bass joins before checkpoint 1, the drums after it; the quiet zone fades the first layer to 0.3 in 2 s.
 		Put(38, 10);
 		Put(42, 10);

@@ -82,6 +82,24 @@ public class EnemyTests
 	}
 
 	[Fact]
+	public void AnAntiWaterKillPaysTheEnemysEssencesOnce()
+	{
+		StartAt(165);
+		Fly fly = Only<Fly>();
+		Assert.True(Until(() => fly.CurrentState == State.Attacking, 90));
+		StarManager stars = GameManager.Instance.StarManager;
+		int score = stars.CurrentScore;
+		PaintBullet shot = UnityEngine.Object.Instantiate(GameData.Instance.PrefabPaintBullet_Antiwater, fly.transform.position - new Vector3(3, 0, 0), Quaternion.identity);
+		shot.PaintType = PaintType.AntiWater;
+		shot.useGravity = false;
+		shot.Launch(Vector3.right, 30);
+		Assert.True(Until(() => Essence.Instances.Count > 0, 120));
+		Assert.True(Until(() => Essence.Instances.Count == 0, 300));
+		// The Fly's essences times 3 for an enemy killed while the player lives, once.
+		Assert.Equal(score + GameData.Instance.FlyData.CollectableCount * 3, stars.CurrentScore);
+	}
+
+	[Fact]
 	public void AChargingGoombaseThatTouchesThePlayerKillsItAndDiesAndAResetRestoresIt()
 	{
 		StartAt(90);

@@ -150,6 +150,16 @@ public class PaintTests
 	}
 
 	[Fact]
+	public void PaintIsReadOnItsTileButNotBesideIt()
+	{
+		Boot.Scene("Level1");
+		Engine.Step(60);
+		GM.PaintSpot(new Vector3(91.4f, 10, 0), PaintType.BouncyPaint);
+		Assert.Equal(PaintType.BouncyPaint, GM.GetPaintType(new Vector3(91.4f, 10, 0), 2, 0.25f));
+		Assert.Equal(PaintType.None, GM.GetPaintType(new Vector3(87.2f, 10, 0), 2, 0.25f));
+	}
+
+	[Fact]
 	public void DeathWipesThePaintFromTheLevel()
 	{
 		Boot.Scene("Level1");
