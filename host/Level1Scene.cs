@@ -118,8 +118,9 @@ public static partial class Scenes
 		MetricRecorder metric = player.GetComponent<MetricRecorder>();
 		if (metric && metric.pointList.points?.Count > 0) text += ", metric points " + metric.pointList.points.Count;
 		if (gm) text += ", checkpoint " + gm.checkPoints.IndexOf(gm.CurrentCheckpoint) + (gm.Paused ? ", PAUSED" : "");
+		int dead = gm ? gm.VictimManager.splashers.Count(s => s && s.Dead) : 0;
 		if (gm && gm.VictimManager.splashers.Count > 0) text += ", rescued " + gm.VictimManager.splashers.Count(s => s && s.Rescued)
-			+ (gm.VictimManager.splashers.Any(s => s && s.Dead) ? " dead " + gm.VictimManager.splashers.Count(s => s && s.Dead) + " (HUD icons dead " + (hud ? hud.splasherIconsParent.GetComponentsInChildren<Animator>().Count(a => Engine.StateOf(a) == "Death") : 0) + ")" : "");
+			+ (dead > 0 ? " dead " + dead + " (HUD icons dead " + (hud ? hud.splasherIconsParent.GetComponentsInChildren<Animator>().Count(a => Engine.StateOf(a) == "Death") : 0) + ")" : "");
 		if (hud) text += ", score " + hud.score.text + (hud.levelName.gameObject.activeInHierarchy ? ", title '" + hud.levelName.GetComponentInChildren<TextMesh>().text + "'" : "");
 		return text + CameraAudioStatus();
 	}
