@@ -42,7 +42,7 @@ public static partial class Assets
 		Silence = AudioClip.Create("silence", 44100, 1, 44100, false);
 		Engine.BuildAssets(() => Particles = Particle("Particles"));
 		GameData gd = Data<GameData>();
-		gd.LevelsData = new[] { Level("Level1", "First steps") };
+		gd.LevelsData = new[] { Level("Level1", "First steps"), Level("Level2", "Second steps") };
 		int paintTypes = Enum.GetValues(typeof(PaintType)).Length;
 		gd.PaintColors = Enumerable.Range(0, paintTypes).Select(i => (Color)new Color32((byte)(40 + 20 * i), (byte)(200 - 20 * i), 120, 255)).ToList();
 		gd.PaintMaskColors = Enumerable.Range(0, paintTypes).Select(i => (Color)new Color32((byte)(10 + i), 0, 0, 255)).ToList();

@@ -6,8 +6,8 @@ public static partial class Scenes
 {
 	/// <summary>
 	/// Build index 1: the hub. The player walks in to checkpoint 0 (x 8); the door to Level1 (x 20) with its screen
-	/// above, a locked door to no level yet (no scene name, x 26), the bell (x 34) that wakes the secretary (x 38), and
-	/// the exit to the main menu (x 56).
+	/// above, a door locked for the demo (Level2, which has no scene in the build list, x 26), a door to no level yet
+	/// (no scene name, x 30), the bell (x 34) that wakes the secretary (x 38), and the exit to the main menu (x 56).
 	/// </summary>
 	static void Hub()
 	{
@@ -21,7 +21,8 @@ public static partial class Scenes
 		LevelMetaData locked = Assets.Data<LevelMetaData>();
 		locked.SceneName = "";
 		Hub hub = Make("Hub").AddComponent<Hub>();
-		hub.doors = new[] { Door(20, Assets.GameData.LevelsData[0]), Door(26, locked) };
+		hub.doors = new[] { Door(20, Assets.GameData.LevelsData[0]), Door(26, Assets.GameData.LevelsData[1]), Door(30, locked) };
+		hub.doors[1].lockForDemo = true;
 		hub.progressionTxt = Text(Make("Progression", hub.gameObject), "");
 		hub.fakeSplashers = Make("FakeSplashers", hub.gameObject);
 		HubScreen screen = HubScreen(new Vector3(20, 18, 0));

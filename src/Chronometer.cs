@@ -154,11 +154,15 @@ public class Chronometer : LockControlTrigger {
         // The medal earned is the highest whose time in the level's meta data the run beats; it is
         // saved only when better, and the hub door flips from the medal held on entering.
         Medal medal = Medal.None;
-        foreach (LevelMetaData l in GD.LevelsData)
-            if (l.SceneName == SceneManager.GetActiveScene().name)
-                for (Medal m = Medal.Bronze; m <= Medal.Gold; m++)
-                    if (IsTimeBeaten(text, l.GetMedalTime(m)))
+        foreach (LevelMetaData l in GD.LevelsData) {
+            if (l.SceneName == SceneManager.GetActiveScene().name) {
+                for (Medal m = Medal.Bronze; m <= Medal.Gold; m++) {
+                    if (IsTimeBeaten(text, l.GetMedalTime(m))) {
                         medal = m;
+                    }
+                }
+            }
+        }
         if (medal > GD.GetCurrentLevelMedal()) {
             GD.SetCurrentLevelMedal(medal);
             GD.SavePlayerData();

@@ -82,6 +82,7 @@ public class ElectronicTrigger : Trigger
     public override void ResetActor()
     {
         base.ResetActor();
+        _finishing = false;
         if (NoReset) return;
 
         // Life is the configured maximum and RemainingLife the countdown; a reset also drops any
@@ -109,7 +110,6 @@ public class ElectronicTrigger : Trigger
         // Clear removes particles already emitted; StopSmoke only sets the emission rate to zero.
         _smoke.Clear();
         _destroyed = false;
-        _finishing = false;
 
         if (keyAnimator)
         {

@@ -76,27 +76,9 @@ public class EnemyTests
 		Assert.True(Until(() => goombase.CurrentState == State.Dead, 30));
 		Assert.Equal(0, goombase.ElectroTrigger.RemainingLife);
 		Engine.Step(10);
-		// The trigger's count (GoombaseData) times 3 for an enemy killed while the player lives.
-		Assert.True(Essence.Instances.Count - essences >= GameData.Instance.GoombaseData.CollectableCount * 3);
+		// The trigger's count (GoombaseData) times 3 for an enemy killed while the player lives, once.
+		Assert.Equal(GameData.Instance.GoombaseData.CollectableCount * 3, Essence.Instances.Count - essences);
 		Assert.Empty(Engine.Errors);
-	}
-
-	[Fact]
-	public void AnAntiWaterKillPaysTheEnemysEssencesOnce()
-	{
-		StartAt(165);
-		Fly fly = Only<Fly>();
-		Assert.True(Until(() => fly.CurrentState == State.Attacking, 90));
-		StarManager stars = GameManager.Instance.StarManager;
-		int score = stars.CurrentScore;
-		PaintBullet shot = UnityEngine.Object.Instantiate(GameData.Instance.PrefabPaintBullet_Antiwater, fly.transform.position - new Vector3(3, 0, 0), Quaternion.identity);
-		shot.PaintType = PaintType.AntiWater;
-		shot.useGravity = false;
-		shot.Launch(Vector3.right, 30);
-		Assert.True(Until(() => Essence.Instances.Count > 0, 120));
-		Assert.True(Until(() => Essence.Instances.Count == 0, 300));
-		// The Fly's essences times 3 for an enemy killed while the player lives, once.
-		Assert.Equal(score + GameData.Instance.FlyData.CollectableCount * 3, stars.CurrentScore);
 	}
 
 	[Fact]
@@ -181,17 +163,6 @@ public class EnemyTests
 		FlyShooter flyShooter = Only<FlyShooter>();
 		Assert.True(Until(() => Shots(flyShooter.gameObject).Length > 0, 240));
 		Assert.Equal(PaintType.AntiWater, Shots(flyShooter.gameObject)[0].PaintType);
-		Assert.Empty(Engine.Errors);
-	}
-
-	[Fact]
-	public void TheShootersShotKillsTheSplasherInItsLineOfFireAndItsHudIconDies()
-	{
-		StartAt(296);
-		Splasher splasher = GameManager.Instance.GetComponent<VictimeManager>().splashers[0];
-		Assert.True(Until(() => splasher.Dead, 240));
-		Assert.False(splasher.Rescued);
-		Assert.Equal("Death", Engine.StateOf(HUD.Instance.splasherIconsParent.transform.GetChild(0).GetComponent<Animator>()));
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -136,6 +136,23 @@ public class MechanismTests
 	}
 
 	[Fact]
+	public void ASwitchKeptByItsCheckpointAndResetDuringItsFinishCanFinishAgain()
+	{
+		StartLevel();
+		ElectronicTrigger laserSwitch = Part<ElectronicTrigger>("LaserSwitch");
+		Put(60);
+		Assert.True(laserSwitch.NoReset);
+		laserSwitch.Finish();
+		GameManager.Instance.ResetGame();
+		Engine.Step(60);
+		Assert.False(laserSwitch.Destroyed);
+		laserSwitch.OnGenericTriggerEnter();
+		Engine.Step(5);
+		Assert.True(laserSwitch.Destroyed);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void TheTrapAlertsWhenCrossedTurnsLethalAfterTheDelayAndSleepsAgain()
 	{
 		StartLevel();

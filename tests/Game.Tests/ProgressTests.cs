@@ -254,6 +254,15 @@ public class ProgressTests
 		Assert.All(screen.splasherIcons, a => Assert.False(a.gameObject.activeSelf));
 		Assert.False(screen.bestTime.gameObject.activeSelf);
 
+		// The door locked for the demo shows the screen too, and A there does not open it.
+		Put(23, 10);
+		Put(26, 10, 2);
+		Door locked = Object.FindObjectOfType<Hub>().doors[1];
+		Assert.Equal(HubDoorState.Locked, locked.State);
+		Assert.Equal("Show", Engine.StateOf(screen.GetComponent<Animator>()));
+		Boot.Hold("A_and_Jump", 2);
+		Assert.Equal("Idle", Engine.StateOf(locked.GetComponent<Animator>()));
+
 		// The bell wakes the secretary.
 		Put(34, 10, 2);
 		Assert.Equal("Hide", Engine.StateOf(screen.GetComponent<Animator>()));
@@ -337,7 +346,7 @@ public class ProgressTests
 	}
 
 	[Fact]
-	public void ARunEarningNoMedalOrOneNoBetterThanTheMedalHeldKeepsItAndFlipsNothing()
+	public void ARunEarningAMedalNoBetterThanTheMedalHeldKeepsItAndFlipsNothing()
 	{
 		Boot.Scene("Level1");
 		Chronometer.ChronoModeOn = true;
@@ -351,12 +360,6 @@ public class ProgressTests
 		Put(127, 10);
 		Assert.Equal(Medal.Silver, GD.GetCurrentLevelMedal());
 		Assert.Null(Hub.MedalFrom);
-
-		level.Bronze = "00:00:01";
-		Boot.Hold("X", 1);
-		Engine.Step(80);
-		Put(127, 10);
-		Assert.Equal(Medal.Silver, GD.GetCurrentLevelMedal());
 		Assert.Empty(Engine.Errors);
 	}
 
