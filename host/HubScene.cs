@@ -18,10 +18,10 @@ public static partial class Scenes
 		gm.checkPoints = new System.Collections.Generic.List<Checkpoint> { Checkpoint("Checkpoint0", 8) };
 		PlayerController player = LevelStart();
 
-		LevelMetaData locked = Assets.Data<LevelMetaData>();
-		locked.SceneName = "";
+		LevelMetaData noScene = Assets.Data<LevelMetaData>();
+		noScene.SceneName = "";
 		Hub hub = Make("Hub").AddComponent<Hub>();
-		hub.doors = new[] { Door(20, Assets.GameData.LevelsData[0]), Door(26, Assets.GameData.LevelsData[1]), Door(30, locked) };
+		hub.doors = new[] { Door(20, Assets.GameData.LevelsData[0]), Door(26, Assets.GameData.LevelsData[1]), Door(30, noScene) };
 		hub.doors[1].lockForDemo = true;
 		hub.progressionTxt = Text(Make("Progression", hub.gameObject), "");
 		hub.fakeSplashers = Make("FakeSplashers", hub.gameObject);

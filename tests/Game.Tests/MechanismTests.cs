@@ -74,17 +74,16 @@ public class MechanismTests
 		Engine.Step(2);
 		Assert.True(lampOn.activeSelf);
 
-		Put(36);
-		Engine.Step(2);
-		Assert.Equal(LockControlType.NoInputs, GameManager.LockControl);
-		Engine.Step(60);
-		Assert.Equal(LockControlType.None, GameManager.LockControl);
-		Put(32);
-		Put(36);
-		Engine.Step(2);
-		Assert.Equal(LockControlType.NoInputs, GameManager.LockControl);
-		Engine.Step(60);
-		Assert.Equal(LockControlType.None, GameManager.LockControl);
+		// Each entry into the cut-scene zone locks the controls, and its release unlocks them a second later.
+		for (int entry = 0; entry < 2; entry++)
+		{
+			Put(32);
+			Put(36);
+			Engine.Step(2);
+			Assert.Equal(LockControlType.NoInputs, GameManager.LockControl);
+			Engine.Step(60);
+			Assert.Equal(LockControlType.None, GameManager.LockControl);
+		}
 		Assert.Empty(Engine.Errors);
 	}
 
