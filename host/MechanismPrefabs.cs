@@ -23,6 +23,8 @@ public static partial class Assets
 		ld.ContactParticles_Trap = Particle("LaserContact_Trap");
 		ld.SleepColor = new Color(0, 0, 1, 1);
 		ld.SleepColorAlerted = Color.red;
+		// The trap's alert sound loops until the trap lets it go.
+		gd.SoundData.SoundEffect_Trap.loop = true;
 
 		MoulinData md = gd.MoulinData;
 		GameObject huble = new GameObject("Huble");

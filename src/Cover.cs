@@ -14,7 +14,7 @@ public class Cover : GameActor {
 	public float fadeSpeed = 1f;
 
 	[Range(0, 1)]
-	public float fadeMin = 0.2f, fadeMax = 0.2f;
+	public float fadeMin = 0.2f, fadeMax = 1f;
 
 	public override void ResetActor ()
 	{

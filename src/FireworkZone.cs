@@ -58,11 +58,11 @@ public class FireworkZone : GameActor {
 
 
 	/// <summary>
-	/// There is no guard here, so each enter starts another emitter loop alongside any that is
-	/// already running.
+	/// Each enter restarts the emitter loop, so only one runs however often the trigger fires.
 	/// </summary>
 	public override void OnGenericTriggerEnter ()
 	{
+		StopAllCoroutines();
 		StartCoroutine(Coroutine_Emit());
 	}
 

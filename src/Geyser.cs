@@ -205,7 +205,7 @@ public class Geyser : GameActor
             tp.UpdateType(UpdateType.Update);
             tp.Ease(EaseType.EaseOutSine);
             // The head restarts at the base and tweens back up relatively by dist, at DeploySpeed.
-            head.localPosition = Vector3.zero;
+            head.position = transform.position;
             HOTween.To(head, dist / GD.GeyserData.DeploySpeed, tp);
         }
     }

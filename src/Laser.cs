@@ -207,10 +207,10 @@ public class Laser : GameActor
 
         if (box)
         {
-            // The damage box runs along the beam; with no hit, distance is 0 and the box
-            // collapses.
-            box.size = new Vector3(hit.distance, box.size.y, box.size.z);
-            box.center = new Vector3(hit.distance / 2, box.center.y, box.center.z);
+            // The damage box runs along the beam; with no hit, the beam's full length.
+            float length = hit.collider ? hit.distance : GD.RaycastMaxDist;
+            box.size = new Vector3(length, box.size.y, box.size.z);
+            box.center = new Vector3(length / 2, box.center.y, box.center.z);
 
             doubledCol.UpdateBoxCollider();
         }
@@ -244,7 +244,7 @@ public class Laser : GameActor
         }
     }
 
-    protected void Destroy()
+    protected virtual void Destroy()
     {
         State = LaserState.Off;
 

@@ -46,7 +46,16 @@ public class LaserTrap : Laser
         sleeping = true;
         base.ResetActor();
         trapOn = false;
+        StopTrapFXLoop();
         ResetLineColor();
+    }
+
+    protected override void Destroy()
+    {
+        // Breaking stops a running alert, so its sound loop and flag are released here.
+        StopTrapFXLoop();
+        trapOn = false;
+        base.Destroy();
     }
 
     protected override void Start()

@@ -386,7 +386,7 @@ public class Moulin : Trigger
 				
 				if (callElapsedTime >= GD.MoulinData.CallDelay)
 				{
-					GD.MoulinData.MoulinCall.Play(transform.position, huble.transform, true);
+					GD.MoulinData.MoulinCall.Play(transform.position, huble ? huble.transform : null, true);
 					callElapsedTime = 0;
 					calling = true;
 				}

@@ -70,7 +70,7 @@ public class PaintCanon : GameActor
         HOTweenComponent hotween = GetComponent<HOTweenComponent>();
 
         //unparent children
-        for (int i = 0; i < transform.childCount; ++i)
+        for (int i = transform.childCount - 1; i >= 0; --i)
         {
             transform.GetChild(i).parent = null;
         }

@@ -20,9 +20,9 @@ public class PaintSpawner : GameActor
         public bool done;
     }
     /// <summary>
-    /// Stays null without `to`, so ResetActor and Update would throw.
+    /// Stays empty without `to`.
     /// </summary>
-    private List<Node> nodes;
+    private List<Node> nodes = new List<Node>();
 
     public override void ResetActor()
     {

@@ -317,6 +317,13 @@ public class EnemyTests
 		PaintCanon canon = UnityEngine.Object.FindObjectOfType<PaintCanon>();
 		Engine.Step(60);
 		Assert.Empty(Shots(canon.gameObject));
+		// A cannon lets go of all its children, so none turns with it.
+		GameObject mounted = new GameObject("MountedCanon");
+		new GameObject("Base").transform.parent = mounted.transform;
+		new GameObject("Sight").transform.parent = mounted.transform;
+		mounted.AddComponent<PaintCanon>();
+		Engine.Step(1);
+		Assert.Equal(0, mounted.transform.childCount);
 
 		List<PaintType> painted = new List<PaintType>();
 		GameManager.Instance.PaintSpotAdded += (p, t) => painted.Add(t);
@@ -337,6 +344,17 @@ public class EnemyTests
 		Put(805, 10);
 		Assert.True(Until(() => UnityEngine.Object.FindObjectsOfType<PaintBullet>().Count(b => b.Sender == null && b.transform.position.x > 808) >= 7, 30));
 		Assert.True(Until(() => painted.Contains(PaintType.BouncyPaint) && painted.Contains(PaintType.SpeedyPaint), 600));
+		// Its trigger firing again keeps one emitter going: a burst at once, then one each burstDelay.
+		FireworkZone fireworks = UnityEngine.Object.FindObjectOfType<FireworkZone>();
+		HashSet<PaintBullet> drops = new HashSet<PaintBullet>(UnityEngine.Object.FindObjectsOfType<PaintBullet>());
+		int flying = drops.Count;
+		fireworks.OnGenericTriggerEnter();
+		for (int i = 0; i < 60; i++)
+		{
+			Engine.Step(1);
+			drops.UnionWith(UnityEngine.Object.FindObjectsOfType<PaintBullet>().Where(b => b.Sender == null && b.transform.position.x > 808));
+		}
+		Assert.InRange(drops.Count - flying, fireworks.dropPerBurst, fireworks.dropPerBurst * (1 + (int)(1 / fireworks.burstDelay)));
 		Assert.Empty(Engine.Errors);
 	}
 }

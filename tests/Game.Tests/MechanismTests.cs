@@ -166,6 +166,12 @@ public class MechanismTests
 		Assert.Equal(PlayerState.Dead, Player.State);
 		Engine.Step(150);
 		Assert.False(beam.enabled);
+
+		// Broken by its trigger during an alert, the trap lets its alert sound loop go.
+		Put(79);
+		Engine.Step(5);
+		trap.OnGenericTriggerEnter();
+		Assert.False(GameManager.Instance.AudioManager.FXLayer(0).loop);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -189,6 +195,18 @@ public class MechanismTests
 		float offset = sky.mainTextureOffset.x;
 		Engine.Step(30);
 		Assert.True(sky.mainTextureOffset.x > offset);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ALoopingWindmillLeftAtRestCallsThePlayer()
+	{
+		StartLevel();
+		Moulin looping = Object.Instantiate(Part<Moulin>("Moulin"), new Vector3(40, 20, 0), Quaternion.identity);
+		looping.loop = true;
+		looping.tweens = new HOTweenComponent[0];
+		Engine.Step((int)(GameData.Instance.MoulinData.CallDelay * 60) + 6);
+		Assert.True(looping.transform.localScale.x > 1);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -241,6 +259,32 @@ public class MechanismTests
 		Engine.Step(120);
 		Assert.Equal(160, Player.transform.position.x, 1);
 		Assert.Equal(LockControlType.None, GameManager.LockControl);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void AGeyserThatRaycastsEachFrameRisesFromItsOwnBaseWhenSwitchedOn()
+	{
+		StartLevel();
+		GameObject go = new GameObject("RaycastGeyser");
+		go.tag = GameManager.TAG_WATERGEYSER;
+		go.transform.position = new Vector3(40, 10, 0);
+		go.AddComponent<SpriteRenderer>();
+		Transform head = new GameObject("Geyser").transform;
+		head.parent = go.transform;
+		head.localPosition = new Vector3(0, 8, 0);
+		head.gameObject.AddComponent<ParticleSystem>();
+		new GameObject("CollisionPlane").transform.parent = head;
+		Geyser geyser = go.AddComponent<Geyser>();
+		geyser.alwaysRaycast = true;
+		geyser.OnGenericTriggerInit();
+		Engine.Step(2);
+		geyser.OnGenericTriggerEnter();
+		Engine.Step(2);
+		Assert.Equal(40, head.position.x, 1);
+		Assert.InRange(head.position.y, 10, 18);
+		Engine.Step(30);
+		Assert.Equal(18, head.position.y, 1);
 		Assert.Empty(Engine.Errors);
 	}
 
