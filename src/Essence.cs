@@ -117,6 +117,9 @@ public class Essence : GameActor
             }
             
             GM.StarManager.Add(1);
+            // A placed essence is gone once collected, so it joins the level score here.
+            if (!autoCollect)
+                GM.StarManager.AddToLevelScore(value);
             GM.AudioManager.PlayFX(GD.SoundData.StarCollect);
 
             return true;

@@ -879,6 +879,11 @@ public class GameManager : MonoBehaviour, CheckpointListener {
 		slowingMotion = true;
 		float elapsedTime = 0;
 		while(elapsedTime != duration) {
+			// The slow motion waits while the game is paused, so it keeps the zero time scale.
+			if(paused) {
+				yield return null;
+				continue;
+			}
 			elapsedTime = Mathf.Min(elapsedTime + Time.unscaledDeltaTime, duration);
 			Time.timeScale = 1 - (1 - scale) * Mathf.Sin(Mathf.PI * (elapsedTime / duration));
 			yield return null;

@@ -18,11 +18,14 @@ public class ActivationTrigger : BoolTrigger
 	IEnumerator CoroutineSetBool(int clientIndex, bool val, bool initOrReinit)
 	{
 		// Applies the change at the end of the frame, so GetBool still reports the old value until
-		// then; two switches in one frame both read it and may cancel or repeat.
+		// then; a switch is therefore worked out here, from the state left by the changes before it.
 		yield return new WaitForEndOfFrame();
 
 		if (toTrigger[clientIndex])
 		{
+			if (operation == BoolOperation.Switch && !initOrReinit)
+				val = !GetBool(clientIndex);
+
 			// Includes inactive children, so feedback plays before the object is turned on.
 			PlayFeedbackOnActivate[] feedbacksOnActivate = toTrigger[clientIndex].GetComponentsInChildren<PlayFeedbackOnActivate>(true);
 			foreach (PlayFeedbackOnActivate f in feedbacksOnActivate)

@@ -358,9 +358,6 @@ public class PlayerController : GameActor, CheckpointListener
                     else
                     {
                         GD.FeedbackData.AntiwaterSplash_Big.Play(new Vector3(transform.position.x, killedByLiquid.bounds.max.y, 0f));
-                        // killedByLiquid is cleared inside the liquid branch, so the test just
-                        // below sees null and the backpack is hidden rather than thrown.
-                        killedByLiquid = null;
                         deathPotato.transform.position = transform.position;
                     }
 
@@ -382,6 +379,9 @@ public class PlayerController : GameActor, CheckpointListener
                     }
                     else
                     { backpackAnimator.GetComponentInChildren<SpriteRenderer>().enabled = false; }
+                    // killedByLiquid is cleared only after the backpack test, so a liquid death
+                    // hides the backpack rather than throwing it.
+                    killedByLiquid = null;
 
                     StartCoroutine(Coroutine_StateDead());
                     break;
@@ -1859,10 +1859,10 @@ public class PlayerController : GameActor, CheckpointListener
                     windDirection = Mathf.Sign(_windZone.transform.up.x);
                     if (windDirection > 0)
                     {
-                        // Particles are mirrored for wind blowing right. The rotation is not reset
-                        // for left wind.
+                        // Particles are mirrored for wind blowing right.
                         wind_particles.transform.localRotation = Quaternion.AngleAxis(180f, Vector3.up) * CD.ParticlesWind.transform.localRotation;
                     }
+                    else { wind_particles.transform.localRotation = CD.ParticlesWind.transform.localRotation; }
                     GM.AudioManager.VolumeFade(MusicLayerID.AMBIANCE, 1f, 0.5f);
                 }
             }

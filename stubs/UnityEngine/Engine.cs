@@ -234,6 +234,7 @@ namespace UnityEngine
 				c.gameObject.components.Remove(c);
 				return;
 			}
+			if (obj is ScriptableObject) Send(obj, "OnDestroy", null, false);
 			obj.destroyed = true;
 		}
 

@@ -133,6 +133,19 @@ public class LevelTests
 		Engine.Step(130);
 		Assert.Equal(2, resets);
 		Assert.Equal(respawn, At);
+
+		// A deadly liquid hides the backpack instead of throwing it.
+		Transform backpack = Player.GetComponentInChildren<Backpack>().transform;
+		GameObject liquid = new GameObject("Liquid");
+		liquid.tag = GameManager.TAG_DEADLY;
+		liquid.AddComponent<BoxCollider>().isTrigger = true;
+		liquid.AddComponent<Liquid>();
+		liquid.transform.position = new Vector3(50, 11, 0);
+		liquid.transform.localScale = new Vector3(4, 4, 4);
+		Put(50, 10);
+		Assert.Equal(PlayerState.Dead, Player.State);
+		Assert.True(backpack.GetComponent<Rigidbody>().isKinematic);
+		Assert.False(backpack.GetComponentInChildren<SpriteRenderer>().enabled);
 		Assert.Empty(Engine.Errors);
 	}
 

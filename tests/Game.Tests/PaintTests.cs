@@ -166,11 +166,13 @@ public class PaintTests
 		Engine.Step(60);
 		GM.PaintSpot(new Vector3(50, 10, 0), PaintType.StickyPaint);
 		Assert.Equal(PaintType.StickyPaint, GM.GetPaintType(new Vector3(50, 10, 0), 1, 0.25f));
+		GameObject overlay = GM.GetOverlay(TileAt(51, 9).gameObject).overlayObject;
 		Player.Die();
 		Engine.Step(150);
 		Assert.Equal(PlayerState.Grounded, Player.State);
 		Assert.Equal(PaintType.None, GM.GetPaintType(new Vector3(50, 10, 0), 1, 0.25f));
 		Assert.Null(GM.GetOverlay(TileAt(51, 9).gameObject));
+		Assert.True(overlay == null);
 	}
 
 	[Fact]

@@ -42,14 +42,14 @@ public class ProgressTests
 		Engine.Step(120);
 		Assert.Equal(start + GD.MineData.CollectableCount, Score);
 
-		// Checkpoint 1 saves the score with its own essences to come; the placed essences count once, and a death
-		// brings the saved score back.
-		Put(42, 10, 180);
-		int saved = Score;
-		Assert.Equal(start + GD.MineData.CollectableCount + GD.CheckpointData.CheckpointCollectabeCount, saved);
+		// The placed essences count once; checkpoint 1 saves the score with them and its own essences to come, and a
+		// death brings the saved score back.
 		Put(24.5f, 10, 5);
 		Engine.Step(30);
-		Assert.Equal(saved + 3, Score);
+		Assert.Equal(start + GD.MineData.CollectableCount + 3, Score);
+		Put(42, 10, 180);
+		int saved = Score;
+		Assert.Equal(start + GD.MineData.CollectableCount + 3 + GD.CheckpointData.CheckpointCollectabeCount, saved);
 		Put(76, 6, 160);
 		Assert.Equal(saved, Score);
 		Assert.Equal(saved.ToString(), HUD.Instance.score.text);
