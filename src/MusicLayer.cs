@@ -124,9 +124,9 @@ public class MusicLayer {
 	}
 
 	public void Update (bool updateFades) {
-		// The intro has ended once the source stops playing, so the main clip takes over, looping,
-		// and both saved states record looping so a restore keeps it.
-		if (playingIntro && !Audio.isPlaying) {
+		// The intro has ended once the source stops playing, unless it was paused at silence, so the
+		// main clip takes over, looping, and both saved states record looping so a restore keeps it.
+		if (playingIntro && !Audio.isPlaying && (Audio.volume != 0 || neverPause)) {
 			Audio.clip = mainClip;
 			Audio.loop = true;
 			lastWasLooping_soft = true; lastWasLooping = true;
@@ -144,12 +144,12 @@ public class MusicLayer {
 		// Pitch ramps linearly: a 2 s fade-in at 0.5 s elapsed gives pitch 0.25, and a fade-out at
 		// that point gives 0.75.
 		if (pitchFadeIn) {
-			Audio.pitch = pitchFadeElapsedTime / pitchFadeDuration;
+			Audio.pitch = pitchFadeElapsedTime == pitchFadeDuration ? 1 : pitchFadeElapsedTime / pitchFadeDuration;
 			// The exact equality holds because elapsed time is clamped to the duration above.
 			if (pitchFadeElapsedTime == pitchFadeDuration)
 				pitchFadeIn = false;
 		} else if (pitchFadeOut) {
-			Audio.pitch = 1 - pitchFadeElapsedTime / pitchFadeDuration;
+			Audio.pitch = pitchFadeElapsedTime == pitchFadeDuration ? 0 : 1 - pitchFadeElapsedTime / pitchFadeDuration;
 			if (pitchFadeElapsedTime == pitchFadeDuration)
 				pitchFadeOut = false;
 		}
@@ -314,7 +314,7 @@ public class MusicLayer {
 				if (neverPause)
 					Audio.volume = 0;
 				else
-					Audio.Stop();
+					Stop();
 			}
 		} else {
 			Audio.loop = lastWasLooping;
@@ -329,7 +329,7 @@ public class MusicLayer {
 				if (neverPause)
 					Audio.volume = 0;
 				else
-					Audio.Stop();
+					Stop();
 			}
 		}
 	}

@@ -26,14 +26,15 @@ public class SetCameraTarget : Receiver
 
             if (autoTimer > 0f)
             {
-                // The timer is not cancelled by a manual return; only ResetActor stops it.
-                StartCoroutine(Coroutine_AutoTimer());
+                // A manual return or ResetActor stops the timer.
+                StartCoroutine("Coroutine_AutoTimer");
             }
 
             isTargetPlayer = false;
         }
         else
         {
+            StopCoroutine("Coroutine_AutoTimer");
             PlayerCamera.Instance.TargetController(outDuration);
 
             isTargetPlayer = true;
@@ -48,8 +49,6 @@ public class SetCameraTarget : Receiver
         yield return new WaitForSeconds(autoTimer);
 
         PlayerCamera.Instance.TargetController(outDuration);
-        // The flag is left false, so the next trigger runs the return branch again instead of
-        // retargeting.
-        isTargetPlayer = false;
+        isTargetPlayer = true;
     }
 }

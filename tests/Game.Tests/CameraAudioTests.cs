@@ -71,6 +71,11 @@ public class CameraAudioTests
 		Assert.True(Cam.transform.position.x > 74);
 		Engine.Step(270);
 		Assert.InRange(Cam.transform.position.x, 52, 55);
+		// Back at the player on its own, the next visit turns it to the pit again.
+		Put(50, 10);
+		Put(53, 10);
+		Engine.Step(90);
+		Assert.True(Cam.transform.position.x > 74);
 
 		Transform shaker = Cam.transform.parent;
 		Put(65, 10);
@@ -136,6 +141,14 @@ public class CameraAudioTests
 		Assert.True(Layer(MusicLayerID.MUSIC1).isPlaying);
 		Assert.Equal(0.8f, Layer(MusicLayerID.MUSIC1).volume);
 		Assert.False(Layer(MusicLayerID.MUSIC2).isPlaying);
+
+		// Pitch fades of no duration land on their end pitch at once.
+		Audio.MusicPitchFadeOut(0);
+		Engine.Step(1);
+		Assert.Equal(0f, music.pitch);
+		Audio.MusicPitchFadeIn(0);
+		Engine.Step(1);
+		Assert.Equal(1f, music.pitch);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -143,6 +156,17 @@ public class CameraAudioTests
 	public void MutingTheLayersSilencesTheNormalOnesUntilUnmutedAndMTogglesTheListener()
 	{
 		StartLevel();
+		// Muted on its intro, the first layer waits there; the bass brought in meanwhile stops again on unmute.
+		Audio.MuteLayers(0.5f);
+		Audio.VolumeFade(MusicLayerID.MUSIC1, 0.8f, 0.5f);
+		Engine.Step(40);
+		Assert.False(Layer(MusicLayerID.MUSIC0).isPlaying);
+		Assert.Equal("intro 0", Layer(MusicLayerID.MUSIC0).clip.name);
+		Audio.UnmuteLayers(0.5f);
+		Engine.Step(2);
+		Assert.True(Layer(MusicLayerID.MUSIC0).isPlaying);
+		Assert.False(Layer(MusicLayerID.MUSIC1).isPlaying);
+
 		Put(38, 10);
 		Engine.Step(130);
 		Audio.MuteLayers(0.5f);
