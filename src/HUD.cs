@@ -248,8 +248,8 @@ public class HUD : GameActor {
         // Also stops the staggered appear coroutine and any running fade.
         StopAllCoroutines();
         splasherIconsParent.ShowAndHide();
-        // Icon 0 is skipped; each other icon's tween is moved to 0.1 × its index.
-        for (int i = 1; i < SplasherCount; i++) {
+        // Each icon's tween is moved to 0.1 × its index.
+        for (int i = 0; i < SplasherCount; i++) {
             splasherIcons[i].GetComponent<HOTweenComponent>().generatedTweeners[0].GoTo(0.1f * i);
         }
         fadeDuration = 0;

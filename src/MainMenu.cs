@@ -21,7 +21,7 @@ public class MainMenu : MonoBehaviour
 	public EaseType transitionEase;
 
 	public Transform boat;
-	public float boatDepartureDelay = 3;
+	public float boatDepartureDelay = 1;
 
 	public List<MainMenuItem> items;
 
@@ -87,7 +87,7 @@ public class MainMenu : MonoBehaviour
 		SetCurrentItem(currentItemId);
 
 		camTransform.position = currentCamAnchor.position;
-		camTransform.rotation = currentCamAnchor.localRotation;
+		camTransform.rotation = currentCamAnchor.rotation;
 		boat.position = currentBoatAnchor.position;
 	}
 

@@ -110,9 +110,9 @@ public class ScrollingMessage : GameActor, CheckpointListener
 			}
 		}
 
-		int spriteIndex = 0;
 		for(int i=0; i<iterations; i++)
 		{
+			int spriteIndex = 0;
 			// IterationSpaces blank letters are added after each repeat to separate them.
 			for(int j=0; j<text.Length+IterationSpaces ; j++)
 			{
@@ -125,8 +125,7 @@ public class ScrollingMessage : GameActor, CheckpointListener
 				else
 				{
 					iterLetter = (Instantiate(GD.PrefabScrollingSprite) as GameObject).GetComponent<HOTweenComponent>();
-					// Every repeat uses the next sprite, so sprites must hold one entry per '#'
-					// per iteration.
+					// Every repeat shows the same sprites, one entry of sprites per '#'.
 					iterLetter.GetComponent<SpriteRenderer>().sprite = sprites[spriteIndex];
 					spriteIndex++;
 
@@ -196,6 +195,8 @@ public class ScrollingMessage : GameActor, CheckpointListener
 
 	public override void OnGenericTriggerEnter ()
 	{
+		if(started)
+			return;
 		StartCoroutine( Coroutine_SendLetters() );
 		StartCoroutine( Coroutine_ScrollLetters() );
 		started = true;

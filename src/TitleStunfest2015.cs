@@ -45,8 +45,8 @@ public class TitleStunfest2015 : MonoBehaviour
 			// at first launch
 			foreach (GameObject go in menuItems) go.SetActive(false);
 		}
-		
-		ActivateMenu();
+		else
+			ActivateMenu();
 		camAnimator.Play("Open");
 	}
 	

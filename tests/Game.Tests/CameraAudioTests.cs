@@ -225,6 +225,13 @@ public class CameraAudioTests
 		Engine.Step(5);
 		Assert.True(gd.KeyboardMode);
 		Assert.Equal(2, switches);
+		// An unplugged pad can leave an empty name in the list.
+		Input.JoystickNames = new[] { "Pad" };
+		Engine.Step(5);
+		Input.JoystickNames = new[] { "" };
+		Engine.Step(5);
+		Assert.True(gd.KeyboardMode);
+		Assert.Equal(4, switches);
 	}
 
 	[Fact]

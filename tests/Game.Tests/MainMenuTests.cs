@@ -72,9 +72,16 @@ public class MainMenuTests
 		MainMenu.Load();
 		Engine.Step(10);
 		Assert.True(Menu.introScene.activeSelf);
+		// This time with the menu's own timings (the host's scene sets others): the boat sails during the move.
+		MainMenu defaults = null;
+		Engine.BuildAssets(() => defaults = new GameObject("Defaults").AddComponent<MainMenu>());
+		Menu.initialTransitionDurationItem = defaults.initialTransitionDurationItem;
+		Menu.boatDepartureDelay = defaults.boatDepartureDelay;
 		Boot.Hold("Start", 1);
 		Assert.False(Menu.introScene.activeSelf);
-		Engine.Step(240);
+		Engine.Step(90);
+		Assert.NotEqual(Menu.openingItem.transform.GetChild(1).position, Menu.boat.position);
+		Engine.Step(150);
 		AssertAt("Harbour");
 		Assert.Empty(Engine.Errors);
 	}

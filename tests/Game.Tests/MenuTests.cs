@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -48,6 +49,7 @@ public class MenuTests
 		Boot.Scene("Festival");
 		TitleStunfest2015 menu = Object.FindObjectOfType<TitleStunfest2015>();
 		Engine.Step(2);
+		Boot.Hold("Start", 1);
 		int selected = System.Array.FindIndex(menu.menuItems, i => i.GetComponent<TextMesh>().color == Color.yellow);
 
 		Input.SetAxis("Joypad_Analog_Vertical", -1);
@@ -71,6 +73,7 @@ public class MenuTests
 		Boot.Scene("Festival");
 		TitleStunfest2015 menu = Object.FindObjectOfType<TitleStunfest2015>();
 		Engine.Step(2);
+		Boot.Hold("Start", 1);
 		Input.SetKey(KeyCode.UpArrow, true);
 		Engine.Step(5);
 		Input.SetKey(KeyCode.UpArrow, false);
@@ -96,5 +99,31 @@ public class MenuTests
 		Assert.Equal(GameProgression.Initialized, Assets.GameData.GetGameProgression());
 		Assert.Equal(1, PlayerPrefs.GetInt("Progression"));
 		Assert.Equal("Festival", Boot.Active);
+	}
+
+	[Fact]
+	public void AMessageStartedByItsTriggerScrollsItsSpriteEveryPassAndIgnoresTheTriggerWhileScrolling()
+	{
+		Boot.Scene("Mechanisms");
+		Engine.Step(60);
+		GameObject sign = new GameObject("Sign");
+		sign.AddComponent<BoxCollider>().size = new Vector3(10, 1, 1);
+		ScrollingMessage message = sign.AddComponent<ScrollingMessage>();
+		message.text = "GO|0|NOW";
+		message.speed = 4;
+		message.spriteList = new System.Collections.Generic.List<Sprite> { Assets.Blank };
+		message.OnGenericTriggerInit();
+		Engine.Step(1);
+		Assert.Equal(2, sign.GetComponentsInChildren<SpriteRenderer>().Length);
+
+		// A second trigger while it scrolls changes nothing: the letters on their way stay a letter (1.3) apart.
+		message.OnGenericTriggerEnter();
+		Engine.Step(30);
+		message.OnGenericTriggerEnter();
+		Engine.Step(60);
+		float[] xs = sign.GetComponentsInChildren<HOTweenComponent>().Select(l => l.transform.position.x).Where(x => x > -5.6f && x < 5.6f).OrderBy(x => x).ToArray();
+		Assert.True(xs.Length > 3);
+		Assert.All(xs.Skip(1).Zip(xs, (b, a) => b - a), gap => Assert.InRange(gap, 1.25f, 1.4f));
+		Assert.Empty(Engine.Errors);
 	}
 }
