@@ -17,10 +17,12 @@ public class Egg : GameActor
     SpriteRenderer spriteRender;
 
     /// <summary>
-    /// Does not call base.ResetActor; only the hatch flags, animation and sound are restored.
+    /// Does not call base.ResetActor; only a pending hatch is stopped and the hatch flags, animation
+    /// and sound are restored.
     /// </summary>
     public override void ResetActor()
     {
+        StopCoroutine("Coroutine_Hatch");
         hatched = false;
         mustHatch = false;
         anim.Play("Stand");
@@ -81,7 +83,7 @@ public class Egg : GameActor
         colliderComponent.enabled = false;
         transform.GetChild(0).GetComponent<Collider>().enabled = false;
         anim.Play("Hatch");
-        GD.FeedbackData.BulbExplode.Play(colliderComponent.bounds.center, transform.parent, true);
+        GD.FeedbackData.BulbExplode.Play(spriteRender.bounds.center, transform.parent, true);
 
         // The hatched Fly is not reset at checkpoints and starts already chasing the player.
         Fly f = Instantiate(GD.CommonEnemyData.PrefabFly, transform.FindChild("SpawnPosition").position, Quaternion.identity) as Fly;

@@ -585,6 +585,7 @@ public class PaintBullet : GameActor
 				{
 					PlayerController.Instance.Die();
 					Kill();
+					return;
 				}
 				else
 					return;
@@ -596,6 +597,7 @@ public class PaintBullet : GameActor
 				{
 					splasherTrigger.ReceivePaintBullet(this);
 					Kill(col.transform);
+					return;
 				}
 				else
 				{
@@ -610,7 +612,7 @@ public class PaintBullet : GameActor
 		}
 
 		// Every path that reaches here destroys the shot, including an electronic trigger or a
-		// windmill hit; Kill after Kill only repeats the destroy.
+		// windmill hit.
 		Kill(col.transform);
 	}
 

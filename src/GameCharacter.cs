@@ -128,10 +128,7 @@ public abstract class GameCharacter : GameActor, CheckpointListener
 
     protected virtual void Exit_Attacking(State newState) { StopCoroutine("Coroutine_Attacking"); }
     protected virtual void Exit_Aiming(State newState) { StopCoroutine("Coroutine_Aiming"); }
-    /// <summary>
-    /// Leaving Idle starts a coroutine instead of stopping one.
-    /// </summary>
-    protected virtual void Exit_Idle(State newState) { StartCoroutine("Coroutine_TriggerSpawner"); }
+    protected virtual void Exit_Idle(State newState) { StopCoroutine("Coroutine_Idle"); }
     protected virtual void Exit_Eating(State newState) { StopCoroutine("Coroutine_Eating"); }
     protected virtual void Exit_Sliding(State newState) { StopCoroutine("Coroutine_Sliding"); }
     protected virtual void Exit_Glued(State newState) { StopCoroutine("Coroutine_Glued"); }
@@ -942,6 +939,10 @@ public abstract class GameCharacter : GameActor, CheckpointListener
             {
                 // Mirror windParticles.
                 wind_particles.transform.localRotation = Quaternion.AngleAxis(180, Vector3.up) * PlayerController.Instance.CD.ParticlesWind.transform.localRotation;
+            }
+            else
+            {
+                wind_particles.transform.localRotation = PlayerController.Instance.CD.ParticlesWind.transform.localRotation;
             }
         }
     }

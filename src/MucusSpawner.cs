@@ -28,8 +28,12 @@ public class MucusSpawner : GameActor
 
 	protected virtual void Update()
 	{
-		// Spawning pauses while the player is outside or the cap is reached.
-		if (zone.PlayerInside && mucusList.Count < maxCount)
+		// Spawning pauses while the player is outside or the cap is reached, counted on the list
+		// that holds the blobs (the topmost spawner's for nested spawners).
+		MucusSpawner group = this;
+		while (group.transform.parent && group.transform.parent.GetComponent<MucusSpawner>())
+			group = group.transform.parent.GetComponent<MucusSpawner>();
+		if (zone.PlayerInside && group.mucusList.Count < maxCount)
 		{
 			spawnElapsedTime += Time.deltaTime;
 

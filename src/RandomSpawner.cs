@@ -39,7 +39,7 @@ public class RandomSpawner : GameActor
             yield return new WaitForSeconds(0.5f);
             
             //Decide what to spawn
-            int enemy = Random.Range(1,4);
+            int enemy = Random.Range(1,5);
             
             //Instantiate stuff
 			GameCharacter character;

@@ -127,9 +127,24 @@ public class EnemyTests
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<Fly>(), f => f.GetType() == typeof(Fly));
 		Engine.Step(70);
 		Assert.Equal("Hatch", Engine.StateOf(egg));
+		// The bulb bursts where the egg stands.
+		Assert.Contains(Feedback.InstantiatedFeedbacks, f => f && Vector3.Distance(f.transform.position, egg.transform.position) < 0.5f);
 		Fly hatched = UnityEngine.Object.FindObjectsOfType<Fly>().Single(f => f != fly && f.GetType() == typeof(Fly));
 		Assert.True(hatched.NoReset);
 		Assert.NotEqual(State.Idle, hatched.CurrentState);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void AResetWhileTheEggShakesStopsItsHatch()
+	{
+		StartAt(236);
+		Animator egg = GameObject.Find("Egg").GetComponent<Animator>();
+		Assert.True(Until(() => Engine.StateOf(egg) == "Shake", 30));
+		GameManager.Instance.ResetGame();
+		Engine.Step(90);
+		Assert.Equal("Stand", Engine.StateOf(egg));
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<Fly>(), f => f.GetType() == typeof(Fly));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -239,6 +254,17 @@ public class EnemyTests
 			Engine.Step(1);
 		}
 		Assert.True(UnityEngine.Object.FindObjectsOfType<Essence>().Length > essences);
+
+		// A spawner nested in another counts the blobs it hands to it against its cap.
+		GameObject nested = new GameObject("NestedMucusSpawner");
+		nested.tag = GameManager.TAG_BOUNCY;
+		nested.transform.parent = spawner.transform;
+		nested.transform.localPosition = Vector3.right * 10;
+		MucusSpawner inner = nested.AddComponent<MucusSpawner>();
+		inner.zone = spawner.zone;
+		inner.maxCount = spawner.maxCount;
+		Engine.Step(120);
+		Assert.Equal(spawner.maxCount, live(GameManager.TAG_BOUNCY));
 		Assert.Empty(Engine.Errors);
 	}
 
