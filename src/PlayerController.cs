@@ -196,7 +196,7 @@ public class PlayerController : GameActor, CheckpointListener
                         _velocity.x = onWall * CD.StuckSpeed;
                         StartAutoStickCornerCoroutine();
                     }
-                    CurrenTrailAnchor = TrailAnchor.Bottom;
+                    CurrentTrailAnchor = TrailAnchor.Bottom;
                     StopCoroutine("Coroutine_CanPlayJumpFeedback"); StartCoroutine("Coroutine_CanPlayJumpFeedback");
                     animator.SetBool("Grounded", true);
                     bounceAssistDirection = 0f;
@@ -237,7 +237,7 @@ public class PlayerController : GameActor, CheckpointListener
                     else if (leftJoystickAxis.y < 0f) { _velocity.y = leftJoystickSign.y * CD.StuckSpeed * 0.5f; }
                     else { _velocity.y = 0f; lastDirection.y = 1f; }
 
-                    CurrenTrailAnchor = TrailAnchor.Middle;
+                    CurrentTrailAnchor = TrailAnchor.Middle;
                     StopCoroutine("Coroutine_CanPlayJumpFeedback"); StartCoroutine("Coroutine_CanPlayJumpFeedback");
                     animator.SetBool("Wall", true);
                     animator.SetLayerWeight(0, 0f);
@@ -262,7 +262,7 @@ public class PlayerController : GameActor, CheckpointListener
                             { _velocity.x = _velocity.x * 0.3f + leftJoystickSign.x * CD.StuckSpeed; }
                         }
                     }
-                    CurrenTrailAnchor = TrailAnchor.TopStuck;
+                    CurrentTrailAnchor = TrailAnchor.TopStuck;
                     StopCoroutine("Coroutine_CanPlayJumpFeedback"); StartCoroutine("Coroutine_CanPlayJumpFeedback");
                     animator.SetBool("Ceiling", true);
                     animator.SetLayerWeight(0, 0f);
@@ -395,7 +395,7 @@ public class PlayerController : GameActor, CheckpointListener
     }
     public Vector3 InitialPosition { get { return initialPosition; } }
     public Rigidbody Body { get; private set; }
-    private TrailAnchor CurrenTrailAnchor
+    private TrailAnchor CurrentTrailAnchor
     {
         get { return _trailAnchor; }
         set { _trailAnchor = value; }
@@ -521,7 +521,7 @@ public class PlayerController : GameActor, CheckpointListener
         wind_particles.name = "wind_particles_" + name;
         wind_particles_em = wind_particles.emission;
 
-        CurrenTrailAnchor = TrailAnchor.Bottom;
+        CurrentTrailAnchor = TrailAnchor.Bottom;
         particleTrail = transform.FindChild("PlayerParticleTrail").GetComponent<ParticleSystem>();
         particleTrail.gameObject.SetActive(true);
         particleTrail_em = particleTrail.emission;
@@ -1096,7 +1096,7 @@ public class PlayerController : GameActor, CheckpointListener
 
                     if (paint_Ground == PaintType.BouncyPaint)
                     {
-                        CurrenTrailAnchor = TrailAnchor.Bottom;
+                        CurrentTrailAnchor = TrailAnchor.Bottom;
                         Feedback_PlayJump(paint_Ground, transform.position);
                         if (groundCollider.GetComponent<TilePaint>()) { groundCollider.GetComponent<TilePaint>().AnimateBounce(); }
                         State = PlayerState.GroundBouncing;
@@ -1265,7 +1265,7 @@ public class PlayerController : GameActor, CheckpointListener
 
         if (paint_Wall == PaintType.BouncyPaint)
         {
-            CurrenTrailAnchor = onWall == 1 ? TrailAnchor.Left : TrailAnchor.Right;
+            CurrentTrailAnchor = onWall == 1 ? TrailAnchor.Left : TrailAnchor.Right;
             Feedback_PlayJump(paint_Wall, hit.point);
             if (onBouncyTile) { wallCollider.GetComponent<TilePaint>().AnimateBounce(); }
             State = PlayerState.WallBouncing;
@@ -1417,7 +1417,7 @@ public class PlayerController : GameActor, CheckpointListener
 
                 StopCoroutine("Coroutine_Bounce"); StartCoroutine("Coroutine_Bounce", CD.BounceCtrlDelay);
                 transform.parent = null;
-                CurrenTrailAnchor = TrailAnchor.Top;
+                CurrentTrailAnchor = TrailAnchor.Top;
                 State = PlayerState.Falling;
                 Feedback_PlayJump(paint_Ceiling, hitTop.point);
                 if (ceilingCollider.GetComponent<TilePaint>()) { ceilingCollider.GetComponent<TilePaint>().AnimateBounce(); }
