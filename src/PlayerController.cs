@@ -86,7 +86,7 @@ public class PlayerController : GameActor, CheckpointListener
     private bool canPlayJumpFeedback = true;
     //SAURON BULLETS
     private string shootButtonPressed;
-    private float shootSarsDelay;
+    private float shootStarsDelay;
     private bool freezeJump;
     //GUN
     private Animator gunObject;
@@ -1699,7 +1699,7 @@ public class PlayerController : GameActor, CheckpointListener
         {
             if (!AimingAssistCollider || AimingAssistCollider.tag != "StarFillTrigger")
             {
-                shootSarsDelay = CD.StarShootMaxDelay;
+                shootStarsDelay = CD.StarShootMaxDelay;
                 PaintBullet newBullet = sauceMachine.Fire(AimingAssistCollider ? (AimingAssistCollider.bounds.center - GunPosition).normalized : aimDirection, shootButtonPressed);
                 if (newBullet)
                 {
@@ -1721,7 +1721,7 @@ public class PlayerController : GameActor, CheckpointListener
                     essence.target = AimingAssistCollider.GetComponentInParent<Rigidbody>();
 
                     //a value between 1 and 5
-                    int count = (1 + (int)((1f - Mathf.InverseLerp(CD.StarShootMinDelay, CD.StarShootMaxDelay, shootSarsDelay)) * 4f));
+                    int count = (1 + (int)((1f - Mathf.InverseLerp(CD.StarShootMinDelay, CD.StarShootMaxDelay, shootStarsDelay)) * 4f));
 
                     // Removes what the star manager actually subtracted, which may be less than
                     // count.
@@ -1731,7 +1731,7 @@ public class PlayerController : GameActor, CheckpointListener
                 }
             }
         }
-        else { shootSarsDelay = CD.StarShootMaxDelay; }
+        else { shootStarsDelay = CD.StarShootMaxDelay; }
         #endregion
     }
     void UpdateParticles()
@@ -2051,10 +2051,10 @@ public class PlayerController : GameActor, CheckpointListener
     IEnumerator Coroutine_ShootStarDelay()
     {
         canShootStars = false;
-        yield return new WaitForSeconds(shootSarsDelay);
+        yield return new WaitForSeconds(shootStarsDelay);
         // Each star shot shortens the next delay by StarShootDelayDecrease, down to
         // StarShootMinDelay.
-        shootSarsDelay = Mathf.Max(shootSarsDelay - CD.StarShootDelayDecrease, CD.StarShootMinDelay);
+        shootStarsDelay = Mathf.Max(shootStarsDelay - CD.StarShootDelayDecrease, CD.StarShootMinDelay);
         canShootStars = true;
     }
     IEnumerator Coroutine_GeyserParticles()
