@@ -2202,12 +2202,12 @@ public class PlayerController : GameActor, CheckpointListener
     {
         if (GameManager.LockControl != LockControlType.None) { return; }
         // Uses the paint of the surface the player is on: wall, ground, or ceiling otherwise.
-        PaintType paintploum = State == PlayerState.StuckToWall ? paint_Wall : State == PlayerState.Grounded ? paint_Ground : paint_Ceiling;
-        if (paintploum != PaintType.None)
+        PaintType surfacePaint = State == PlayerState.StuckToWall ? paint_Wall : State == PlayerState.Grounded ? paint_Ground : paint_Ceiling;
+        if (surfacePaint != PaintType.None)
         {
             ParticleSystem ps = GD.FeedbackData.PlayerPaddle.Play(State == PlayerState.StuckToWall ? (BoxCenter - (onWall * box.bounds.extents.x * Vector3.right)) : (State == PlayerState.Grounded ? transform.position : BoxMiddleTop + Vector3.up * CD.CeilingOffset), transform.parent);
             if (!ps) { return; }
-            ps.startColor = GD.GetPaintColor(paintploum);
+            ps.startColor = GD.GetPaintColor(surfacePaint);
         }
     }
 
