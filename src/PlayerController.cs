@@ -731,7 +731,7 @@ public class PlayerController : GameActor, CheckpointListener
         // the wall side.
         if (wallJumping && jumpElapsedTime <= CD.JumpHoldDelay && leftJoystickAxis.x == 0f && leftJoystickAxis.y != 0f)
         { leftJoystickAxis.x = -jumpOrientation * 0.1f; }
-        leftJoystickAngle = Vector3.Angle((Vector3)leftJoystickAxis, Vector3.up);
+        leftJoystickAngle = Vector3.Angle(leftJoystickAxis, Vector3.up);
         leftJoystickSign = new Vector2(leftJoystickAxis.x != 0f ? Mathf.Sign(leftJoystickAxis.x) : 0f, leftJoystickAxis.y != 0f ? Mathf.Sign(leftJoystickAxis.y) : 0f);
         shootButtonPressed = Input.GetButton("Y") ? "Y" : Input.GetButton("X") ? "X" : Input.GetButton("B") ? "B" : null;
         Moulin movBridge = AimingAssistCollider ? AimingAssistCollider.GetComponentInParent<Moulin>() : null;
@@ -1413,7 +1413,7 @@ public class PlayerController : GameActor, CheckpointListener
                 _velocity.y = -CD.BounceGroundImpulseY;
                 // A bouncy ceiling met from a wall also moves the player WallMargin + 0.1 off the
                 // wall and pushes them away from it.
-                if (State == PlayerState.StuckToWall) { transform.position += (float)onWall * Vector3.right * (CD.WallMargin + 0.1f); _velocity.x = onWall * CD.BounceGroundImpulseX; }
+                if (State == PlayerState.StuckToWall) { transform.position += onWall * Vector3.right * (CD.WallMargin + 0.1f); _velocity.x = onWall * CD.BounceGroundImpulseX; }
 
                 StopCoroutine("Coroutine_Bounce"); StartCoroutine("Coroutine_Bounce", CD.BounceCtrlDelay);
                 transform.parent = null;
