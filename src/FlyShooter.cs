@@ -34,10 +34,10 @@ public class FlyShooter : Fly {
     Transform gunPosition;
     GameObject canon;
     protected Vector3 sight;
-    protected Vector3 gunAchor;
+    protected Vector3 gunAnchor;
 
-    ParticleSystem anounce;
-    ParticleSystem.EmissionModule anounce_em;
+    ParticleSystem announce;
+    ParticleSystem.EmissionModule announce_em;
     #endregion
 
 
@@ -48,9 +48,9 @@ public class FlyShooter : Fly {
         gunPosition = transform.FindChild("GunPosition");
         canon = Instantiate(PrefabCanon) as GameObject;
         canon.transform.parent = transform;
-        anounce = ((GameObject)Instantiate(GameActor.GD.ShooterData.PrefabAnounce, gunPosition.position, Quaternion.identity)).GetComponent<ParticleSystem>();
-        anounce.transform.parent = gunPosition;
-        anounce_em = anounce.emission;
+        announce = ((GameObject)Instantiate(GameActor.GD.ShooterData.PrefabAnounce, gunPosition.position, Quaternion.identity)).GetComponent<ParticleSystem>();
+        announce.transform.parent = gunPosition;
+        announce_em = announce.emission;
         UpdateCanonTransform();
         base.Start();
     }
@@ -62,8 +62,8 @@ public class FlyShooter : Fly {
         // Nothing else is restored when the base reports NoReset.
         if (NoReset)
             return;
-        anounce.Clear();
-        anounce_em.enabled = false;
+        announce.Clear();
+        announce_em.enabled = false;
         canon.GetComponent<Renderer>().enabled = true;
     }
 
@@ -98,13 +98,13 @@ public class FlyShooter : Fly {
 
     // Function which instanciate a bullet, initializes it, and launch it
     protected void Shoot(PaintType paintType) {
-        PaintBullet bullet = Instantiate(paintType == PaintType.AntiWater ? GameActor.GD.PrefabPaintBullet_Antiwater : GameActor.GD.PrefabPaintBullet, gunAchor, Quaternion.identity) as PaintBullet;
+        PaintBullet bullet = Instantiate(paintType == PaintType.AntiWater ? GameActor.GD.PrefabPaintBullet_Antiwater : GameActor.GD.PrefabPaintBullet, gunAnchor, Quaternion.identity) as PaintBullet;
         bullet.initScale = GameActor.GD.CanonData.BulletStartScale;
         bullet.PaintType = paintType;
         bullet.Sender = gameObject;
         bullet.Launch(sight, ProjectileVelocity);
 
-        ParticleSystem shot = GameActor.GD.FeedbackData.PaintGunShot.Play(gunAchor, transform, true);
+        ParticleSystem shot = GameActor.GD.FeedbackData.PaintGunShot.Play(gunAnchor, transform, true);
         // Play may return no effect; the bullet is already launched so only the visual is skipped.
         if (!shot) return;
         shot.transform.rotation = canon.transform.rotation * shot.transform.rotation;
@@ -135,10 +135,10 @@ public class FlyShooter : Fly {
             else
                 elapsedTime = 0f;
             if (elapsedTime >= LockDelay)
-                anounce_em.enabled = false;
-            else if (!anounce.emission.enabled && elapsedTime > LockDelay - 0.5f) {
+                announce_em.enabled = false;
+            else if (!announce.emission.enabled && elapsedTime > LockDelay - 0.5f) {
                 PlayFeedback_Attack();
-                anounce_em.enabled = true;
+                announce_em.enabled = true;
             }
             yield return null;
         }
@@ -158,8 +158,8 @@ public class FlyShooter : Fly {
     protected override void Enter_Dead() {
         base.Enter_Dead();
         canon.GetComponent<Renderer>().enabled = false;
-        anounce.Clear();
-        anounce_em.enabled = false;
+        announce.Clear();
+        announce_em.enabled = false;
     }
     #endregion
 
@@ -167,14 +167,14 @@ public class FlyShooter : Fly {
     #region "OnStates"
     protected override void Enter_StuckToWall() {
         base.Enter_StuckToWall();
-        anounce.Clear();
-        anounce_em.enabled = false;
+        announce.Clear();
+        announce_em.enabled = false;
     }
 
     protected override void Enter_StuckToCeiling() {
         base.Enter_StuckToCeiling();
-        anounce.Clear();
-        anounce_em.enabled = false;
+        announce.Clear();
+        announce_em.enabled = false;
     }
     #endregion
 
@@ -182,8 +182,8 @@ public class FlyShooter : Fly {
         base.ReceivePaintBullet(bullet);
         // These paints interrupt the attack, so a pending warning effect is cleared too.
         if (bullet.PaintType == PaintType.BouncyPaint || bullet.PaintType == PaintType.Water) {
-            anounce.Clear();
-            anounce_em.enabled = false;
+            announce.Clear();
+            announce_em.enabled = false;
         }
     }
 
@@ -193,7 +193,7 @@ public class FlyShooter : Fly {
         // left/right side.
         float realAngle = Vector3.Angle(Vector3.up, sight);
         canon.transform.localRotation = Quaternion.AngleAxis(realAngle - 90, Vector3.back);
-        gunAchor = gunPosition.position + sight * ProjectileOffset;
+        gunAnchor = gunPosition.position + sight * ProjectileOffset;
         canon.transform.position = gunPosition.position;
         if (CurrentState == State.Aiming) {
             Vector3 PlayerDir = (PlayerController.Instance.Capsule.bounds.center - gunPosition.position).normalized;

@@ -61,7 +61,7 @@ public class Mucus : GameActor {
 		}
 	}
 
-	public void Desapear()
+	public void Disappear()
 	{
 		GetComponent<Collider>().enabled = false;
 		// Collider off at once, object kept until its particles fade.

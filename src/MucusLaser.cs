@@ -30,7 +30,7 @@ public class MucusLaser : GameActor
 	{
 		if (col.GetComponent<Mucus>())
 		{
-			col.GetComponent<Mucus>().Desapear();
+			col.GetComponent<Mucus>().Disappear();
 		}
 	}
 

@@ -85,7 +85,7 @@ public class MucusSpawner : GameActor
 			// Over the cap, the oldest blob is faded out to make room.
 			if (mucusList.Count > maxCount)
 			{
-				mucusList[0].Desapear();
+				mucusList[0].Disappear();
 			}
 		}
 	}

@@ -40,9 +40,9 @@ public class Shooter : Sentinel
 
 	private Transform gunPosition;
 	protected GameObject canon;
-	protected Vector3 sight, gunAchor;
-	private ParticleSystem anounce;
-	ParticleSystem.EmissionModule anounce_em;
+	protected Vector3 sight, gunAnchor;
+	private ParticleSystem announce;
+	ParticleSystem.EmissionModule announce_em;
 	
 	/// <summary>
 	/// The canon and the warning particles must exist before base.Start, since UpdateCanonTransform
@@ -55,9 +55,9 @@ public class Shooter : Sentinel
 		canon = Instantiate(PrefabCanon) as GameObject;
 		canon.transform.parent = transform;
         
-        anounce = (Instantiate(GD.ShooterData.PrefabAnounce, gunPosition.position, Quaternion.identity) as GameObject).GetComponent<ParticleSystem>();
-        anounce.transform.parent = gunPosition;
-        anounce_em = anounce.emission;
+        announce = (Instantiate(GD.ShooterData.PrefabAnounce, gunPosition.position, Quaternion.identity) as GameObject).GetComponent<ParticleSystem>();
+        announce.transform.parent = gunPosition;
+        announce_em = announce.emission;
         
         UpdateCanonTransform();
 
@@ -72,8 +72,8 @@ public class Shooter : Sentinel
         // visibility are left alone.
         if (NoReset) return;
 
-        anounce.Clear();
-        anounce_em.enabled = false;
+        announce.Clear();
+        announce_em.enabled = false;
         canon.GetComponent<Renderer>().enabled = true;
     }
 
@@ -104,29 +104,29 @@ public class Shooter : Sentinel
 	}
 
 	/// <summary>
-	/// Spawns from gunAchor, which is refreshed every frame by UpdateCanonTransform, so the shot
+	/// Spawns from gunAnchor, which is refreshed every frame by UpdateCanonTransform, so the shot
 	/// starts just ahead of the muzzle along the current sight.
 	/// </summary>
 	protected void Shoot(PaintType paintType)
 	{
-        PaintBullet pb = Instantiate(paintType == PaintType.AntiWater? GD.PrefabPaintBullet_Antiwater : GD.PrefabPaintBullet, gunAchor, Quaternion.identity) as PaintBullet;
+        PaintBullet pb = Instantiate(paintType == PaintType.AntiWater? GD.PrefabPaintBullet_Antiwater : GD.PrefabPaintBullet, gunAnchor, Quaternion.identity) as PaintBullet;
         pb.initScale = GD.CanonData.BulletStartScale;
 		pb.PaintType = paintType;
 		pb.Sender = gameObject;
 		pb.Launch(sight, ProjectileVelocity);
 
-        ParticleSystem t = GD.FeedbackData.PaintGunShot.Play(gunAchor, transform, true);
+        ParticleSystem shot = GD.FeedbackData.PaintGunShot.Play(gunAnchor, transform, true);
         // The muzzle effect may not be returned; in that case only the bullet is fired.
-        if (!t) return;
+        if (!shot) return;
 
         // Adds the canon's rotation to the effect's own rotation so the flash points along the
         // barrel.
-        t.transform.rotation = canon.transform.rotation * t.transform.rotation;
+        shot.transform.rotation = canon.transform.rotation * shot.transform.rotation;
 
         if (paintType == PaintType.Water)
-            t.GetComponent<ParticleSystemRenderer>().material = GD.WaterBulletMaterial;
+            shot.GetComponent<ParticleSystemRenderer>().material = GD.WaterBulletMaterial;
         else
-            t.startColor = GD.GetPaintColor(paintType);
+            shot.startColor = GD.GetPaintColor(paintType);
 	}
 	
 	/// <summary>
@@ -134,7 +134,7 @@ public class Shooter : Sentinel
 	/// </summary>
 	protected override IEnumerator Coroutine_Attacking()
 	{
-        anounce_em.enabled = false;
+        announce_em.enabled = false;
         Shoot(PaintType.AntiWater);
         CurrentState = State.Aiming;
 
@@ -163,7 +163,7 @@ public class Shooter : Sentinel
             if (elapsedTime >= LockDelay)
             {
                 PlayAnim(OnGround ? "Attack_Stand" : "Slide");
-                anounce_em.enabled = false;
+                announce_em.enabled = false;
             }
             else
             {
@@ -174,15 +174,15 @@ public class Shooter : Sentinel
                 else
                 {
                     elapsedTime = 0;
-                    anounce_em.enabled = false;
+                    announce_em.enabled = false;
                 }
 
                 // The warning starts in the last half second: with LockDelay 2 it appears once
                 // elapsedTime passes 1.5.
-                if (!anounce_em.enabled && elapsedTime > LockDelay - 0.5f)
+                if (!announce_em.enabled && elapsedTime > LockDelay - 0.5f)
                 {
                     PlayFeedback_Attack();
-                    anounce_em.enabled = true;
+                    announce_em.enabled = true;
                 }
 
                 // Backs away at Speed while the player is closer than PlayerMinDistance, but only
@@ -206,8 +206,8 @@ public class Shooter : Sentinel
 		// BouncyPaint or the zero paint value cancels a warning in progress.
 		if (bullet.PaintType == PaintType.BouncyPaint || bullet.PaintType == 0)
         {
-            anounce.Clear();
-            anounce_em.enabled = false;
+            announce.Clear();
+            announce_em.enabled = false;
         }
 	}
 
@@ -222,22 +222,22 @@ public class Shooter : Sentinel
 	{
 		base.Enter_Dead();
 		canon.GetComponent<Renderer>().enabled = false;
-        anounce.Clear();
-        anounce_em.enabled = false;
+        announce.Clear();
+        announce_em.enabled = false;
 	}
     protected override void Enter_StuckToWall()
     {
         base.Enter_StuckToWall();
 
-        anounce.Clear();
-        anounce_em.enabled = false;
+        announce.Clear();
+        announce_em.enabled = false;
     }
     protected override void Enter_StuckToCeiling()
     {
         base.Enter_StuckToCeiling();
 
-        anounce.Clear();
-        anounce_em.enabled = false;
+        announce.Clear();
+        announce_em.enabled = false;
     }
 
     /// <summary>
@@ -250,15 +250,15 @@ public class Shooter : Sentinel
 		// 180-degree flip supplies the side.
 		float angle = Vector3.Angle( Vector3.up , sight);
         canon.transform.localRotation = Quaternion.AngleAxis(angle - 90, Vector3.back);
-		gunAchor = gunPosition.position + sight * ProjectileOffset;
+		gunAnchor = gunPosition.position + sight * ProjectileOffset;
 		canon.transform.position = gunPosition.position;
 		
 		if(CurrentState == State.Aiming)
 		{
-			Vector3 g = (PlayerController.Instance.Capsule.bounds.center - gunPosition.position).normalized;
+			Vector3 playerDir = (PlayerController.Instance.Capsule.bounds.center - gunPosition.position).normalized;
 			// AimAccuracy is the Lerp fraction per frame: 0 never turns, 1 snaps onto the player's
 			// capsule centre.
-			sight = Vector3.Lerp( sight, g, AimAccuracy);
+			sight = Vector3.Lerp( sight, playerDir, AimAccuracy);
 		}
 	}
 }
