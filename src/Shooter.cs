@@ -203,8 +203,8 @@ public class Shooter : Sentinel
 	public override void ReceivePaintBullet (PaintBullet bullet)
 	{
         base.ReceivePaintBullet(bullet);
-		// BouncyPaint or the zero paint value cancels a warning in progress.
-		if (bullet.PaintType == PaintType.BouncyPaint || bullet.PaintType == 0)
+		// BouncyPaint or StickyPaint cancels a warning in progress.
+		if (bullet.PaintType == PaintType.BouncyPaint || bullet.PaintType == PaintType.StickyPaint)
         {
             announce.Clear();
             announce_em.enabled = false;
