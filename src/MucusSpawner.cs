@@ -39,8 +39,7 @@ public class MucusSpawner : GameActor
 
 			if (spawnElapsedTime >= spawnRate)
 			{
-				Mucus m = ((GameObject) Instantiate(mucusPrefab, transform.position + new Vector3(Random.Range(-1.0f, 1.0f), Random.Range(-1.0f, 1.0f), 0), Quaternion.identity)).GetComponent<Mucus>();
-				RegisterMucus(m);
+				RegisterMucus(((GameObject) Instantiate(mucusPrefab, transform.position + new Vector3(Random.Range(-1.0f, 1.0f), Random.Range(-1.0f, 1.0f), 0), Quaternion.identity)).GetComponent<Mucus>());
 
 				spawnElapsedTime = 0;
 			}
