@@ -42,7 +42,7 @@ public class CommonEnemyData : ScriptableObject
 
     public float BounceImpulse = 40; //Enemies will be launched into the air with a vertical impulse (and a random additive horizontal one) when they are hit.
     public float BulletBounceImpulse = 60; //Enemies will be propelled with an impulse when they are hit by the player's bullets.
-    public float UnstickImpulse = 10; //Enemies are propelled when they are unstuck of a geyser.
+    public float UnstickImpulse = 10; //Enemies are propelled when they are unstuck from a wall.
     public float WindAcceleration = 110; //Enemies are propelled when they are in contact with the wind.
     /// <summary>
     /// A very small interpolation factor applied each step, so horizontal speed fades out

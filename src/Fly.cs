@@ -68,7 +68,7 @@ public class Fly : Sentinel {
 
     protected override void UpdateIdleVelocity() {
         // Not scaled by deltaTime, unlike the attack movement, so the idle blend runs at a fixed
-        // rate per physics step.
+        // rate per frame.
         rigBody.velocity = Vector3.Lerp(rigBody.velocity, direction * MoveSpeed_Idle, bounceControl * SpeedLerpCoef);
     }
 

@@ -704,7 +704,7 @@ public abstract class GameCharacter : GameActor, CheckpointListener
                 {
                     transform.position = pos;
                 }
-                // Horizontal speed is multiplied by 1.2 of its own sign times the impulse. For
+                // Horizontal speed gains 0.2 times the impulse in its own direction. For
                 // example, with vx = 3 and BounceImpulse = 10, the new velocity is (3 + 0.2·10,
                 // 10) = (5, 10). A character with vx = 0 bounces straight up.
                 float xSpeed = rigBody.velocity.x != 0 ? Mathf.Sign(rigBody.velocity.x) : 0; // avoid totally 0 bounce when on paint

@@ -16,8 +16,7 @@ public class GoombaseData : ScriptableObject
     public float MoveSpeed = 25;
     public float MoveSpeed_Idle = 10;
     /// <summary>
-    /// Goombase uses 5 here while Chicken uses 0.1, so the two are likely applied on different
-    /// scales.
+    /// Used on ground in place of CommonEnemyData.SpeedLerpCoef.
     /// </summary>
     public float SpeedLerpCoef = 5;
     public float WindAcceleration = 50;

@@ -34,7 +34,7 @@ public class ShooterData : ScriptableObject
     public float VoidDetectionOffset = 4;	//The Shooter detects if it's walking in the void with a horizontal raycast in it's direction. This value will extend its intensity.
     public float VoidDetectionOffset_Idle = 4;
     /// <summary>
-    /// Despite its name, this is the maximum distance for raycasting to the player.
+    /// A shooter closer to the player than this backs away from it.
     /// </summary>
-    public float PlayerMinDistance = 15; //The Shooter will not try to raycast to player if player is farther than this value.
+    public float PlayerMinDistance = 15;
 }

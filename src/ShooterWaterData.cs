@@ -25,7 +25,7 @@ public class ShooterWaterData : ScriptableObject
 	public float ProjectileVelocity = 45;
 	
 	/// <summary>
-	/// How precise the shooters are : lower value means the aim is more precise.
+	/// How precise the shooters are : higher value means the aim is more precise.
 	/// </summary>
 	public float AimAccuracy = 0.15f;
 }
