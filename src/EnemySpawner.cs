@@ -160,11 +160,11 @@ public class EnemySpawner : Trigger
     void Finish ()
     {
         electroTrig.OnGenericTriggerEnter();
-        StartCoroutine(Coroutine_NotifyNorMoreEnemies());
+        StartCoroutine(Coroutine_NotifyNoMoreEnemies());
         destroyed = true;
     }
     
-    IEnumerator Coroutine_NotifyNorMoreEnemies()
+    IEnumerator Coroutine_NotifyNoMoreEnemies()
     {
         yield return new WaitForSeconds(GD.ElectronicTriggerData.UnlockDelay);
         

@@ -97,7 +97,7 @@ public class Essence : GameActor
             if (Vector3.Distance(PlayerController.Instance.Capsule.bounds.center, transform.position) < 2)
             {
                 Collect();
-                Desapear();
+                Disappear();
             }
         }
 
@@ -127,7 +127,7 @@ public class Essence : GameActor
         return false;
     }
 
-    void Desapear()
+    void Disappear()
     {
         Destroy(this.gameObject);
     }
@@ -183,7 +183,7 @@ public class Essence : GameActor
         {
             StarFillTrigger.Instance.GetCollectable(this);
         }
-        Desapear();
+        Disappear();
     }
 
     IEnumerator Coroutine_CanCollect()
@@ -269,7 +269,7 @@ public class Essence : GameActor
         {
             e.canCollect = true;
             e.Collect();
-            e.Desapear();
+            e.Disappear();
         }
         Instances.Clear();
     }
