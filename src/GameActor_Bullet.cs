@@ -384,10 +384,10 @@ public class PaintBullet : GameActor
 			// the velocity is rebuilt each frame, so gravity only accumulates over one frame for
 			// these shots.
 			float bulletSign = velocityVector.x != 0f ? Mathf.Sign(velocityVector.x) : 0f;
-			float playerSignY = velocityVector.y != 0f ? Mathf.Sign(velocityVector.y) : 0f;
+			float bulletSignY = velocityVector.y != 0f ? Mathf.Sign(velocityVector.y) : 0f;
 
 			if ((PlayerController.Instance.Velocity.x != 0 && Mathf.Sign(PlayerController.Instance.Velocity.x) == bulletSign)
-				|| (PlayerController.Instance.Velocity.y != 0 && Mathf.Sign(PlayerController.Instance.Velocity.y) == playerSignY))
+				|| (PlayerController.Instance.Velocity.y != 0 && Mathf.Sign(PlayerController.Instance.Velocity.y) == bulletSignY))
 			{
 				velocityVector = direction * (baseVelocity + PlayerController.Instance.Velocity.magnitude);
 			}

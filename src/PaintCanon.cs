@@ -186,11 +186,11 @@ public class PaintCanon : GameActor
     private void Fire()
     {
         // The muzzle offset is rotated with the cannon so bullets leave from the barrel tip.
-        Vector3 fromBullet = transform.rotation * GD.CanonData.ProjectileOffset;
+        Vector3 muzzleOffset = transform.rotation * GD.CanonData.ProjectileOffset;
 
         PaintBullet bullet = Instantiate(
             (UnityEngine.Object)(paintType == PaintType.AntiWater ? GD.PrefabPaintBullet_Antiwater : GD.PrefabPaintBullet),
-            transform.position + fromBullet, Quaternion.identity) as PaintBullet;
+            transform.position + muzzleOffset, Quaternion.identity) as PaintBullet;
 
         bullet.initScale = GD.CanonData.BulletStartScale;
 

@@ -44,10 +44,10 @@ public class PaintSpawner : GameActor
             Vector3 diff = to.transform.position - transform.position;
             // Number of samples along the line, rounded down; 10 units with step 3 gives 3
             // samples, at 0, 3 and 6.
-            int v = (int)(diff.magnitude / GD.PaintSpawnerData.StepDist);
+            int sampleCount = (int)(diff.magnitude / GD.PaintSpawnerData.StepDist);
 
             nodes = new List<Node>();
-            for (int i = 0; i < v; ++i)
+            for (int i = 0; i < sampleCount; ++i)
             {
                 RaycastHit hit;
 
