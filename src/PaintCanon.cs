@@ -189,7 +189,7 @@ public class PaintCanon : GameActor
         Vector3 muzzleOffset = transform.rotation * GD.CanonData.ProjectileOffset;
 
         PaintBullet bullet = Instantiate(
-            (UnityEngine.Object)(paintType == PaintType.AntiWater ? GD.PrefabPaintBullet_Antiwater : GD.PrefabPaintBullet),
+            paintType == PaintType.AntiWater ? GD.PrefabPaintBullet_Antiwater : GD.PrefabPaintBullet,
             transform.position + muzzleOffset, Quaternion.identity) as PaintBullet;
 
         bullet.initScale = GD.CanonData.BulletStartScale;
