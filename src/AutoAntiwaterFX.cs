@@ -16,7 +16,7 @@ public class AutoAntiwaterFX : GameActor, CheckpointListener
 		base.Start();
 		// A SphereCollider means the splash height comes from the liquid it touches, otherwise
 		// from the last known y.
-		colliderBased = (bool)GetComponent<SphereCollider>();
+		colliderBased = GetComponent<SphereCollider>();
 
 		initParent = transform.parent;
 		lastY = transform.position.y;

@@ -40,8 +40,7 @@ public class DynamicLiquidScale : GameActor {
 		{
 			scale = transform.localScale;
 
-			Vector3 limitPos  = transform.position + Vector3.up*(sr.bounds.extents.y);
-			ferrShape.position = limitPos;
+			ferrShape.position = transform.position + Vector3.up*(sr.bounds.extents.y);
 			// The inverse scale cancels the parent's scaling, so the limit child keeps its world
 			// size.
 			ferrShape.localScale = new Vector3(1f / transform.localScale.x, 1f / transform.localScale.y, 1);
