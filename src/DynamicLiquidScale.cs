@@ -9,8 +9,8 @@ public class DynamicLiquidScale : GameActor {
 	private Transform ferrShape;
 	private Vector3 scale;
 	private SpriteRenderer sr;
-	private ParticleSystem bubles;
-	private ParticleSystem.EmissionModule bubles_em;
+	private ParticleSystem bubbles;
+	private ParticleSystem.EmissionModule bubbles_em;
 
 	public static float ReferenceRateBubbles = 2f;
 	public static float ReferenceRateLimit = 3f;
@@ -18,7 +18,7 @@ public class DynamicLiquidScale : GameActor {
 
 	public override void ResetActor ()
 	{
-		bubles.Clear();
+		bubbles.Clear();
 	}
 
 	protected override void Start()
@@ -30,8 +30,8 @@ public class DynamicLiquidScale : GameActor {
 
 		ferrShape = transform.FindChild("Particules_Limit");
 		sr = GetComponent<SpriteRenderer>();
-		bubles = transform.FindChild("LiquidBubbles").GetComponent<ParticleSystem>();
-		bubles_em = bubles.emission;
+		bubbles = transform.FindChild("LiquidBubbles").GetComponent<ParticleSystem>();
+		bubbles_em = bubbles.emission;
 	}
 
 	void Update()
@@ -47,8 +47,8 @@ public class DynamicLiquidScale : GameActor {
 
 			// Bubble rate and lifetime grow with scale: x = 3 gives 3*2 = 6 bubbles per second, y
 			// = 2 gives 2*0.8 = 1.6 seconds.
-			bubles_em.rate = new ParticleSystem.MinMaxCurve(scale.x * ReferenceRateBubbles);
-			bubles.startLifetime = scale.y * ReferenceLifeTime;
+			bubbles_em.rate = new ParticleSystem.MinMaxCurve(scale.x * ReferenceRateBubbles);
+			bubbles.startLifetime = scale.y * ReferenceLifeTime;
 		}
 	}
 
