@@ -21,7 +21,7 @@ public class LaserData : ScriptableObject
 
     public float RayRadius = 0.5f;
     /// <summary>
-    /// A raycast is only done every 3 frames, so a hit can be noticed up to 2 frames late.
+    /// A raycast is only done every 4 frames (phases 0 to 3), so a hit can be noticed up to 3 frames late.
     /// </summary>
     public int RaycastFrameFrequency = 3;
     /// <summary>

@@ -33,7 +33,7 @@ public class MoulinData : ScriptableObject
     public int AngularVelocity_Golden = 500;
 
     /// <summary>
-    /// The golden moulin shakes for longer and harder than the normal one at line 481.
+    /// The golden moulin shakes for longer and harder than the normal one (ShakeCamParams).
     /// </summary>
     public ShakeCameraParams ShakeCamParams_Golden = new ShakeCameraParams(1, 5, 0.25f, 0.02f);
 
