@@ -817,7 +817,7 @@ public class GameManager : MonoBehaviour, CheckpointListener {
 
 	public void CreatePaintExplosion(int dropCount, float minSpeed, float maxSpeed, PaintType paintType, GameObject source, Vector3 position, bool randomDirection = true, bool useGravity = true, float angleOffset = 0) {
 		Vector3 direction;
-		float angleInterval = 360f / (float)dropCount;
+		float angleInterval = 360f / dropCount;
 		for(int i = 0; i < dropCount; ++i)
 		{
 			direction = Quaternion.AngleAxis(randomDirection ? Random.Range(0.0f, 360.0f) : angleOffset + (i * angleInterval), Vector3.back) * Vector3.up;
