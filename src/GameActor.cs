@@ -79,7 +79,7 @@ public abstract class GameActor : MonoBehaviour
 	/// </summary>
 	protected void AutoSnap()
 	{
-		transform.position = new Vector3((int)(transform.position.x/2)*2 + 1 , (int)(transform.position.y/2)*2 + 1, 0);
+		transform.position = new Vector3((int)(transform.position.x/GameManager.BLOC_SIZE)*GameManager.BLOC_SIZE + GameManager.HALF_BLOC_SIZE , (int)(transform.position.y/GameManager.BLOC_SIZE)*GameManager.BLOC_SIZE + GameManager.HALF_BLOC_SIZE, 0);
 	}
 
 	/// <summary>
@@ -87,7 +87,7 @@ public abstract class GameActor : MonoBehaviour
 	/// </summary>
 	protected void AutoSnapX()
 	{
-		transform.position = new Vector3((int)(transform.position.x/2)*2, transform.position.y, 0);
+		transform.position = new Vector3((int)(transform.position.x/GameManager.BLOC_SIZE)*GameManager.BLOC_SIZE, transform.position.y, 0);
 	}
 
 	/// <summary>
@@ -95,7 +95,7 @@ public abstract class GameActor : MonoBehaviour
 	/// </summary>
 	protected void AutoSnapBottomEdge()
 	{
-		transform.position = new Vector3((int)(transform.position.x/2)*2+1, (int)(transform.position.y/2)*2, 0);
+		transform.position = new Vector3((int)(transform.position.x/GameManager.BLOC_SIZE)*GameManager.BLOC_SIZE+GameManager.HALF_BLOC_SIZE, (int)(transform.position.y/GameManager.BLOC_SIZE)*GameManager.BLOC_SIZE, 0);
 	}
 
 	/// <summary>
