@@ -325,10 +325,10 @@ public class GameData : ScriptableObject
     }
 	
 	/// <summary>
-	/// Gets the defaul tile set.
+	/// Gets the default tile set.
 	/// </summary>
-	/// <value>The defaul tile set.</value>
-	public TileSet DefaulTileSet {
+	/// <value>The default tile set.</value>
+	public TileSet DefaultTileSet {
         get {
             // An empty or null list lands in the catch. The error is logged and null is returned,
             // so callers must handle null.
