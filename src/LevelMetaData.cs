@@ -44,14 +44,13 @@ public class LevelMetaData : ScriptableObject {
 	/// <returns>The medal time.</returns>
 	/// <param name="medal">Medal.</param>
 	public string GetMedalTime(Medal medal) {
-		string time = string.Empty;
 		switch(medal) {
 			// Platine and the other medals fall to the default and get an empty string, not the
 			// Platine time.
 			case Medal.Bronze: return Bronze;
 			case Medal.Silver: return Silver;
 			case Medal.Gold: return Gold;
-			default: return time;
+			default: return string.Empty;
 		}
 	}
 	
