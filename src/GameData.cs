@@ -264,9 +264,6 @@ public class GameData : ScriptableObject
 	/// </summary>
 	public Texture2D WaterMask;
 	
-	/// <summary>
-	/// These fields carry no summary. Their use is set where they are read.
-	/// </summary>
 	public GameObject GoldinkAssit;
 	public GameObject Debug3DText;
 	public GameObject PrefabScrollingLetter;
