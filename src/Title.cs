@@ -62,7 +62,7 @@ public class Title : MonoBehaviour
 				// Progression 2 (Water) or later picks the hub variant.
 				titleAnim
 					.GetComponent<Animator>()
-						.Play((int)gameData.GetGameProgression()>=2?
+						.Play(gameData.GetGameProgression()>=GameProgression.Water?
 								"AfterStart_Hub":"AfterStart");
 			}
 			else
