@@ -273,16 +273,16 @@ public class HUD : GameActor {
         Time.timeScale = 1;
     }
 
-    public void ScreenFadeIn(float delay) {
-        fadeDuration = delay;
+    public void ScreenFadeIn(float duration) {
+        fadeDuration = duration;
         StopCoroutine("CoroutineFadeIn");
         StopCoroutine("CoroutineFadeOut");
         // Started by name so the StopCoroutine calls by name can cancel it.
         StartCoroutine("CoroutineFadeIn", false);
     }
 
-    public void ScreenFadeInScaledTime(float delay) {
-        fadeDuration = delay;
+    public void ScreenFadeInScaledTime(float duration) {
+        fadeDuration = duration;
         StopCoroutine("CoroutineFadeIn");
         StopCoroutine("CoroutineFadeOut");
         StartCoroutine("CoroutineFadeIn", true);
@@ -303,8 +303,8 @@ public class HUD : GameActor {
         fadeDuration = 0;
     }
 
-    public void ScreenFadeOut(float delay) {
-        fadeDuration = delay;
+    public void ScreenFadeOut(float duration) {
+        fadeDuration = duration;
         StopCoroutine("CoroutineFadeIn");
         StopCoroutine("CoroutineFadeOut");
         StartCoroutine("CoroutineFadeOut");

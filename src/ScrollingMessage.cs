@@ -50,8 +50,8 @@ public class ScrollingMessage : GameActor, CheckpointListener
 		}
 
 		// Pause all tweens
-		foreach(HOTweenComponent headListLetter in waitingLetters)
-			headListLetter.generatedTweeners[0].Pause();
+		foreach(HOTweenComponent waitingLetter in waitingLetters)
+			waitingLetter.generatedTweeners[0].Pause();
 
 		// Replace the first letter at the head of the list
 		while(waitingLetters.Peek() != firstLetter)

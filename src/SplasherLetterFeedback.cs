@@ -20,17 +20,17 @@ public class SplasherLetterFeedback : GameActor
 
     void LateUpdate()
     {
-        RaycastHit ray;
+        RaycastHit hit;
         // Casts through the icon's screen position to find the point in the Default layer it
         // should fly to.
-        Physics.Raycast(PlayerCamera.Instance.Camera.ScreenPointToRay(HUD.Instance.GetSplasherIconScreenPos(splasherIndex)), out ray, 1000, 1 << LayerMask.NameToLayer("Default"));
+        Physics.Raycast(PlayerCamera.Instance.Camera.ScreenPointToRay(HUD.Instance.GetSplasherIconScreenPos(splasherIndex)), out hit, 1000, 1 << LayerMask.NameToLayer("Default"));
 
         // The lerp ratio grows each frame, so the pull tightens until the letter is within 3 units
         // and is destroyed.
         ratio += Time.deltaTime * ratioSpeed;
-        transform.position = Vector3.Lerp(transform.position, ray.point, ratio);
+        transform.position = Vector3.Lerp(transform.position, hit.point, ratio);
 
-        if(Vector3.Distance(ray.point, transform.position) < 3)
+        if(Vector3.Distance(hit.point, transform.position) < 3)
             Destroy(this.gameObject);
     }
 }
