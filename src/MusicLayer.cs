@@ -111,8 +111,8 @@ public class MusicLayer {
 		introClip = intro;
 		// With an intro clip the source must not loop, or the intro would never end and hand over
 		// to the main clip.
-		SetConfig(volume, (bool)intro ? false : loop);
-		Audio.clip = (bool)intro ? introClip : mainClip;
+		SetConfig(volume, intro ? false : loop);
+		Audio.clip = intro ? introClip : mainClip;
 	}
 
 	public void SetConfig (float volume, bool loop) {
