@@ -362,7 +362,7 @@ public class PlayerCamera : GameActor {
 		
 		// Depth used for ViewportToWorldPoint so screen edges are measured at the camera's own
 		// distance.
-		Vector3 vMatrix = Vector3.back * transform.localPosition.z;
+		Vector3 viewportDepth = Vector3.back * transform.localPosition.z;
 		
 		//if the constraints have changed, update the current constraints and make the trasition stronger
 		if( targetConstraintMinY != prev_TargetMinY)
@@ -374,7 +374,7 @@ public class PlayerCamera : GameActor {
 				// When a new edge lies beyond what the camera shows, the current constraint starts
 				// from the visible screen edge and then eases in, so the view does not snap; the
 				// strength reset restarts the ramp.
-				bottomScreen = cam.ViewportToWorldPoint(Vector3.zero + vMatrix).y;
+				bottomScreen = cam.ViewportToWorldPoint(Vector3.zero + viewportDepth).y;
 				if(bottomScreen < targetConstraintMinY)
 					constraintMinY = bottomScreen;
 				else
@@ -391,7 +391,7 @@ public class PlayerCamera : GameActor {
 				constraintMaxY = targetConstraintMaxY;
 			else
 			{
-				topScreen = cam.ViewportToWorldPoint(Vector3.up+vMatrix).y;
+				topScreen = cam.ViewportToWorldPoint(Vector3.up+viewportDepth).y;
 				if(topScreen > targetConstraintMaxY)
 					constraintMaxY = topScreen;
 				else
@@ -408,7 +408,7 @@ public class PlayerCamera : GameActor {
 				constraintMinX = targetConstraintMinX;
 			else
 			{
-				leftScreen = cam.ViewportToWorldPoint(Vector3.zero + vMatrix).x;
+				leftScreen = cam.ViewportToWorldPoint(Vector3.zero + viewportDepth).x;
 				
 				if(leftScreen < targetConstraintMinX)
 					constraintMinX = leftScreen;
@@ -425,7 +425,7 @@ public class PlayerCamera : GameActor {
 				constraintMaxX = targetConstraintMaxX;
 			else
 			{
-				rightScreen = cam.ViewportToWorldPoint(Vector3.right+vMatrix).x;
+				rightScreen = cam.ViewportToWorldPoint(Vector3.right+viewportDepth).x;
 				if(rightScreen > targetConstraintMaxX)
 					constraintMaxX = rightScreen;
 				else
