@@ -913,7 +913,7 @@ public class GameManager : MonoBehaviour, CheckpointListener {
 		}
 
 		if(cheatMode == CheatMode.None && wipLevel) {
-			GUI.Box(new Rect(Camera.main.pixelRect.xMin + 20, Camera.main.pixelRect.yMax - 30, 200, 100), "WORK IN PROGRESS", gameData.soundDebugStyle);
+			GUI.Box(new Rect(Camera.main.pixelRect.xMin + 20, Camera.main.pixelRect.yMax - GameManager.TilePaintSpeed, 200, 100), "WORK IN PROGRESS", gameData.soundDebugStyle);
 		}
 
 		if(cheatMode == CheatMode.None || !showFPS) {
@@ -927,7 +927,7 @@ public class GameManager : MonoBehaviour, CheckpointListener {
 				 						(cheatMode == CheatMode.Full ? 
 								    		"Cheats : KEYBOARD + GAMEPAD" : string.Empty));
 		
-		GUI.Box(new Rect(Camera.main.pixelRect.xMin + 20, Camera.main.pixelRect.yMax - 30, 200, 100), cheatStr, gameData.soundDebugStyle);
+		GUI.Box(new Rect(Camera.main.pixelRect.xMin + 20, Camera.main.pixelRect.yMax - GameManager.TilePaintSpeed, 200, 100), cheatStr, gameData.soundDebugStyle);
 	}
 
 	List<float> fpsList;
