@@ -278,11 +278,11 @@ public class Moulin : Trigger
 		currentVelocity = Mathf.Min(currentVelocity +  GD.MoulinData.BulletFactor * AngularVelocity, AngularVelocity);
 		// Restarting the routine on every hit keeps full speed for KeepVelocityDelay after the
 		// last hit.
-		StopCoroutine("Coroutine_Accleration");
-		StartCoroutine("Coroutine_Accleration");
+		StopCoroutine("Coroutine_Acceleration");
+		StartCoroutine("Coroutine_Acceleration");
 	}
 
-	IEnumerator Coroutine_Accleration()
+	IEnumerator Coroutine_Acceleration()
 	{
 		if (totalAngle < maxAngle)
 			yield return new WaitForSeconds(GD.MoulinData.KeepVelocityDelay);
